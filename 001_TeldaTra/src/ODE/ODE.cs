@@ -1,0 +1,241 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TeldaTra.Matrix;
+using System.Windows.Forms;
+
+namespace TeldaTra.ODE
+{
+    /// <summary>
+    /// Static entry points that build a Differential and collect the computed points; the step sign
+    /// is flipped so integration can run from a larger x down to a smaller one.
+    /// </summary>
+    public static class ODE
+    {
+        #region RungeKutt45
+        /// <summary>
+        /// Решение ОДУ методом Рунге-Кутты(4,5)
+        /// </summary>
+        /// <param name="_F">Переменная функции(список)</param>
+        /// <param name="nodep">Список узлов</param>
+        /// <param name="xStart">Начало диапазона изменения х</param>
+        /// <param name="xEnd">Конец диапазона изменения х</param>
+        /// <param name="step">Шаг</param>
+        /// <param name="_fDiff">Делегат функции в дифференциальной форме</param>
+        /// <returns>Возвращает список просчитанных узлов</returns>
+        public static List<NodePoint> RungeKutt45(List<double> _F, ref List<NodePoint> nodep, double xStart, double xEnd, double step, FunctionDelegate _fDiff)
+        {
+            // Step is taken as a magnitude: with xStart 2, xEnd 0 and step 0.5 the loop below
+            // walks 2, 1.5, 1, 0.5.
+            if (xStart > xEnd) step = -step;
+            Differential d = new Differential(step, _F, xStart);
+            NodePoint n = new NodePoint() { X = xStart, F = _F };
+            // The initial point is added before any step, so the result has one more point than
+            // the number of steps taken.
+            nodep.Add(n);
+            // If xStart equals xEnd neither loop runs and only the initial point is returned.
+            if (xStart < xEnd)
+                while (xStart < xEnd)
+                {
+                    nodep.Add(d.RungeKuttNext(_fDiff));
+                    // x advances by a fixed step without landing exactly on xEnd, so the last
+                    // point may lie up to one step past xEnd.
+                    xStart += step;
+                }
+            else if (xStart > xEnd)
+                while (xStart > xEnd)
+                {
+                    nodep.Add(d.RungeKuttNext(_fDiff));
+                    xStart += step;
+                }
+            return nodep;
+        }
+        #endregion
+
+        #region Gir
+
+        public static List<NodePoint> Gir(List<double> _F, ref List<NodePoint> nodep, double xStart, double xEnd, double step, FunctionDelegate _fDiff)
+        {
+            // Tiny starting step whose sign follows the integration direction; it is zero when
+            // xStart equals xEnd.
+            double dStep = Math.Sign(xEnd - xStart) * 6 * Math.Pow(10, -8);
+            if (xStart > xEnd) step = -step;
+            // Three tiny Runge-Kutta steps seed the starting values that the Gir steps use
+            // afterwards.
+            double xMid = xStart + 3 * dStep;
+            // The start x here is 0 rather than xStart, so the stored points are offset from the
+            // supplied range unless xStart is 0.
+            Differential d = new Differential(dStep, _F, 0);
+            NodePoint n = new NodePoint() { X = xStart, F = _F };
+            nodep.Add(n);
+            if (xStart < xMid)
+                while (xStart < xMid)
+                {
+                    nodep.Add(d.RungeKuttNext(_fDiff));
+                    xStart += dStep;
+                }
+            else if (xStart > xMid)
+                while (xStart > xMid)
+                {
+                    nodep.Add(d.RungeKuttNext(_fDiff));
+                    xStart += dStep;
+                }
+            // Switch from the tiny seeding step to the caller's step once the starting points
+            // exist.
+            d.Step = step;
+            if (xStart < xEnd)
+                while (xStart < xEnd)
+                {
+                    nodep.Add(d.Gir(_fDiff));
+                    xStart += step;
+                }
+            else if (xStart > xEnd)
+                while (xStart > xEnd)
+                {
+                    nodep.Add(d.Gir(_fDiff));
+                    xStart += step;
+                }
+            return nodep;
+        }
+        #endregion
+
+        #region Rosenbrock
+        public static List<NodePoint> Rosenbrock(List<double> _F, ref List<NodePoint> nodep, double xStart, double xEnd, double step, FunctionDelegate _fDiff)
+        {
+            if (xStart > xEnd) step = -step;
+            // As in Gir, the stored x values start at 0 rather than xStart.
+            Differential d = new Differential(step, _F, 0);
+            NodePoint n = new NodePoint() { X = xStart, F = _F };
+            nodep.Add(n);
+            if (xStart < xEnd)
+                while (xStart < xEnd)
+                {
+                    nodep.Add(d.Rosenbrock(_fDiff));
+                    xStart += step;
+                }
+            else if (xStart > xEnd)
+                while (xStart > xEnd)
+                {
+                    nodep.Add(d.Rosenbrock(_fDiff));
+                    xStart += step;
+                }
+            return nodep;
+        }
+        #endregion
+
+        #region new format Matrix
+        #region ode23tb
+
+        public static object ode23tb(double xStart, double xEnd, double step, Array Y, FevalDelegate _feval)
+        {
+            List<double> x = new List<double>() { xStart };
+            // With <= the grid includes xEnd and then one more node past it; a step of zero or
+            // less never ends this loop.
+            while (xStart <= xEnd)
+            {
+                xStart += step;
+                x.Add(xStart);
+            }
+            // Y is flattened to a one-dimensional array of initial values before being handed to
+            // the solver.
+            List<double> fy = ((double[])Matrix.Matrix.ConvertMass(Y, 1)).ToList();
+            try
+            {
+                Differential d = new Differential(step, fy, 0);
+                object node = d.ode23tb(x.ToArray(), _feval);
+                return node;
+            }
+            catch (Exception exc)
+            {
+                // Any solver error is shown to the user and turned into a null result, so callers
+                // must check for null.
+                MessageBox.Show("Ошибка расчета!\n" + exc.Message, "Ошибка!", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return null;
+
+            }
+        }
+        public static object ode23tb(double xStart, double xEnd, int count, Array Y, FevalDelegate _feval)
+        {
+
+
+            // Count sets the number of equal intervals: range 0..1 with count 4 gives step 0.25; a
+            // count of 0 gives an infinite step.
+            double step = (xEnd - xStart) / count;
+            List<double> x = new List<double>() { xStart };
+            // Rounding can leave xStart just below xEnd and add one extra node.
+            while (xStart < xEnd)
+            {
+                xStart += step;
+                x.Add(xStart);
+            }
+            List<double> fy = ((double[])Matrix.Matrix.ConvertMass(Y, 1)).ToList();
+
+            try
+            {
+                Differential d = new Differential(step, fy, 0);
+                object node = d.ode23tb(x.ToArray(), _feval);
+                return node;
+            }
+            catch (Exception exc)
+            {
+                MessageBox.Show("Ошибка расчета!\n" + exc.Message, "Ошибка!", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return null;
+            }
+        }
+        #endregion
+        #region ode15
+        public static object ode15s(double xStart, double xEnd, double step, Array Y, FevalDelegate _feval)
+        
+        {
+           
+            List<double> x = new List<double>() { xStart };
+            // Same grid construction as in ode23tb, including the node past xEnd.
+            while (xStart <= xEnd)
+            {
+                xStart += step;
+                x.Add(xStart);
+            }
+            List<double> fy = ((double[])Matrix.Matrix.ConvertMass(Y, 1)).ToList();
+            try
+            {
+                Differential d = new Differential(step, fy, 0);
+                object node = d.ode15s(x.ToArray(), _feval);
+                return node;
+            }
+            catch (Exception exc)
+            {
+                MessageBox.Show("Ошибка расчета!\n" + exc.Message, "Ошибка!", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return null;
+
+            }
+        }
+        public static object ode15s(double xStart, double xEnd, int count, Array Y, FevalDelegate _feval)
+        {
+            // Same grid construction as the count overload of ode23tb.
+            double step = (xEnd - xStart) / count;
+            List<double> x = new List<double>() { xStart };
+            while (xStart < xEnd)
+            {
+                xStart += step;
+                x.Add(xStart);
+            }
+            List<double> fy = ((double[])Matrix.Matrix.ConvertMass(Y, 1)).ToList();
+            try
+            {
+                Differential d = new Differential(step, fy, 0);
+                object node = d.ode15s(x.ToArray(), _feval);
+                return node;
+            }
+            catch (Exception exc)
+            {
+                MessageBox.Show("Ошибка расчета!\n" + exc.Message, "Ошибка!", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return null;
+            }
+        }
+        #endregion
+        #endregion
+    }
+
+
+    
+}
