@@ -449,14 +449,26 @@ namespace Lorlevex.Ixrivo.Framework.Log
         /// <summary>
         /// Полная дата и время.
         /// </summary>
-        Long
+        Long,
+
+        // Виды идентификатора элемента в сообщениях журнала (IElement.GetLogId).
+        Default,
+        Type,
+        Id,
+        Id2Type,
+        IdType,
+        ClassNameId,
+        GenericId,
+        Full,
+        Both,
+        External
     }
 
     /// <summary>
     /// Домены запуска записи журнала.
     /// </summary>
     [Flags]
-    public enum LogDomain
+    public enum LogDomain : long
     {
         /// <summary>
         /// Общий журнал (независимо от компонентов АТЭК).
@@ -507,5 +519,34 @@ namespace Lorlevex.Ixrivo.Framework.Log
         /// Журнал критических параметров.
         /// </summary>
         CritParam = 0x200,
+
+        // Тематические домены частей программы; пишутся в общий журнал (и в журнал ошибок по уровню).
+        Modeling = Modelling,
+        Info = 0x400L,
+        Basic = 0x800L,
+        Base = 0x1000L,
+        Both = 0x2000L,
+        Chemistry = 0x4000L,
+        Common = 0x8000L,
+        Configuration = 0x10000L,
+        Core = 0x20000L,
+        Data = 0x40000L,
+        Database = 0x80000L,
+        External = 0x100000L,
+        Flow = 0x200000L,
+        Framework = 0x400000L,
+        General = 0x800000L,
+        Grouping = 0x1000000L,
+        Logic = 0x2000000L,
+        Mathematics = 0x4000000L,
+        Metadata = 0x8000000L,
+        Parameters = 0x10000000L,
+        ParseXml = 0x20000000L,
+        Reader = 0x40000000L,
+        Reflection = 0x80000000L,
+        System = 0x100000000L,
+        TDB = 0x200000000L,
+        UI = 0x400000000L,
+        ATOLib = 0x800000000L,
     }
 }

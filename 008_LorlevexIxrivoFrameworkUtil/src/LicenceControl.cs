@@ -4,6 +4,7 @@ using System.IO;
 using System.Xml.Linq;
 using NLog;
 using Lorlevex.Ixrivo.Framework.Log;
+using LogManager = Lorlevex.Ixrivo.Framework.Log.LogManager;
 
 namespace Lorlevex.Ixrivo.Framework.Util
 {
