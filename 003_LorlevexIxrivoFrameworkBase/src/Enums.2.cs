@@ -172,6 +172,11 @@ namespace Lorlevex.Ixrivo.Framework.Base
         Scalar = 0x1,
 
         /// <summary>
+        /// Числовой (скалярный) параметр
+        /// </summary>
+        Numeric = Scalar,
+
+        /// <summary>
         /// Векторный параметр (1 значение * длина вектора)
         /// </summary>
         Vector = 0x2,

@@ -148,6 +148,7 @@ namespace Lorlevex.Ixrivo.Framework.Base
     public enum HyperCubeDimension
     {
         Undefined = 0,
+        None = Undefined,
         Technology = 1,
         Enterprise = 2,
         Geography = 3,

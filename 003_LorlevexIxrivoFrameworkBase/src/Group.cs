@@ -10,31 +10,6 @@ using Lorlevex.Ixrivo.Framework.Util;
 namespace Lorlevex.Ixrivo.Framework.Base
 {
     /// <summary>
-    /// Интерфейс обобщенной группы
-    /// </summary>
-    /// <typeparam name="T">Тип хранимых объектов, производных от IElement</typeparam>
-    public interface IGroup<T> : IElement, ICollection<T> where T : IElement
-    {
-        /// <summary>
-        /// Событие добавления элемента в группу
-        /// </summary>
-        event Action<IGroup<T>, T> Added;
-
-        /// <summary>
-        /// Событие удаления элемента из группы
-        /// </summary>
-        event Action<IGroup<T>, T> Removed;
-
-        /// <summary>
-        /// Обработать каждый элемент группы
-        /// </summary>
-        /// <param name="predicate">Условие выборки элементов</param>
-        /// <param name="action">Действие</param>
-        /// <returns>Список элементов, для которых action была успешно выполнена</returns>
-        IEnumerable<T> Process(Action<T> action, Predicate<T> predicate = null);
-    }
-
-    /// <summary>
     /// Обобщенная группа
     /// </summary>
     /// <typeparam name="T">Тип хранимых объектов, производных от IElement</typeparam>

@@ -63,14 +63,6 @@ namespace Lorlevex.Ixrivo.Framework.Base
         #endregion
     }
 
-    public interface IParameterized
-    {
-        #region Properties
-
-        IEnumerable<Parameter> Parameters { get; }
-        #endregion
-    }
-
     public interface IInitializeable
     {
         #region Properties
@@ -402,24 +394,6 @@ namespace Lorlevex.Ixrivo.Framework.Base
         /// <param name="language">язык</param>
         /// <returns></returns>
         Tuple<string, int> GetName(NameType nameType = NameType.Trivial, Language language = Language.Undefined);
-        #endregion
-    }
-
-    public interface IWriteProtectable
-    {
-        #region Properties
-
-        bool IsWriteProtect { get; }
-        #endregion
-
-        #region Functions
-
-        /// <summary>
-        /// задать режим защиты для редактирования из-вне
-        /// </summary>
-        /// <param name="value">значение</param>
-        /// <param name="recursively">присвоить значение всем вложенным элементам (если они поддерживают этот интерфейс, иначе - бросается исключение)</param>
-        void SetWriteProtect(bool value, bool recursively = false);
         #endregion
     }
 

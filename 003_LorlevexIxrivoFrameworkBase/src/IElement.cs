@@ -4,7 +4,7 @@ using Lorlevex.Ixrivo.Framework.Base.Info;
 using System.ComponentModel;
 using System.IO;
 using System.Xml.Linq;
-using Lorlevex.Ixrivo.Framework.Logs;
+using Lorlevex.Ixrivo.Framework.Log;
 
 namespace Lorlevex.Ixrivo.Framework.Base
 {
@@ -188,6 +188,15 @@ namespace Lorlevex.Ixrivo.Framework.Base
         /// Устанавливает состояние "только для чтения"
         /// </summary>
         void EnableDataProtection();
+
+        bool IsWriteProtect { get; }
+
+        /// <summary>
+        /// задать режим защиты для редактирования из-вне
+        /// </summary>
+        /// <param name="value">значение</param>
+        /// <param name="recursively">присвоить значение всем вложенным элементам (если они поддерживают этот интерфейс, иначе - бросается исключение)</param>
+        void SetWriteProtect(bool value, bool recursively = false);
     }
 
     /// <summary>

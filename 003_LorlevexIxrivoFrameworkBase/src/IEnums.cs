@@ -25,7 +25,22 @@ namespace Lorlevex.Ixrivo.Framework.Base
         /// <summary>
         /// российская СКНПТИ
         /// </summary>
-        Russian = 2
+        Russian = 2,
+
+        /// <summary>
+        /// IUPAC (международная)
+        /// </summary>
+        Iupac = International,
+
+        /// <summary>
+        /// длиннопериодная форма таблицы (по IUPAC)
+        /// </summary>
+        Long = International,
+
+        /// <summary>
+        /// короткопериодная форма таблицы (российская)
+        /// </summary>
+        Short = Russian
     }
 
     /// <summary>

@@ -107,7 +107,7 @@ namespace Lorlevex.Ixrivo.Framework.Base
         /// <param name="item">Элемент для добавления в коллекцию.</param>
         public void Add(T item)
         {
-            Add(item, null);
+            Add(item, (Predicate<T>)null);
         }
 
         /// <summary>
@@ -164,7 +164,7 @@ namespace Lorlevex.Ixrivo.Framework.Base
         /// </returns>
         public bool Remove(T item)
         {
-            return Remove(item, null);
+            return Remove(item, (Predicate<T>)null);
         }
 
         /// <summary>

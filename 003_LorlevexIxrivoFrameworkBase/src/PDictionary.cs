@@ -478,7 +478,7 @@ namespace Lorlevex.Ixrivo.Framework.Base {
 				TKey key = default( TKey );
 				if( typeof( TKey ) == typeof( String ) )
 					key = (TKey) (Object) sKey;
-				else if( !CommonUtil.TryParse( sKey, out key ) )
+				else if( !CommonUtil.TryParse( sKey, ref key ) )
 					parseOk = false;
 
 				// A failed key parse still continues to the value step with a default key. Only a
@@ -489,7 +489,7 @@ namespace Lorlevex.Ixrivo.Framework.Base {
 				TValue value = default( TValue );
 				if( typeof( TValue ) == typeof( String ) )
 					value = (TValue) (Object) sValue;
-				else if( !CommonUtil.TryParse( sValue, out value ) || ReferenceEquals( value, null ) )
+				else if( !CommonUtil.TryParse( sValue, ref value ) || ReferenceEquals( value, null ) )
 					parseOk = false;
 				// parseOk is never reset, so after the first bad entry every later entry is
 				// skipped while earlier ones stay added.
@@ -499,6 +499,16 @@ namespace Lorlevex.Ixrivo.Framework.Base {
 			}
 
 			return parseOk;
+		}
+
+		/// <summary> Строковое значение словаря по умолчанию (значение по умолчанию для словаря не задаётся). </summary>
+		public override string DefaultValueString( string valueOutputFormat = null ) {
+			return string.Empty;
+		}
+
+		/// <summary> Установка значения словаря по умолчанию (не поддерживается). </summary>
+		public override bool SetDefaultValue( string val ) {
+			return false;
 		}
 
 		#endregion

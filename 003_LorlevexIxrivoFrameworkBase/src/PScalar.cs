@@ -369,7 +369,7 @@ namespace Lorlevex.Ixrivo.Framework.Base {
                         attr.Remove();
                         break;
                     case "ValueIsReadOnly":
-                        XmlHelper.TryParse(attr, flag => ValueIsReadOnly = flag, true);
+                        XmlHelper.TryParse<bool>(attr, flag => ValueIsReadOnly = flag, true);
                         break;
                 }
             }

@@ -5,7 +5,6 @@ using System.Text;
 using System.Xml.Linq;
 using Lorlevex.Ixrivo.Framework.Base.DataSources;
 using Lorlevex.Ixrivo.Framework.Util;
-using Lorlevex.Ixrivo.Framework.Util.IO;
 
 namespace Lorlevex.Ixrivo.Framework.Base
 {
@@ -71,6 +70,14 @@ namespace Lorlevex.Ixrivo.Framework.Base
         public override string DefaultValueString(string valueOutputFormat = null)
         {
             return string.Empty; 
+        }
+
+        /// <summary>
+        /// Установка значения вектора по умолчанию (На данный момент не реализована)
+        /// </summary>
+        public override bool SetDefaultValue(string val)
+        {
+            return false;
         }
 
         /// <summary>

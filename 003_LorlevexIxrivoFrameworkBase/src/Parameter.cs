@@ -6,7 +6,7 @@ using System.Threading;
 using System.Xml.Linq;
 using Lorlevex.Ixrivo.Framework.Log;
 using NLog;
-using Lorlevex.Ixrivo.Framework.Units;
+using Lorlevex.Ixrivo.Framework.Base.Units;
 using Lorlevex.Ixrivo.Framework.Util;
 
 namespace Lorlevex.Ixrivo.Framework.Base

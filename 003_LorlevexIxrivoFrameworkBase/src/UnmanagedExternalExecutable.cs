@@ -6,7 +6,6 @@ using System.Runtime.InteropServices;
 using NLog;
 using Lorlevex.Ixrivo.Framework.Log;
 using Lorlevex.Ixrivo.Framework.Mathematics;
-using Random = Lorlevex.Ixrivo.Framework.Util.Random;
 
 namespace Lorlevex.Ixrivo.Framework.Base
 {
