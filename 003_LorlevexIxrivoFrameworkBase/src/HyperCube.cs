@@ -343,7 +343,12 @@ namespace Lorlevex.Ixrivo.Framework.Base
             var coordinates = new List<HyperCubeCoordinate>();
             
             foreach (var dimension in Dimensions)
-                coordinates.AddRange(dimension.Value.All(predicate));
+            {
+                // the dimension root and every coordinate below it
+                if (predicate == null || predicate(dimension.Value))
+                    coordinates.Add(dimension.Value);
+                coordinates.AddRange(dimension.Value.TotalSubElements(predicate));
+            }
 
             return coordinates;
         }

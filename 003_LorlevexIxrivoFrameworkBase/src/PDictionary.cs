@@ -616,7 +616,8 @@ namespace Lorlevex.Ixrivo.Framework.Base {
 						// The Value attribute is removed only after it parses fully. This lets
 						// RemoveIfEmpty drop the element once every attribute has been consumed,
 						// and a failed parse leaves the attribute in place.
-						if( SetValue( xAttribute.Value ) ) {
+						// An empty dictionary is written as Value="".
+						if( xAttribute.Value.Length == 0 || SetValue( xAttribute.Value ) ) {
 							xAttribute.Remove();
 						} else
 							result = false;

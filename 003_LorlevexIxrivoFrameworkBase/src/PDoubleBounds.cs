@@ -110,8 +110,8 @@ namespace Lorlevex.Ixrivo.Framework.Base
         }
 
         /// <summary>
-        /// Reads only Left, Right and DefaultValue; Value and Unit are left on the element and are
-        /// not applied here.
+        /// Reads Left, Right, DefaultValue and Value; Unit is left on the element and is not applied
+        /// here.
         /// </summary>
         protected override bool DerivedSetDataByXml(XElement xroot, FileInfo file = null)
         {
@@ -138,6 +138,10 @@ namespace Lorlevex.Ixrivo.Framework.Base
                         break;
                     case "DefaultValue":
                         if (SetDefaultValue(xa.Value))
+                            xa.Remove();
+                        break;
+                    case "Value":
+                        if (SetValue(xa.Value))
                             xa.Remove();
                         break;
 

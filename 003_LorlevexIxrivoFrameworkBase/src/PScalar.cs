@@ -369,7 +369,12 @@ namespace Lorlevex.Ixrivo.Framework.Base {
                         attr.Remove();
                         break;
                     case "ValueIsReadOnly":
-                        XmlHelper.TryParse<bool>(attr, flag => ValueIsReadOnly = flag, true);
+                        bool flag;
+                        if (bool.TryParse(attr.Value, out flag))
+                        {
+                            ValueIsReadOnly = flag;
+                            attr.Remove();
+                        }
                         break;
                 }
             }

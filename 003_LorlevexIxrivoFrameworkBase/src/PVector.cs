@@ -96,9 +96,9 @@ namespace Lorlevex.Ixrivo.Framework.Base
                 switch (attr.Name.ToString())
                 {
                     case "Value":
-                        // SetValue appends parsed items to the items already present instead of
-                        // replacing them.
-                        if (SetValue(attr.Value))
+                        // SetValue replaces the items already present; an empty vector is
+                        // written as Value="".
+                        if (attr.Value.Length == 0 || SetValue(attr.Value))
                             attr.Remove();
                         else
                             success = false;
@@ -112,16 +112,20 @@ namespace Lorlevex.Ixrivo.Framework.Base
         }
 
         /// <summary>
-        /// Parses semicolon- or space-separated text and appends each item, e.g. "1.5;2 3" adds
-        /// three items. Null or empty input returns false and adds nothing. Parsing stops at the
-        /// first item that fails and returns false, but items parsed before it stay in the vector.
+        /// Parses semicolon- or space-separated text (strings: semicolon only) into the items of the
+        /// vector, e.g. "1.5;2 3" gives three items. Null or empty input returns false and changes
+        /// nothing. Parsing stops at the first item that fails and returns false, but items parsed
+        /// before it stay in the vector.
         /// </summary>
         public override bool SetValue(string val)
         {
             if (string.IsNullOrEmpty(val))
                 return false;
 
-            var split = val.Split(CommonUtil.SpaceSemicolumnSplits, StringSplitOptions.RemoveEmptyEntries);
+            // ValueString joins with ';' only, so strings (e.g. paths with spaces) are split on ';' alone;
+            // the new items replace the old ones.
+            var split = val.Split(typeof(TValue) == typeof(string) ? new[] { ';' } : CommonUtil.SpaceSemicolumnSplits, StringSplitOptions.RemoveEmptyEntries);
+            _list.Clear();
 
             foreach (var s in split)
             {

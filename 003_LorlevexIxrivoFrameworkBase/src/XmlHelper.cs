@@ -251,10 +251,9 @@ namespace Lorlevex.Ixrivo.Framework.Base
                     string id = xe.GetId(true);
                     var xAttribute = xe.Attribute("Part");
                     double part = 0;
-                    // The '.' to ',' swap assumes a comma decimal separator in the current
-                    // culture. If Part is missing or does not parse, part stays 0 and the
-                    // attribute stays in place.
-                    if (xAttribute != null && double.TryParse(xAttribute.Value.Replace('.', ','), out part))
+                    // Either decimal separator is accepted whatever the current culture. If Part
+                    // is missing or does not parse, part stays 0 and the attribute stays in place.
+                    if (xAttribute != null && CommonUtil.TryParseType(xAttribute.Value, out part))
                         xAttribute.Remove();
                     // An element with nothing left after Id and Part are taken off is recorded
                     // with null XML, so the caller only gets an id and a part.
