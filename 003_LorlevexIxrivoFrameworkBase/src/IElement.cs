@@ -189,6 +189,9 @@ namespace Lorlevex.Ixrivo.Framework.Base
         /// </summary>
         void EnableDataProtection();
 
+        /// <summary>
+        /// Режим защиты от редактирования из-вне
+        /// </summary>
         bool IsWriteProtect { get; }
 
         /// <summary>
