@@ -6,7 +6,7 @@ using Lorlevex.TeDy.Database.Properties;
 using Lorlevex.TeDy.Base;
 using Lorlevex.Ixrivo.Framework.Log;
 using Lorlevex.Ixrivo.Framework.Chemistry;
-using System.Data.Objects;
+using System.Data.Entity.Core.Objects;
 using System.IO;
 
 namespace Lorlevex.TeDy.Database

@@ -7,10 +7,10 @@ namespace Lorlevex.TeDy.Database.EDM
     /// <summary>
     /// No Metadata Documentation available.
     /// </summary>
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="ThermoPropertyModel", Name="Refers")]
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="ThermoPropertyModel", Name="Refers")]
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
     [global::System.Serializable()]
-    public class Refers : global::System.Data.Objects.DataClasses.EntityObject
+    public class Refers : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject
     {
         /// <summary>
         /// Create a new Refers object.
@@ -32,7 +32,7 @@ namespace Lorlevex.TeDy.Database.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public int SubstanceId
         {
@@ -50,7 +50,7 @@ namespace Lorlevex.TeDy.Database.EDM
                     // so the state manager can record the original value; reversing them loses the
                     // original.
                     ReportPropertyChanging("SubstanceId");
-                    _SubstanceId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _SubstanceId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     ReportPropertyChanged("SubstanceId");
                 }
             }
@@ -60,7 +60,7 @@ namespace Lorlevex.TeDy.Database.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public int PhaseId
         {
@@ -75,7 +75,7 @@ namespace Lorlevex.TeDy.Database.EDM
                     // PhaseId is part of the entity key, so it should be changed only before the
                     // entity is attached; once tracked, the key is expected to stay fixed.
                     ReportPropertyChanging("PhaseId");
-                    _PhaseId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _PhaseId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     ReportPropertyChanged("PhaseId");
                 }
             }
@@ -85,7 +85,7 @@ namespace Lorlevex.TeDy.Database.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public int SourceId
         {
@@ -100,7 +100,7 @@ namespace Lorlevex.TeDy.Database.EDM
                     // SourceId is the third key part; two Refers rows with the same substance and
                     // phase but different sources are distinct entities.
                     ReportPropertyChanging("SourceId");
-                    _SourceId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _SourceId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     ReportPropertyChanged("SourceId");
                 }
             }
@@ -110,7 +110,7 @@ namespace Lorlevex.TeDy.Database.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public string H_S
         {
@@ -125,7 +125,7 @@ namespace Lorlevex.TeDy.Database.EDM
                 ReportPropertyChanging("H_S");
                 // The second argument true allows null, matching IsNullable=true in the attribute;
                 // keep both in agreement if nullability changes.
-                _H_S = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _H_S = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("H_S");
             }
         }
@@ -134,7 +134,7 @@ namespace Lorlevex.TeDy.Database.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public string Cp
         {
@@ -145,7 +145,7 @@ namespace Lorlevex.TeDy.Database.EDM
             set
             {
                 ReportPropertyChanging("Cp");
-                _Cp = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _Cp = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("Cp");
             }
         }
@@ -154,7 +154,7 @@ namespace Lorlevex.TeDy.Database.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public string Remarks
         {
@@ -165,7 +165,7 @@ namespace Lorlevex.TeDy.Database.EDM
             set
             {
                 ReportPropertyChanging("Remarks");
-                _Remarks = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _Remarks = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("Remarks");
             }
         }

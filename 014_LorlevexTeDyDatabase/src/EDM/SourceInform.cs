@@ -7,10 +7,10 @@ namespace Lorlevex.TeDy.Database.EDM
     /// <summary>
     /// No Metadata Documentation available.
     /// </summary>
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="ThermoPropertyModel", Name="SourceInform")]
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="ThermoPropertyModel", Name="SourceInform")]
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
     [global::System.Serializable()]
-    public class SourceInform : global::System.Data.Objects.DataClasses.EntityObject
+    public class SourceInform : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject
     {
         /// <summary>
         /// Create a new SourceInform object.
@@ -27,7 +27,7 @@ namespace Lorlevex.TeDy.Database.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public int SourceId
         {
@@ -43,7 +43,7 @@ namespace Lorlevex.TeDy.Database.EDM
                     // The Changing and Changed calls must wrap the assignment in this order so
                     // change tracking can keep the value from before the edit.
                     ReportPropertyChanging("SourceId");
-                    _SourceId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    _SourceId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     ReportPropertyChanged("SourceId");
                 }
             }
@@ -53,7 +53,7 @@ namespace Lorlevex.TeDy.Database.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public string NameSource
         {
@@ -66,7 +66,7 @@ namespace Lorlevex.TeDy.Database.EDM
                 ReportPropertyChanging("NameSource");
                 // Passing true allows a null name; with false, a null assignment would be
                 // rejected.
-                _NameSource = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _NameSource = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("NameSource");
             }
         }
@@ -75,7 +75,7 @@ namespace Lorlevex.TeDy.Database.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public string Comment
         {
@@ -86,7 +86,7 @@ namespace Lorlevex.TeDy.Database.EDM
             set
             {
                 ReportPropertyChanging("Comment");
-                _Comment = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                _Comment = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("Comment");
             }
         }
@@ -100,15 +100,15 @@ namespace Lorlevex.TeDy.Database.EDM
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("ThermoPropertyModel", "FK_SubstPhaseR0_2", "SubstPhaseR0")]
-        public global::System.Data.Objects.DataClasses.EntityCollection<global::Lorlevex.TeDy.Database.EDM.SubstPhaseR0> SubstPhaseR0
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("ThermoPropertyModel", "FK_SubstPhaseR0_2", "SubstPhaseR0")]
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityCollection<global::Lorlevex.TeDy.Database.EDM.SubstPhaseR0> SubstPhaseR0
         {
             // Returns the related SubstPhaseR0 rows through the relationship manager over
             // FK_SubstPhaseR0_2; the collection is kept by the relationship manager, not in a
             // field, so every call reaches the same tracked set.
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<global::Lorlevex.TeDy.Database.EDM.SubstPhaseR0>("ThermoPropertyModel.FK_SubstPhaseR0_2", "SubstPhaseR0");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<global::Lorlevex.TeDy.Database.EDM.SubstPhaseR0>("ThermoPropertyModel.FK_SubstPhaseR0_2", "SubstPhaseR0");
             }
             // A setter exists so a serializer can hand over a deserialized collection; it is not
             // meant for replacing related rows in normal code.
@@ -118,7 +118,7 @@ namespace Lorlevex.TeDy.Database.EDM
                 // place rather than clearing it.
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<global::Lorlevex.TeDy.Database.EDM.SubstPhaseR0>("ThermoPropertyModel.FK_SubstPhaseR0_2", "SubstPhaseR0", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<global::Lorlevex.TeDy.Database.EDM.SubstPhaseR0>("ThermoPropertyModel.FK_SubstPhaseR0_2", "SubstPhaseR0", value);
                 }
             }
         }
@@ -129,14 +129,14 @@ namespace Lorlevex.TeDy.Database.EDM
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("ThermoPropertyModel", "FK_ThermData_0", "ThermData")]
-        public global::System.Data.Objects.DataClasses.EntityCollection<global::Lorlevex.TeDy.Database.EDM.ThermData> ThermData
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("ThermoPropertyModel", "FK_ThermData_0", "ThermData")]
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityCollection<global::Lorlevex.TeDy.Database.EDM.ThermData> ThermData
         {
             // The relationship name and role string must match the model's FK_ThermData_0
             // association exactly, or the lookup will fail at run time.
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<global::Lorlevex.TeDy.Database.EDM.ThermData>("ThermoPropertyModel.FK_ThermData_0", "ThermData");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<global::Lorlevex.TeDy.Database.EDM.ThermData>("ThermoPropertyModel.FK_ThermData_0", "ThermData");
             }
             set
             {
@@ -144,7 +144,7 @@ namespace Lorlevex.TeDy.Database.EDM
                 // initialization of the ThermData relationship.
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<global::Lorlevex.TeDy.Database.EDM.ThermData>("ThermoPropertyModel.FK_ThermData_0", "ThermData", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<global::Lorlevex.TeDy.Database.EDM.ThermData>("ThermoPropertyModel.FK_ThermData_0", "ThermData", value);
                 }
             }
         }
