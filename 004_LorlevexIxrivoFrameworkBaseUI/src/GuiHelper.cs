@@ -384,6 +384,17 @@ namespace Lorlevex.Ixrivo.Framework.Base.UI
             return fe.Tag as T;
         }
 
+        /// <summary>
+        ///     Gets tag of any type (e.g. enum value) from object.
+        /// </summary>
+        /// <param name="obj">Object.</param>
+        /// <returns>Tag or null.</returns>
+        public static object GetTag(this object obj)
+        {
+            var fe = obj as FrameworkElement;
+            return fe == null ? null : fe.Tag;
+        }
+
         #endregion
 
         #region ItemsControl

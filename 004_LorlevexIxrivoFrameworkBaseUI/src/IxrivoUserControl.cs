@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Windows.Controls;
@@ -13,7 +14,7 @@ using LogManager = Lorlevex.Ixrivo.Framework.Log.LogManager;
 
 namespace Lorlevex.Ixrivo.Framework.Base.UI
 {
-  public partial class IxrivoUserControl : UserControl, IIxrivoUserControl
+  public partial class IxrivoUserControl : UserControl, IIxrivoUserControl, IElement
   {
     /// <summary>
     /// Shared by every derived screen type, so tickets are unique across all screens rather than
@@ -75,6 +76,7 @@ namespace Lorlevex.Ixrivo.Framework.Base.UI
     }
 
     bool IElement.IsEnabled { 
+      get { return IsEnabled; }
       set {
         // Forwards to WPF's UIElement.IsEnabled, so disabling through the interface also disables
         // input for this control and its children.
@@ -562,6 +564,103 @@ namespace Lorlevex.Ixrivo.Framework.Base.UI
     /// только для чтения, т.е. с запрещенной возможностью записи данных.
     /// </summary>
     public bool IsReadOnly { get; private set; }
+
+    /// <summary>
+    /// Режим защиты от редактирования из-вне.
+    /// </summary>
+    public bool IsWriteProtect { get; private set; }
+
+    /// <summary>
+    /// Устанавливает состояние "только для чтения".
+    /// </summary>
+    public void EnableDataProtection()
+    {
+      IsReadOnly = true;
+    }
+
+    /// <summary>
+    /// Задает режим защиты для редактирования из-вне.
+    /// </summary>
+    /// <param name="value">Значение.</param>
+    /// <param name="recursively">Присвоить значение и параметрам формы.</param>
+    public virtual void SetWriteProtect( bool value, bool recursively = false )
+    {
+      IsWriteProtect = value;
+      if (recursively)
+        foreach (var parameter in _parameters)
+          parameter.SetWriteProtect( value, true );
+    }
+
+    #endregion
+
+    #region Параметры
+
+    /// <summary>
+    /// Загружает в <see cref="Parameters"/> параметры, заданные открытыми свойствами формы.
+    /// </summary>
+    /// <returns>Количество параметров.</returns>
+    public virtual int LoadParameters()
+    {
+      foreach (var property in GetType().GetProperties().Where( p => typeof( Parameter ).IsAssignableFrom( p.PropertyType ) && p.GetIndexParameters().Length == 0 ))
+      {
+        var parameter = property.GetValue( this, null ) as Parameter;
+        if (parameter != null && !_parameters.Contains( parameter ))
+          _parameters.Add( parameter );
+      }
+      return _parameters.Count();
+    }
+
+    /// <summary>
+    /// Получает непосредственный параметр по <paramref name="id"/>.
+    /// </summary>
+    public virtual Parameter GetParameter( string id )
+    {
+      return _parameters.Find( id );
+    }
+
+    /// <summary>
+    /// Получает параметр по <paramref name="id"/> с указанием его типа.
+    /// </summary>
+    public TParameter GetParameter<TParameter>( string id ) where TParameter : Parameter
+    {
+      return GetParameter( id ) as TParameter;
+    }
+
+    #endregion
+
+    #region XML
+
+    /// <summary>
+    /// Предоставляет XML-элемент, описывающий экранную форму: метку и параметры.
+    /// Страницы, хранящие свои данные, переопределяют метод.
+    /// </summary>
+    /// <param name="options">Опции.</param>
+    /// <param name="fileInfo">Файл, в который выполняется запись.</param>
+    public virtual XElement SerializeToXml( string options = null, FileInfo fileInfo = null )
+    {
+      var xRoot = new XElement( GetType().Name.Split( '`' )[0] );
+      if (!String.IsNullOrEmpty( Label ))
+        xRoot.Add( new XAttribute( "Label", Label ) );
+      if (_parameters.Any())
+        xRoot.Add( XmlHelper.SerializeToXml( _parameters, "Parameters", null, options ) );
+      return xRoot;
+    }
+
+    /// <summary>
+    /// Производит присвоение данных (метки и параметров) из XML-элемента.
+    /// </summary>
+    /// <param name="xElement"><see cref="XElement"/></param>
+    /// <param name="file"><see cref="FileInfo"/></param>
+    public virtual bool SetDataByXml( XElement xElement, FileInfo file = null )
+    {
+      var xLabel = xElement.Attribute( "Label" );
+      if (xLabel != null)
+        Label = xLabel.Value;
+      var xParameters = xElement.Element( "Parameters" );
+      if (xParameters != null)
+        this.AttachToCollection( _parameters, xParameters.ExtractSequence<Parameter>( file, "Parameters" ).ToList() );
+      return true;
+    }
 
     #endregion
   }
