@@ -35,6 +35,24 @@ namespace Lorlevex.TeDy.Tests
         }
 
         [Fact]
+        public void NormsLeastSquaresAndTilingTakeAnyShape()
+        {
+            // 1-norm: largest column sum; ∞-norm: largest row sum.
+            var b = new double[,] { { 1, -2, 3 }, { 4, 5, -6 } };
+            Assert.Equal(9.0, M.norm(b, 1));
+            Assert.Equal(15.0, M.norm(b, double.PositiveInfinity));
+
+            // Overdetermined: least squares; underdetermined: minimum norm.
+            var x = (double[,])M.divideL(new double[,] { { 1, 0 }, { 0, 1 }, { 1, 1 } }, new double[,] { { 1 }, { 2 }, { 4 } });
+            Assert.Equal(new[] { 4 / 3.0, 7 / 3.0 }, new[] { x[0, 0], x[1, 0] }, new Tolerance(1e-9));
+            x = (double[,])M.divideL(new double[,] { { 1, 0, 1 }, { 0, 1, 1 } }, new double[,] { { 1 }, { 2 } });
+            Assert.Equal(new[] { 0.0, 1, 1 }, new[] { x[0, 0], x[1, 0], x[2, 0] }, new Tolerance(1e-9));
+
+            Assert.Equal(new double[,] { { 1, 2, 1, 2 } }, M.Repmat(new double[,] { { 1, 2 } }, 1, 2));
+            Assert.Equal(new double[,] { { 6 } }, M.productM(new double[,] { { 2 } }, new double[,] { { 3 } }));
+        }
+
+        [Fact]
         public void ComparesWithAbsoluteAndRelativeTolerance()
         {
             Assert.True(1.0.AEquals(1.0 + Const.Util.Epsilon / 2));

@@ -382,11 +382,11 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
                 Array tmp = (Array)a.Clone();
                 List<double> n = new List<double>();
 
-                for (int i = 0; i < tmp.GetLength(1); i++)                                                              // по строкам
+                for (int i = 0; i < tmp.GetLength(1); i++)                                                              // по столбцам
                 {
                     double sum = 0;
                     for (int j = 0; j < tmp.GetLength(0); j++)
-                        sum += Math.Abs((double)tmp.GetValue(i, j));
+                        sum += Math.Abs((double)tmp.GetValue(j, i));
 
                     n.Add(sum);
                 }
@@ -407,7 +407,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
                 {
                     double sum = 0;
                     for (int j = 0; j < tmp.GetLength(0); j++)
-                        sum += Math.Abs((double)tmp.GetValue(i, j));
+                        sum += Math.Abs((double)tmp.GetValue(j, i));
 
                     n.Add(sum);
                 }
@@ -830,8 +830,9 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
         }
 
         /// <summary>
-        /// Solves A X = B as inverse(A) times B. A must be square and B must have as many rows as
-        /// A.
+        /// Solves A X = B as inverse(A) times B. B must have as many rows as A. For a non-square A
+        /// the result is the least-squares solution, as MATLAB's A\B: (AᵀA)⁻¹AᵀB when A has more
+        /// rows than columns, and the minimum-norm solution Aᵀ(AAᵀ)⁻¹B when it has fewer.
         /// </summary>
         public static Array divideL(Array a, Array b)
         {
@@ -851,9 +852,10 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
 
             if (a.GetLength(0) != a.GetLength(1))
             {
-                MessageBox.Show("Размер матриц не согласован!", "Ошибка!", MessageBoxButtons.OK,
-                    MessageBoxIcon.Hand);
-                return new double[] { 0 };
+                // метод наименьших квадратов
+                return a.GetLength(0) > a.GetLength(1)
+                    ? divideL(productM(Converter(a), a, false), productM(Converter(a), b, false))
+                    : productM(Converter(a), divideL(productM(a, Converter(a), false), b), false);
             }
 
             if (a.GetLength(0) != b.GetLength(0))
@@ -927,10 +929,10 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
             bool IsOneA = a.Length       == 1;
             bool IsOneB = b.Length       == 1;
 
-            // Two scalars give a rank-1 array of one element.
+            // Two scalars give a one-element array shaped like a.
             if (IsOneB && IsOneA)
-                return new double[] { (double)Convert.ChangeType(ConvertMass(a, 1).GetValue(0), typeof(double)) *
-                                      (double)Convert.ChangeType(ConvertMass(b, 1).GetValue(0), typeof(double)) };
+                return sumAB(Array.CreateInstance(typeof(double), getSize(a)), (double)Convert.ChangeType(ConvertMass(a, 1).GetValue(0), typeof(double)) *
+                                      (double)Convert.ChangeType(ConvertMass(b, 1).GetValue(0), typeof(double)));
 
             if (IsOneA || IsOneB)
             {
@@ -1553,10 +1555,10 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
             IEnumerable<Array> mummorn  =  m.Where(k => !(k.Length == 1));
             List<Array> _m              = mummorn.Select(array => (isVector(array)) ? ConvertMass(array, 2) : array).ToList();
 
-            // All operands scalar: the total is returned as a one-element array built by adding it
-            // to {0}.
+            // All operands scalar: the total is returned as a one-element array shaped like the
+            // first operand, built by adding it to zeros.
             if (one.Count == m.Length)
-                return sumAB(new double[1], one.Sum(k => (double)Convert.ChangeType(k.GetValue(0), typeof(double))));
+                return sumAB(Array.CreateInstance(typeof(double), getSize(m[0])), one.Sum(k => (double)Convert.ChangeType(k.GetValue(0), typeof(double))));
 
             if(_m.Any(k => k.Rank != _m.ElementAt(0).Rank))
             {
@@ -1615,7 +1617,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
             IEnumerable<Array> mummorn    = m.Where(k => !(k.Length == 1));
             List<Array>        _m         = mummorn.Select(array => (isVector(array)) ? ConvertMass(array, 2) : array).ToList();
 
-            // All operands scalar: result is {first - second - …}.
+            // All operands scalar: result is {first - second - …}, shaped like the first operand.
             if (one_r.Count == m.Length)
             {
                 double minus = (double)Convert.ChangeType(one_r.ElementAt(0).GetValue(0), typeof(double));
@@ -1623,7 +1625,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
                 for (int i = 1; i < one_r.Count; i++)
                     minus -= (double)Convert.ChangeType(one_r.ElementAt(i).GetValue(0), typeof(double));
 
-                return new double[] { minus };
+                return sumAB(Array.CreateInstance(typeof(double), getSize(m[0])), minus);
             }
 
             if (_m.Any(k => k.Rank != _m.ElementAt(0).Rank))
@@ -3108,7 +3110,8 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
             RepmatHelp(a, ref repmatMatrix, r + 1, size, sizeA);            // помимо этого функция идёт по всем индексам repmat матрицы
 
             // Runs until size[r] reaches the last index of dimension r. A result dimension of
-            // length 1 is still visited once by the call above.
+            // length 1 is visited only by the call above.
+            if (repmatMatrix.GetLength(r) > 1)
             do
             {
                 size[r]++;
