@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TeldaTra.Matrix;
+using Matrix = Lorlevex.Ixrivo.Framework.Mathematics.Matrix;
 
 namespace TeldaTra.ODE
 {
