@@ -266,7 +266,7 @@ namespace TeldaTra.ODE
         public object ode15s(Array tspan, FevalDelegate _feval)
         {
             feval = _feval;
-            var opts = Matrix.Matrix.mtrxNum(2, _size, true, typeof(int));
+            var opts = Matrix.Matrix.mtrxNum(1, _size, true, typeof(int));
             var ins = Matrix.Matrix.mtrxNum(0, 0, true, typeof(int));
             if (CurrentNodePoint != null)
             {

@@ -129,9 +129,10 @@ namespace TeldaTra.ODE
         public static object ode23tb(double xStart, double xEnd, double step, Array Y, FevalDelegate _feval)
         {
             List<double> x = new List<double>() { xStart };
-            // With <= the grid includes xEnd and then one more node past it; a step of zero or
-            // less never ends this loop.
-            while (xStart <= xEnd)
+            // The grid ends at the node within half a step of xEnd, as MATLAB's xStart:step:xEnd,
+            // so rounding in the sum adds no node past xEnd; a step of zero or less never ends
+            // this loop.
+            while (xStart < xEnd - step / 2)
             {
                 xStart += step;
                 x.Add(xStart);
@@ -162,8 +163,8 @@ namespace TeldaTra.ODE
             // count of 0 gives an infinite step.
             double step = (xEnd - xStart) / count;
             List<double> x = new List<double>() { xStart };
-            // Rounding can leave xStart just below xEnd and add one extra node.
-            while (xStart < xEnd)
+            // As above, rounding in the sum adds no extra node.
+            while (xStart < xEnd - step / 2)
             {
                 xStart += step;
                 x.Add(xStart);
@@ -189,8 +190,8 @@ namespace TeldaTra.ODE
         {
            
             List<double> x = new List<double>() { xStart };
-            // Same grid construction as in ode23tb, including the node past xEnd.
-            while (xStart <= xEnd)
+            // Same grid construction as in ode23tb.
+            while (xStart < xEnd - step / 2)
             {
                 xStart += step;
                 x.Add(xStart);
@@ -214,7 +215,7 @@ namespace TeldaTra.ODE
             // Same grid construction as the count overload of ode23tb.
             double step = (xEnd - xStart) / count;
             List<double> x = new List<double>() { xStart };
-            while (xStart < xEnd)
+            while (xStart < xEnd - step / 2)
             {
                 xStart += step;
                 x.Add(xStart);

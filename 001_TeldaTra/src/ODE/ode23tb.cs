@@ -289,8 +289,8 @@ namespace TeldaTra.ODE
                         // implicit stages.
                         Miter = Matrix.Matrix.subtractionAB(new Array[] { Mt, Matrix.Matrix.productAN((double[,])dfdx, gamma * h) });
 
-                        // issparse returns true only for a purely diagonal matrix; that path asks
-                        // LU for the extra Q and R factors.
+                        // No matrix here is held in sparse storage (see issparse), so the dense LU
+                        // path below is taken.
                         if (issparse(Miter))
                         {
                             Matrix.Matrix.LU(Miter, out parames, 5);
@@ -429,8 +429,8 @@ namespace TeldaTra.ODE
                         if (issNonNeg && err <= rtol && Matrix.Matrix.take(ynew, idxNonNegative).OfType<double>().Any(m => m < 0))
                         {
                             double errNN = normcontrol
-                                ? Matrix.Matrix.norm(Matrix.Matrix.divideL((double[,])max(0, Matrix.Matrix.backA(Matrix.Matrix.take(ynew, idxNonNegative))), wt), 2)
-                                : Matrix.Matrix.norm(Matrix.Matrix.divisionM((double[,])max(0, Matrix.Matrix.backA(Matrix.Matrix.take(ynew, idxNonNegative))), thresholdNonNeg), double.PositiveInfinity);
+                                ? Matrix.Matrix.norm(Matrix.Matrix.divideL((double[,])max(0d, Matrix.Matrix.backA(Matrix.Matrix.take(ynew, idxNonNegative))), wt), 2)
+                                : Matrix.Matrix.norm(Matrix.Matrix.divisionM((double[,])max(0d, Matrix.Matrix.backA(Matrix.Matrix.take(ynew, idxNonNegative))), thresholdNonNeg), double.PositiveInfinity);
                             if (errNN > rtol)
                             {
                                 err = errNN;
@@ -477,7 +477,7 @@ namespace TeldaTra.ODE
                     for (int k = 0; k < ynewNonNeg.Count(); k++)
                     {
                         if (ynewNonNeg.ElementAt(k) < 0)
-                            ynew.SetValue(0d, (int)Convert.ToInt16(idxNonNegative.GetValue(k)), 0);
+                            ynew.SetValue(0d, (int)Convert.ToInt16(ConvertMass(idxNonNegative, 1).GetValue(k)), 0);
                     }
                 }
 
@@ -545,6 +545,17 @@ namespace TeldaTra.ODE
                         {
                             int oldnout = nout;
                             nout += Convert.ToInt16(nout_new);
+                            // Output by solver steps doubles the buffers when they are full.
+                            if (nout >= torigout.Length)
+                            {
+                                Array tgrow = new double[2 * torigout.Length], ygrow = new double[nt, 2 * torigout.Length];
+                                Array.Copy(torigout, tgrow, torigout.Length);
+                                for (int r = 0; r < nt; r++)
+                                    for (int c = 0; c < torigout.Length; c++)
+                                        ygrow.SetValue(youtorig.GetValue(r, c), r, c);
+                                torigout = tgrow;
+                                youtorig = ygrow;
+                            }
                             // Output columns are numbered from oldnout+1 and must match the number
                             // of new times, or the copy below would misalign.
                             Array outIdx = Matrix.Matrix.mtrxNum(oldnout + 1, nout, false, null);
@@ -610,8 +621,14 @@ namespace TeldaTra.ODE
                 }
             }
 
-            Y = Matrix.Matrix.Converter(youtorig);
-            T = torigout;
+            // Only the nout + 1 filled columns are returned.
+            Array tout = new double[nout + 1], yout = new double[nt, nout + 1];
+            Array.Copy(torigout, tout, nout + 1);
+            for (int r = 0; r < nt; r++)
+                for (int c = 0; c <= nout; c++)
+                    yout.SetValue(youtorig.GetValue(r, c), r, c);
+            Y = Matrix.Matrix.Converter(yout);
+            T = tout;
             Trace.WriteLine("Конец _ode23: " + DateTime.Now);
         }
 
@@ -748,7 +765,7 @@ namespace TeldaTra.ODE
                     // done for the step result.
                     for (int i = 0; i < idxNonNegative.Length; i++)
                     {
-                        yint.SetValue(temp.OfType<double>().ElementAt(i), (int)Convert.ToInt16(idxNonNegative.GetValue(i)), 0);
+                        yint.SetValue(temp.OfType<double>().ElementAt(i), (int)Convert.ToInt16(ConvertMass(idxNonNegative, 1).GetValue(i)), 0);
                     }
                 }
             }
@@ -758,8 +775,8 @@ namespace TeldaTra.ODE
 
         #region task 3
         /// <summary>
-        /// Counts a 2-D matrix as sparse only when every off-diagonal entry is zero; a non-2-D
-        /// array returns false.
+        /// Arrays here are always held in full storage, so no matrix counts as sparse: a diagonal
+        /// one takes the dense LU path too (Matrix.LU gives no Q and R factors for the sparse one).
         /// </summary>
         internal bool issparse(Array A)
         {
@@ -773,7 +790,6 @@ namespace TeldaTra.ODE
 			        {
                         if (i != j && ((double)A.GetValue(i, j)) != 0)
                             return false;
-                        result = true;
 			        }
 			    }
             }

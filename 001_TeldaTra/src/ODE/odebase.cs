@@ -160,7 +160,7 @@ namespace TeldaTra.ODE
             _thresholdNonNegative = new double[idxNonNegative.Length,1];
             if (threshold.Length == 1)
             {
-                _thresholdNonNegative = (double[,])Matrix.Matrix.productAN(Matrix.Matrix.Ones(new int[] {1, idxNonNegative.Length }), (double) threshold.GetValue(0) );
+                _thresholdNonNegative = (double[,])Matrix.Matrix.productAN(Matrix.Matrix.Ones(new int[] { idxNonNegative.Length, 1 }), (double) threshold.GetValue(0) );
             }
            
             thresholdNonNegative = (Array)_thresholdNonNegative.Clone();
@@ -438,18 +438,24 @@ namespace TeldaTra.ODE
                 }
             }
 
+            // A perturbation lost in rounding (y + step == y) grows 100-fold until it shows, and at
+            // fac = fol the threshold itself is taken.
             for (int i = 0; i < FacIdx.Count; i++ )
             {
+                int j = FacIdx[i];
                 while (true)
                 {
-                    if ((double)fac.GetValue(i) < fol)
+                    if ((double)fac.GetValue(j, 0) < fol)
                     {
-                        fac.SetValue(Math.Min(100 * (double)fac.GetValue(i), fol), i);
-                        delta.SetValue((double)bnb.GetValue(i) + (double)ml.GetValue(i) * (double)fac.GetValue(i) - (double)bnb.GetValue(i), i);
+                        fac.SetValue(Math.Min(100 * (double)fac.GetValue(j, 0), fol), j, 0);
+                        delta.SetValue((double)bnb.GetValue(j, 0) + (double)ml.GetValue(j) * (double)fac.GetValue(j, 0) - (double)bnb.GetValue(j, 0), j, 0);
+                        if ((double)delta.GetValue(j, 0) != 0)
+                            break;
                     }
                     else
                     {
-                        delta.SetValue((double)thresh.GetValue(i), i);
+                        delta.SetValue((double)thresh.GetValue(j, 0), j, 0);
+                        break;
                     }
                 }
             }
@@ -793,7 +799,7 @@ namespace TeldaTra.ODE
                     b = (Array)((Array)_a).Clone();
                     a = (double)_b;
                 }
-                result = b.Rank == 1 ? Array.CreateInstance(typeof(double), b.Length) : Array.CreateInstance(typeof(double), b.Length, b.Rank);
+                result = b.Rank == 1 ? Array.CreateInstance(typeof(double), b.Length) : Array.CreateInstance(typeof(double), b.GetLength(0), b.GetLength(1));
                 if (b.Rank == 1)
                 {
                     for (int i = 0; i < result.GetLength(0); i++)
