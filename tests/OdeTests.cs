@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using TeldaTra.ODE;
 using Xunit;
@@ -36,6 +37,14 @@ namespace Lorlevex.TeDy.Tests
                     Assert.Equal(exact(t[i])[j], y[i, j], tol);
         }
 
+        private static void AssertNodes(List<NodePoint> nodes, double xEnd, Func<double, double[]> exact, double tol)
+        {
+            Assert.Equal(xEnd, nodes.Last().X, 9);
+            foreach (var n in nodes)
+                for (int j = 0; j < n.F.Count; j++)
+                    Assert.Equal(exact(n.X)[j], n[j], tol);
+        }
+
         [Fact]
         public void Ode23tbSolvesDecayOnAGridOfCount()
         {
@@ -47,6 +56,31 @@ namespace Lorlevex.TeDy.Tests
         {
             AssertFollows(ODE.ode15s(0, 1, 0.25, new double[] { 2, 1 }, Stiff), 5,
                 t => new[] { Math.Exp(-t) + Math.Exp(-1000 * t), Math.Exp(-t) }, 5e-5);
+        }
+
+        [Fact]
+        public void RungeKutt45IsFourthOrderOnACoupledSystem()
+        {
+            // y1' = y2, y2' = -y1 from (0, 1): (sin x, cos x).
+            var nodes = new List<NodePoint>();
+            ODE.RungeKutt45(new List<double> { 0, 1 }, ref nodes, 0, 1, 0.01, (double x, double[] y, ref double[] r) => { r[0] = y[1]; r[1] = -y[0]; });
+            AssertNodes(nodes, 1, x => new[] { Math.Sin(x), Math.Cos(x) }, 1e-8);
+        }
+
+        [Fact]
+        public void GirIsThirdOrderOnDecay()
+        {
+            var nodes = new List<NodePoint>();
+            ODE.Gir(new List<double> { 1 }, ref nodes, 0, 1, 0.01, (double x, double[] y, ref double[] r) => { r[0] = -y[0]; });
+            AssertNodes(nodes, 1, x => new[] { Math.Exp(-x) }, 1e-6);
+        }
+
+        [Fact]
+        public void RosenbrockIsThirdOrderOnACoupledChain()
+        {
+            var nodes = new List<NodePoint>();
+            ODE.Rosenbrock(new List<double> { 1, 0, 0 }, ref nodes, 0, 1, 0.05, (double x, double[] y, ref double[] r) => { r[0] = -y[0]; r[1] = y[0] - 2 * y[1]; r[2] = 2 * y[1]; });
+            AssertNodes(nodes, 1, ChainAt, 1e-4);
         }
 
         [Fact]
@@ -63,6 +97,19 @@ namespace Lorlevex.TeDy.Tests
             Assert.True(steps.T.Length > 100);
             AssertFollows(steps, steps.T.Length, ChainAt, 5e-5);
             AssertFollows(ODE.ode15s(0, 1, 10, new double[] { 1 }, Decay), 11, t => new[] { Math.Exp(-t) }, 5e-5);
+        }
+
+        [Fact]
+        public void GirAndRosenbrockStartAtXStart()
+        {
+            // y' = x from (1, 0.5): y = x²/2, which the third-order Gir formula follows exactly.
+            FunctionDelegate f = (double x, double[] y, ref double[] r) => { r[0] = x; };
+            var gir = new List<NodePoint>();
+            ODE.Gir(new List<double> { 0.5 }, ref gir, 1, 2, 0.1, f);
+            AssertNodes(gir, 2, x => new[] { x * x / 2 }, 1e-9);
+            var ros = new List<NodePoint>();
+            ODE.Rosenbrock(new List<double> { 0.5 }, ref ros, 1, 2, 0.1, f);
+            Assert.Equal(2.0, ros.Last().X, 9);
         }
 
         [Fact]

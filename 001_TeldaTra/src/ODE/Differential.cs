@@ -57,8 +57,8 @@ namespace TeldaTra.ODE
 
         /// <summary>
         /// Classical fourth-order Runge-Kutta step from the last node; appends the new node at X +
-        /// step and returns it. The right-hand side is evaluated four times per component, so a
-        /// system of size n costs 4n calls.
+        /// step and returns it. The right-hand side is evaluated four times per step, each stage
+        /// shifting every component by its own slope.
         /// </summary>
         public NodePoint RungeKuttNext(FunctionDelegate _fDiff)
         {
@@ -67,16 +67,13 @@ namespace TeldaTra.ODE
 
             if (CurrentNodePoint != null)
             {
+                var k1 = Function(CurrentNodePoint.X, CurrentNodePoint.F);
+                var k2 = Function(CurrentNodePoint.X + _step / 2, CurrentNodePoint.F.Select((x, j) => x + _step * k1[j] / 2).ToList());
+                var k3 = Function(CurrentNodePoint.X + _step / 2, CurrentNodePoint.F.Select((x, j) => x + _step * k2[j] / 2).ToList());
+                var k4 = Function(CurrentNodePoint.X + _step, CurrentNodePoint.F.Select((x, j) => x + _step * k3[j]).ToList());
                 for (int i = 0; i < _size; i++)
                 {
-                    // Each component i is stepped with scalar stages: k1..k4 take component i of
-                    // the right-hand side, but every component of the state is shifted by that
-                    // same scalar, so the other components never enter the stage offsets.
-                    double k1 = Function(CurrentNodePoint.X, CurrentNodePoint.F).ElementAt(i);
-                    double k2 = Function(CurrentNodePoint.X + _step / 2, CurrentNodePoint.F.Select(x => x + _step * k1 / 2).ToList()).ElementAt(i);
-                    double k3 = Function(CurrentNodePoint.X + _step / 2, CurrentNodePoint.F.Select(x => x + _step * k2 / 2).ToList()).ElementAt(i);
-                    double k4 = Function(CurrentNodePoint.X + _step, CurrentNodePoint.F.Select(x => x + _step * k3).ToList()).ElementAt(i);
-                    res.F.Add(_nodepoints.Last()[i] + _step * (k1 + 2 * k2 + 2 * k3 + k4) / 6);
+                    res.F.Add(_nodepoints.Last()[i] + _step * (k1[i] + 2 * k2[i] + 2 * k3[i] + k4[i]) / 6);
                 }
                 res.X = CurrentX + _step;
 
@@ -143,8 +140,9 @@ namespace TeldaTra.ODE
         public delegate List<double> SampleDelegate(double x, List<double> F);
 
         /// <summary>
-        /// Two-stage Rosenbrock step. Each stage solves through the inverse of (E - p*step*J), with
-        /// the Jacobian taken by finite differences at the stage point.
+        /// Two-stage Rosenbrock step (third order). The stages solve through the inverses of
+        /// (E - p*step*J) and (E - p1*step*J), with the Jacobian taken by finite differences at the
+        /// stage point.
         /// </summary>
         public NodePoint Rosenbrock(FunctionDelegate _fDiff)
         {
@@ -153,8 +151,8 @@ namespace TeldaTra.ODE
 
             if (CurrentNodePoint != null)
             {
-                // p is 1 + sqrt(6)/6, about 1.408; p1 has the opposite sign on the root and is not
-                // used by the stages below.
+                // p is 1 + sqrt(6)/6, about 1.408, for the first stage; p1 has the opposite sign on
+                // the root and serves the second.
                 var p = 1.0 + Math.Sqrt(6) / 6.0;
                 var p1 = 1.0 - Math.Sqrt(6) / 6.0;
                 // q + q1 = 1, so the two stage increments are blended into a combination weighted
@@ -186,7 +184,7 @@ namespace TeldaTra.ODE
                     yy1[i] = CurrentNodePoint.F[i] + a * (double)Matrix.Matrix.ConvertMass(k1, 2).GetValue(i, 0);
 
                 var jacobyanMatrix1 = Jacobian(deegrees, yy1, 0.00000001);
-                var lEr1 = Matrix.Matrix.inverseA(Matrix.Matrix.ConvertMass(Matrix.Matrix.subtractionAB(new Array[] { Matrix.Matrix.OnesE(new[] { jacobyanMatrix1.GetLength(0), jacobyanMatrix1.GetLength(0) }), Matrix.Matrix.productAN(jacobyanMatrix1, p * _step) }), 2));
+                var lEr1 = Matrix.Matrix.inverseA(Matrix.Matrix.ConvertMass(Matrix.Matrix.subtractionAB(new Array[] { Matrix.Matrix.OnesE(new[] { jacobyanMatrix1.GetLength(0), jacobyanMatrix1.GetLength(0) }), Matrix.Matrix.productAN(jacobyanMatrix1, p1 * _step) }), 2));
 
                 var yy2 = new double[_size];
                 for (var i = 0; i < _size; i++)
@@ -236,7 +234,7 @@ namespace TeldaTra.ODE
                 var diff = Matrix.Matrix.subtractionAB(new Array[] { next(CurrentNodePoint.X, shifted.OfType<double>().ToList()).ToArray(), yk });
 
                 for (var j = 0; j < n; j++)
-                    res[j, i] = (double)diff.GetValue(j) / step;
+                    res[j, i] = (double)Matrix.Matrix.ConvertMass(diff, 1).GetValue(j) / step;
             }
             return res;
         }

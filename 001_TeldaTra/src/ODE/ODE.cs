@@ -56,16 +56,14 @@ namespace TeldaTra.ODE
 
         public static List<NodePoint> Gir(List<double> _F, ref List<NodePoint> nodep, double xStart, double xEnd, double step, FunctionDelegate _fDiff)
         {
-            // Tiny starting step whose sign follows the integration direction; it is zero when
-            // xStart equals xEnd.
-            double dStep = Math.Sign(xEnd - xStart) * 6 * Math.Pow(10, -8);
+            // Starting step of the caller's size whose sign follows the integration direction; it
+            // is zero when xStart equals xEnd.
+            double dStep = Math.Sign(xEnd - xStart) * Math.Abs(step);
             if (xStart > xEnd) step = -step;
-            // Three tiny Runge-Kutta steps seed the starting values that the Gir steps use
-            // afterwards.
+            // Three Runge-Kutta steps seed the equally spaced starting values that the Gir steps
+            // use afterwards.
             double xMid = xStart + 3 * dStep;
-            // The start x here is 0 rather than xStart, so the stored points are offset from the
-            // supplied range unless xStart is 0.
-            Differential d = new Differential(dStep, _F, 0);
+            Differential d = new Differential(dStep, _F, xStart);
             NodePoint n = new NodePoint() { X = xStart, F = _F };
             nodep.Add(n);
             if (xStart < xMid)
@@ -80,8 +78,7 @@ namespace TeldaTra.ODE
                     nodep.Add(d.RungeKuttNext(_fDiff));
                     xStart += dStep;
                 }
-            // Switch from the tiny seeding step to the caller's step once the starting points
-            // exist.
+            // Switch from the seeding step to the caller's step once the starting points exist.
             d.Step = step;
             if (xStart < xEnd)
                 while (xStart < xEnd)
@@ -103,8 +100,7 @@ namespace TeldaTra.ODE
         public static List<NodePoint> Rosenbrock(List<double> _F, ref List<NodePoint> nodep, double xStart, double xEnd, double step, FunctionDelegate _fDiff)
         {
             if (xStart > xEnd) step = -step;
-            // As in Gir, the stored x values start at 0 rather than xStart.
-            Differential d = new Differential(step, _F, 0);
+            Differential d = new Differential(step, _F, xStart);
             NodePoint n = new NodePoint() { X = xStart, F = _F };
             nodep.Add(n);
             if (xStart < xEnd)
