@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TeldaTra.Matrix;
+using Matrix = Lorlevex.Ixrivo.Framework.Mathematics.Matrix;
 using System.Windows.Forms;
 
 namespace TeldaTra.ODE
@@ -56,16 +56,14 @@ namespace TeldaTra.ODE
 
         public static List<NodePoint> Gir(List<double> _F, ref List<NodePoint> nodep, double xStart, double xEnd, double step, FunctionDelegate _fDiff)
         {
-            // Tiny starting step whose sign follows the integration direction; it is zero when
-            // xStart equals xEnd.
-            double dStep = Math.Sign(xEnd - xStart) * 6 * Math.Pow(10, -8);
+            // Starting step of the caller's size whose sign follows the integration direction; it
+            // is zero when xStart equals xEnd.
+            double dStep = Math.Sign(xEnd - xStart) * Math.Abs(step);
             if (xStart > xEnd) step = -step;
-            // Three tiny Runge-Kutta steps seed the starting values that the Gir steps use
-            // afterwards.
+            // Three Runge-Kutta steps seed the equally spaced starting values that the Gir steps
+            // use afterwards.
             double xMid = xStart + 3 * dStep;
-            // The start x here is 0 rather than xStart, so the stored points are offset from the
-            // supplied range unless xStart is 0.
-            Differential d = new Differential(dStep, _F, 0);
+            Differential d = new Differential(dStep, _F, xStart);
             NodePoint n = new NodePoint() { X = xStart, F = _F };
             nodep.Add(n);
             if (xStart < xMid)
@@ -80,8 +78,7 @@ namespace TeldaTra.ODE
                     nodep.Add(d.RungeKuttNext(_fDiff));
                     xStart += dStep;
                 }
-            // Switch from the tiny seeding step to the caller's step once the starting points
-            // exist.
+            // Switch from the seeding step to the caller's step once the starting points exist.
             d.Step = step;
             if (xStart < xEnd)
                 while (xStart < xEnd)
@@ -103,8 +100,7 @@ namespace TeldaTra.ODE
         public static List<NodePoint> Rosenbrock(List<double> _F, ref List<NodePoint> nodep, double xStart, double xEnd, double step, FunctionDelegate _fDiff)
         {
             if (xStart > xEnd) step = -step;
-            // As in Gir, the stored x values start at 0 rather than xStart.
-            Differential d = new Differential(step, _F, 0);
+            Differential d = new Differential(step, _F, xStart);
             NodePoint n = new NodePoint() { X = xStart, F = _F };
             nodep.Add(n);
             if (xStart < xEnd)
@@ -129,9 +125,10 @@ namespace TeldaTra.ODE
         public static object ode23tb(double xStart, double xEnd, double step, Array Y, FevalDelegate _feval)
         {
             List<double> x = new List<double>() { xStart };
-            // With <= the grid includes xEnd and then one more node past it; a step of zero or
-            // less never ends this loop.
-            while (xStart <= xEnd)
+            // The grid ends at the node within half a step of xEnd, as MATLAB's xStart:step:xEnd,
+            // so rounding in the sum adds no node past xEnd; a step of zero or less never ends
+            // this loop.
+            while (xStart < xEnd - step / 2)
             {
                 xStart += step;
                 x.Add(xStart);
@@ -162,8 +159,8 @@ namespace TeldaTra.ODE
             // count of 0 gives an infinite step.
             double step = (xEnd - xStart) / count;
             List<double> x = new List<double>() { xStart };
-            // Rounding can leave xStart just below xEnd and add one extra node.
-            while (xStart < xEnd)
+            // As above, rounding in the sum adds no extra node.
+            while (xStart < xEnd - step / 2)
             {
                 xStart += step;
                 x.Add(xStart);
@@ -189,8 +186,8 @@ namespace TeldaTra.ODE
         {
            
             List<double> x = new List<double>() { xStart };
-            // Same grid construction as in ode23tb, including the node past xEnd.
-            while (xStart <= xEnd)
+            // Same grid construction as in ode23tb.
+            while (xStart < xEnd - step / 2)
             {
                 xStart += step;
                 x.Add(xStart);
@@ -214,7 +211,7 @@ namespace TeldaTra.ODE
             // Same grid construction as the count overload of ode23tb.
             double step = (xEnd - xStart) / count;
             List<double> x = new List<double>() { xStart };
-            while (xStart < xEnd)
+            while (xStart < xEnd - step / 2)
             {
                 xStart += step;
                 x.Add(xStart);
