@@ -21,7 +21,6 @@ using Substances = Lorlevex.TeDy.Database.EDM.Substances;
 using System.Xml.XPath;
 using Syncfusion.Windows.Shared;
 using System.Diagnostics;
-using Lorlevex.TeDy.Math.Chemistry.PhaseElement;
 using System.Globalization;
 
 namespace Lorlevex.TDModule.Equilibrium.UI

@@ -1,6 +1,5 @@
 using Lorlevex.Ixrivo.Framework.Base;
 using Lorlevex.TeDy.Base;
-using Lorlevex.TeDy.Base.Numerance;
 
 namespace Lorlevex.TeDy
 {

@@ -6,11 +6,6 @@ using System.Xml;
 using System.Xml.Linq;
 using Lorlevex.Ixrivo.Framework.Log;
 using Lorlevex.TeDy.Base;
-using Lorlevex.TeDy.Base.Numerance;
-using Lorlevex.TeDy.Base.Numerance.Provider;
-using Lorlevex.TeDy.Base.Numerance.Builder;
-using Lorlevex.TeDy.Base.PrjBase.DBEntities;
-using Lorlevex.TeDy.Base.PrjBase.XmlSerialize;
 using NLog;
 
 namespace Lorlevex.TeDy
