@@ -47,7 +47,7 @@ namespace Lorlevex.TeDy.Tests
         {
             private readonly double _eps;
             public Tolerance(double eps) { _eps = eps; }
-            public bool Equals(double a, double b) => Math.Abs(a - b) <= _eps;
+            public bool Equals(double a, double b) => System.Math.Abs(a - b) <= _eps;
             public int GetHashCode(double d) => 0;
         }
     }

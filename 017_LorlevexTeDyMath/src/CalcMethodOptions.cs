@@ -1,3 +1,5 @@
+using System.IO;
+using System.Xml.Linq;
 using Lorlevex.Ixrivo.Framework.Base;
 
 namespace Lorlevex.TeDy.Math
@@ -11,6 +13,18 @@ namespace Lorlevex.TeDy.Math
         public CalcMethodOptions(string id, string label = null)
             : base(id, label)
         {
+        }
+
+        /// <summary>
+        /// Всегда записывает системный тип: параметры метода восстанавливаются своим классом
+        /// (AlgLib, LogMDM, ...) под общим именем элемента
+        /// </summary>
+        protected override XElement DerivedSerializeToXml(XElement xRoot, string options = null, FileInfo fileInfo = null)
+        {
+            var xResult = base.DerivedSerializeToXml(xRoot, options, fileInfo);
+            xResult.SetAttributeValue("SystemAssembly", SystemType.Assembly.GetName().Name);
+            xResult.SetAttributeValue("SystemType", SystemType.FullName);
+            return xResult;
         }
     }
 }
