@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Data.Objects;
+using System.Data.Entity.Core.Objects;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -359,7 +359,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
                 {
                     var phaseName = GetCommonPhaseName(spro.PhaseState.PhaseName);
 
-                    if (Phases.Instance.TryGetValue(phaseName, ref phase))
+                    if (Phases.Instance.TryGetValue(phaseName, out phase))
                     {
                         if (!DensityMap.ContainsKey(Id) || !DensityMap[Id].ContainsKey(phase))
                         {

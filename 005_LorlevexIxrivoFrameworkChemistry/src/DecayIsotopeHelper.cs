@@ -8,7 +8,6 @@ using System.Text;
 using System.Xml.Linq;
 using Lorlevex.Ixrivo.Framework.Base;
 using Lorlevex.Ixrivo.Framework.Log;
-using Lorlevex.Ixrivo.Framework.Units;
 
 namespace Lorlevex.Ixrivo.Framework.Chemistry
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using NLog;
 using Lorlevex.Ixrivo.Framework.Base;
 using Lorlevex.Ixrivo.Framework.Log;
-using Lorlevex.Ixrivo.Framework.Units;
 using Lorlevex.Ixrivo.Framework.Mathematics;
 using Lorlevex.Ixrivo.Framework.Util;
 using LogManager = Lorlevex.Ixrivo.Framework.Log.LogManager;

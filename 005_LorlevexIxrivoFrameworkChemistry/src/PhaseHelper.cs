@@ -5,7 +5,6 @@ using Lorlevex.Ixrivo.Framework.Base;
 using Lorlevex.Ixrivo.Framework.Chemistry.Properties;
 using Lorlevex.Ixrivo.Framework.Log;
 using Lorlevex.Ixrivo.Framework.Mathematics;
-using Lorlevex.Ixrivo.Framework.Units;
 using Lorlevex.Ixrivo.Framework.Util;
 
 namespace Lorlevex.Ixrivo.Framework.Chemistry

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Lorlevex.Ixrivo.Framework.Base;
-using Lorlevex.Ixrivo.Framework.Units;
 using Lorlevex.Ixrivo.Framework.Util;
 
 namespace Lorlevex.Ixrivo.Framework.Chemistry

@@ -1,6 +1,6 @@
 namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM {
-    using System.Data.Objects;
-    using System.Data.EntityClient;
+    using System.Data.Entity.Core.Objects;
+    using System.Data.Entity.Core.EntityClient;
     
     /// <summary>
     /// Unit of work over the CompoundsEntities container; every set and AddTo helper addresses the

@@ -3,7 +3,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
     /// <summary>
     /// No Metadata Documentation available.
     /// </summary>
-    public partial class CompoundsModelContainer : global::System.Data.Objects.ObjectContext
+    public partial class CompoundsModelContainer : global::System.Data.Entity.Core.Objects.ObjectContext
     {
         /// <summary>
         /// Initializes a new CompoundsModelContainer object using the connection string found in the 'CompoundsModelContainer' section of the application configuration file.
@@ -35,7 +35,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// <summary>
         /// Initialize a new CompoundsModelContainer object.
         /// </summary>
-        public CompoundsModelContainer(global::System.Data.EntityClient.EntityConnection connection) : 
+        public CompoundsModelContainer(global::System.Data.Entity.Core.EntityClient.EntityConnection connection) : 
                 base(connection, "CompoundsModelContainer")
         {
             // Same setup as the parameterless constructor, using an already created
@@ -48,7 +48,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        public global::System.Data.Objects.ObjectSet<Ch> Ch
+        public global::System.Data.Entity.Core.Objects.ObjectSet<Ch> Ch
         {
             get
             {
@@ -64,12 +64,12 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 return _Ch;
             }
         }
-        private global::System.Data.Objects.ObjectSet<Ch> _Ch;
+        private global::System.Data.Entity.Core.Objects.ObjectSet<Ch> _Ch;
 
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        public global::System.Data.Objects.ObjectSet<ComplexCh> ComplexCh
+        public global::System.Data.Entity.Core.Objects.ObjectSet<ComplexCh> ComplexCh
         {
             get
             {
@@ -80,12 +80,12 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 return _ComplexCh;
             }
         }
-        private global::System.Data.Objects.ObjectSet<ComplexCh> _ComplexCh;
+        private global::System.Data.Entity.Core.Objects.ObjectSet<ComplexCh> _ComplexCh;
 
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        public global::System.Data.Objects.ObjectSet<Modification> Modifications
+        public global::System.Data.Entity.Core.Objects.ObjectSet<Modification> Modifications
         {
             get
             {
@@ -96,12 +96,12 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 return _Modifications;
             }
         }
-        private global::System.Data.Objects.ObjectSet<Modification> _Modifications;
+        private global::System.Data.Entity.Core.Objects.ObjectSet<Modification> _Modifications;
 
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        public global::System.Data.Objects.ObjectSet<NormalState> NormalStates
+        public global::System.Data.Entity.Core.Objects.ObjectSet<NormalState> NormalStates
         {
             get
             {
@@ -112,12 +112,12 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 return _NormalStates;
             }
         }
-        private global::System.Data.Objects.ObjectSet<NormalState> _NormalStates;
+        private global::System.Data.Entity.Core.Objects.ObjectSet<NormalState> _NormalStates;
 
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        public global::System.Data.Objects.ObjectSet<PhaseState> PhaseStates
+        public global::System.Data.Entity.Core.Objects.ObjectSet<PhaseState> PhaseStates
         {
             get
             {
@@ -128,12 +128,12 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 return _PhaseStates;
             }
         }
-        private global::System.Data.Objects.ObjectSet<PhaseState> _PhaseStates;
+        private global::System.Data.Entity.Core.Objects.ObjectSet<PhaseState> _PhaseStates;
 
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        public global::System.Data.Objects.ObjectSet<Source> Sources
+        public global::System.Data.Entity.Core.Objects.ObjectSet<Source> Sources
         {
             get
             {
@@ -144,12 +144,12 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 return _Sources;
             }
         }
-        private global::System.Data.Objects.ObjectSet<Source> _Sources;
+        private global::System.Data.Entity.Core.Objects.ObjectSet<Source> _Sources;
 
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        public global::System.Data.Objects.ObjectSet<Substance> Substances
+        public global::System.Data.Entity.Core.Objects.ObjectSet<Substance> Substances
         {
             get
             {
@@ -160,12 +160,12 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 return _Substances;
             }
         }
-        private global::System.Data.Objects.ObjectSet<Substance> _Substances;
+        private global::System.Data.Entity.Core.Objects.ObjectSet<Substance> _Substances;
 
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        public global::System.Data.Objects.ObjectSet<Substance_ComplexCh> Substance_ComplexCh
+        public global::System.Data.Entity.Core.Objects.ObjectSet<Substance_ComplexCh> Substance_ComplexCh
         {
             get
             {
@@ -176,12 +176,12 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 return _Substance_ComplexCh;
             }
         }
-        private global::System.Data.Objects.ObjectSet<Substance_ComplexCh> _Substance_ComplexCh;
+        private global::System.Data.Entity.Core.Objects.ObjectSet<Substance_ComplexCh> _Substance_ComplexCh;
 
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        public global::System.Data.Objects.ObjectSet<ThermData> ThermData
+        public global::System.Data.Entity.Core.Objects.ObjectSet<ThermData> ThermData
         {
             get
             {
@@ -194,12 +194,12 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 return _ThermData;
             }
         }
-        private global::System.Data.Objects.ObjectSet<ThermData> _ThermData;
+        private global::System.Data.Entity.Core.Objects.ObjectSet<ThermData> _ThermData;
 
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        public global::System.Data.Objects.ObjectSet<Unit> Units
+        public global::System.Data.Entity.Core.Objects.ObjectSet<Unit> Units
         {
             get
             {
@@ -211,12 +211,12 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 return _Units;
             }
         }
-        private global::System.Data.Objects.ObjectSet<Unit> _Units;
+        private global::System.Data.Entity.Core.Objects.ObjectSet<Unit> _Units;
 
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        public global::System.Data.Objects.ObjectSet<VersionHistory> VersionHistories
+        public global::System.Data.Entity.Core.Objects.ObjectSet<VersionHistory> VersionHistories
         {
             get
             {
@@ -227,6 +227,6 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 return _VersionHistories;
             }
         }
-        private global::System.Data.Objects.ObjectSet<VersionHistory> _VersionHistories;
+        private global::System.Data.Entity.Core.Objects.ObjectSet<VersionHistory> _VersionHistories;
     }
 }

@@ -5,10 +5,10 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
     /// <summary>
     /// No Metadata Documentation available.
     /// </summary>
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="CompoundsModel", Name="NormalState")]
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="CompoundsModel", Name="NormalState")]
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
     [global::System.Serializable()]
-    public partial class NormalState : global::System.Data.Objects.DataClasses.EntityObject
+    public partial class NormalState : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject
     {
         #region Factory Method
     
@@ -36,7 +36,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         public global::System.Int32 SubstanceId
         {
             get
@@ -48,7 +48,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 if (this._SubstanceId != value)
                 {
                     this.ReportPropertyChanging("SubstanceId");
-                    this._SubstanceId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    this._SubstanceId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("SubstanceId");
                 }
             }
@@ -59,7 +59,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         public global::System.Int32 SuffixId
         {
             get
@@ -71,7 +71,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 if (this._SuffixId != value)
                 {
                     this.ReportPropertyChanging("SuffixId");
-                    this._SuffixId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    this._SuffixId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("SuffixId");
                 }
             }
@@ -82,7 +82,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         public global::System.Int32 PhaseId
         {
             get
@@ -94,7 +94,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 if (this._PhaseId != value)
                 {
                     this.ReportPropertyChanging("PhaseId");
-                    this._PhaseId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    this._PhaseId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("PhaseId");
                 }
             }
@@ -105,7 +105,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         public global::System.Int32 SourceId
         {
             get
@@ -117,7 +117,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 if (this._SourceId != value)
                 {
                     this.ReportPropertyChanging("SourceId");
-                    this._SourceId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    this._SourceId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("SourceId");
                 }
             }
@@ -128,7 +128,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.Nullable<global::System.Double> Colour
         {
             get
@@ -138,7 +138,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             set
             {
                 this.ReportPropertyChanging("Colour");
-                this._Colour = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._Colour = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("Colour");
             }
         }
@@ -148,7 +148,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.Nullable<global::System.Double> Solubility
         {
             get
@@ -158,7 +158,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             set
             {
                 this.ReportPropertyChanging("Solubility");
-                this._Solubility = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._Solubility = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("Solubility");
             }
         }
@@ -168,7 +168,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.Nullable<global::System.Double> TMelting
         {
             get
@@ -178,7 +178,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             set
             {
                 this.ReportPropertyChanging("TMelting");
-                this._TMelting = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._TMelting = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("TMelting");
             }
         }
@@ -188,7 +188,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.Nullable<global::System.Double> TBoiling
         {
             get
@@ -198,7 +198,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             set
             {
                 this.ReportPropertyChanging("TBoiling");
-                this._TBoiling = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._TBoiling = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("TBoiling");
             }
         }
@@ -208,7 +208,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.Nullable<global::System.Double> Ro0
         {
             get
@@ -218,7 +218,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             set
             {
                 this.ReportPropertyChanging("Ro0");
-                this._Ro0 = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._Ro0 = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("Ro0");
             }
         }
@@ -228,7 +228,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.Nullable<global::System.Int32> UnitId
         {
             get
@@ -238,7 +238,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             set
             {
                 this.ReportPropertyChanging("UnitId");
-                this._UnitId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._UnitId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("UnitId");
             }
         }
@@ -248,7 +248,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.String Comment
         {
             get
@@ -258,7 +258,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             set
             {
                 this.ReportPropertyChanging("Comment");
-                this._Comment = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                this._Comment = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 this.ReportPropertyChanged("Comment");
             }
         }
@@ -268,7 +268,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.Nullable<global::System.Double> Rkr
         {
             get
@@ -278,7 +278,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             set
             {
                 this.ReportPropertyChanging("Rkr");
-                this._Rkr = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._Rkr = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("Rkr");
             }
         }
@@ -288,7 +288,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.Nullable<global::System.Double> Prevalence
         {
             get
@@ -298,7 +298,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             set
             {
                 this.ReportPropertyChanging("Prevalence");
-                this._Prevalence = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._Prevalence = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("Prevalence");
             }
         }
@@ -314,16 +314,16 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("CompoundsModel", "FK_NormalState_0", "Unit")]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("CompoundsModel", "FK_NormalState_0", "Unit")]
         public Unit Unit
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Unit>("CompoundsModel.FK_NormalState_0", "Unit").Value;
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Unit>("CompoundsModel.FK_NormalState_0", "Unit").Value;
             }
             set
             {
-                ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Unit>("CompoundsModel.FK_NormalState_0", "Unit").Value = value;
+                ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Unit>("CompoundsModel.FK_NormalState_0", "Unit").Value = value;
             }
         }
         /// <summary>
@@ -331,17 +331,17 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// </summary>
         [global::System.ComponentModel.BrowsableAttribute(false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        public global::System.Data.Objects.DataClasses.EntityReference<Unit> UnitReference
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityReference<Unit> UnitReference
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Unit>("CompoundsModel.FK_NormalState_0", "Unit");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Unit>("CompoundsModel.FK_NormalState_0", "Unit");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<Unit>("CompoundsModel.FK_NormalState_0", "Unit", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<Unit>("CompoundsModel.FK_NormalState_0", "Unit", value);
                 }
             }
         }
@@ -352,16 +352,16 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("CompoundsModel", "FK_NormalState_5", "Source")]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("CompoundsModel", "FK_NormalState_5", "Source")]
         public Source Source
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Source>("CompoundsModel.FK_NormalState_5", "Source").Value;
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Source>("CompoundsModel.FK_NormalState_5", "Source").Value;
             }
             set
             {
-                ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Source>("CompoundsModel.FK_NormalState_5", "Source").Value = value;
+                ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Source>("CompoundsModel.FK_NormalState_5", "Source").Value = value;
             }
         }
         /// <summary>
@@ -369,17 +369,17 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// </summary>
         [global::System.ComponentModel.BrowsableAttribute(false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        public global::System.Data.Objects.DataClasses.EntityReference<Source> SourceReference
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityReference<Source> SourceReference
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Source>("CompoundsModel.FK_NormalState_5", "Source");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Source>("CompoundsModel.FK_NormalState_5", "Source");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<Source>("CompoundsModel.FK_NormalState_5", "Source", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<Source>("CompoundsModel.FK_NormalState_5", "Source", value);
                 }
             }
         }
@@ -390,16 +390,16 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("CompoundsModel", "FK_NormalState_6", "PhaseState")]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("CompoundsModel", "FK_NormalState_6", "PhaseState")]
         public PhaseState PhaseState
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<PhaseState>("CompoundsModel.FK_NormalState_6", "PhaseState").Value;
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<PhaseState>("CompoundsModel.FK_NormalState_6", "PhaseState").Value;
             }
             set
             {
-                ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<PhaseState>("CompoundsModel.FK_NormalState_6", "PhaseState").Value = value;
+                ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<PhaseState>("CompoundsModel.FK_NormalState_6", "PhaseState").Value = value;
             }
         }
         /// <summary>
@@ -407,17 +407,17 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// </summary>
         [global::System.ComponentModel.BrowsableAttribute(false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        public global::System.Data.Objects.DataClasses.EntityReference<PhaseState> PhaseStateReference
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityReference<PhaseState> PhaseStateReference
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<PhaseState>("CompoundsModel.FK_NormalState_6", "PhaseState");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<PhaseState>("CompoundsModel.FK_NormalState_6", "PhaseState");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<PhaseState>("CompoundsModel.FK_NormalState_6", "PhaseState", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<PhaseState>("CompoundsModel.FK_NormalState_6", "PhaseState", value);
                 }
             }
         }
@@ -428,16 +428,16 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("CompoundsModel", "SubstancesNormalState", "Substances")]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("CompoundsModel", "SubstancesNormalState", "Substances")]
         public Substances Substances
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Substances>("CompoundsModel.SubstancesNormalState", "Substances").Value;
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Substances>("CompoundsModel.SubstancesNormalState", "Substances").Value;
             }
             set
             {
-                ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Substances>("CompoundsModel.SubstancesNormalState", "Substances").Value = value;
+                ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Substances>("CompoundsModel.SubstancesNormalState", "Substances").Value = value;
             }
         }
         /// <summary>
@@ -445,17 +445,17 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// </summary>
         [global::System.ComponentModel.BrowsableAttribute(false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        public global::System.Data.Objects.DataClasses.EntityReference<Substances> SubstancesReference
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityReference<Substances> SubstancesReference
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Substances>("CompoundsModel.SubstancesNormalState", "Substances");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<Substances>("CompoundsModel.SubstancesNormalState", "Substances");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<Substances>("CompoundsModel.SubstancesNormalState", "Substances", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<Substances>("CompoundsModel.SubstancesNormalState", "Substances", value);
                 }
             }
         }

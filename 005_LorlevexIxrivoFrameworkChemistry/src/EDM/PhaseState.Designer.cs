@@ -5,10 +5,10 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
     /// <summary>
     /// No Metadata Documentation available.
     /// </summary>
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="CompoundsModel", Name="PhaseState")]
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="CompoundsModel", Name="PhaseState")]
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
     [global::System.Serializable()]
-    public partial class PhaseState : global::System.Data.Objects.DataClasses.EntityObject
+    public partial class PhaseState : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject
     {
         #region Factory Method
     
@@ -30,7 +30,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         public global::System.Int32 PhaseId
         {
             get
@@ -42,7 +42,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 if (this._PhaseId != value)
                 {
                     this.ReportPropertyChanging("PhaseId");
-                    this._PhaseId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    this._PhaseId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("PhaseId");
                 }
             }
@@ -53,7 +53,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.String PhaseName
         {
             get
@@ -63,7 +63,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             set
             {
                 this.ReportPropertyChanging("PhaseName");
-                this._PhaseName = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                this._PhaseName = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 this.ReportPropertyChanged("PhaseName");
             }
         }
@@ -73,7 +73,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.String PhaseNameRu
         {
             get
@@ -83,7 +83,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             set
             {
                 this.ReportPropertyChanging("PhaseNameRu");
-                this._PhaseNameRu = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                this._PhaseNameRu = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 this.ReportPropertyChanged("PhaseNameRu");
             }
         }
@@ -99,18 +99,18 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("CompoundsModel", "FK_NormalState_6", "NormalState")]
-        public global::System.Data.Objects.DataClasses.EntityCollection<NormalState> NormalState
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("CompoundsModel", "FK_NormalState_6", "NormalState")]
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityCollection<NormalState> NormalState
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<NormalState>("CompoundsModel.FK_NormalState_6", "NormalState");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<NormalState>("CompoundsModel.FK_NormalState_6", "NormalState");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<NormalState>("CompoundsModel.FK_NormalState_6", "NormalState", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<NormalState>("CompoundsModel.FK_NormalState_6", "NormalState", value);
                 }
             }
         }
@@ -121,18 +121,18 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("CompoundsModel", "FK_PolynomialData_4", "PolynomialData")]
-        public global::System.Data.Objects.DataClasses.EntityCollection<PolynomialData> PolynomialData
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("CompoundsModel", "FK_PolynomialData_4", "PolynomialData")]
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityCollection<PolynomialData> PolynomialData
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<PolynomialData>("CompoundsModel.FK_PolynomialData_4", "PolynomialData");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<PolynomialData>("CompoundsModel.FK_PolynomialData_4", "PolynomialData");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<PolynomialData>("CompoundsModel.FK_PolynomialData_4", "PolynomialData", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<PolynomialData>("CompoundsModel.FK_PolynomialData_4", "PolynomialData", value);
                 }
             }
         }
@@ -143,18 +143,18 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("CompoundsModel", "FK_ThermData_5", "ThermData")]
-        public global::System.Data.Objects.DataClasses.EntityCollection<ThermData> ThermData
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("CompoundsModel", "FK_ThermData_5", "ThermData")]
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityCollection<ThermData> ThermData
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<ThermData>("CompoundsModel.FK_ThermData_5", "ThermData");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<ThermData>("CompoundsModel.FK_ThermData_5", "ThermData");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<ThermData>("CompoundsModel.FK_ThermData_5", "ThermData", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<ThermData>("CompoundsModel.FK_ThermData_5", "ThermData", value);
                 }
             }
         }

@@ -5,10 +5,10 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
     /// <summary>
     /// No Metadata Documentation available.
     /// </summary>
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="CompoundsModel", Name="PolynomialData")]
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="CompoundsModel", Name="PolynomialData")]
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
     [global::System.Serializable()]
-    public partial class PolynomialData : global::System.Data.Objects.DataClasses.EntityObject
+    public partial class PolynomialData : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject
     {
         #region Factory Method
     
@@ -40,7 +40,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         public global::System.Int32 SubstanceId
         {
             get
@@ -52,7 +52,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 if (this._SubstanceId != value)
                 {
                     this.ReportPropertyChanging("SubstanceId");
-                    this._SubstanceId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    this._SubstanceId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("SubstanceId");
                 }
             }
@@ -63,7 +63,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         public global::System.Int32 SuffixId
         {
             get
@@ -75,7 +75,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 if (this._SuffixId != value)
                 {
                     this.ReportPropertyChanging("SuffixId");
-                    this._SuffixId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    this._SuffixId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("SuffixId");
                 }
             }
@@ -86,7 +86,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         public global::System.Int32 PhaseId
         {
             get
@@ -98,7 +98,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 if (this._PhaseId != value)
                 {
                     this.ReportPropertyChanging("PhaseId");
-                    this._PhaseId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    this._PhaseId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("PhaseId");
                 }
             }
@@ -109,7 +109,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         public global::System.Double P
         {
             get
@@ -121,7 +121,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 if (this._P != value)
                 {
                     this.ReportPropertyChanging("P");
-                    this._P = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    this._P = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("P");
                 }
             }
@@ -132,7 +132,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         public global::System.Double T1
         {
             get
@@ -144,7 +144,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 if (this._T1 != value)
                 {
                     this.ReportPropertyChanging("T1");
-                    this._T1 = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    this._T1 = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("T1");
                 }
             }
@@ -155,7 +155,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         public global::System.Double T2
         {
             get
@@ -167,7 +167,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 if (this._T2 != value)
                 {
                     this.ReportPropertyChanging("T2");
-                    this._T2 = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    this._T2 = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("T2");
                 }
             }
@@ -178,7 +178,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.Nullable<global::System.Double> H
         {
             get
@@ -188,7 +188,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             set
             {
                 this.ReportPropertyChanging("H");
-                this._H = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._H = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("H");
             }
         }
@@ -198,7 +198,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.Nullable<global::System.Double> S
         {
             get
@@ -208,7 +208,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             set
             {
                 this.ReportPropertyChanging("S");
-                this._S = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._S = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("S");
             }
         }
@@ -218,7 +218,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.Nullable<global::System.Double> A
         {
             get
@@ -228,7 +228,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             set
             {
                 this.ReportPropertyChanging("A");
-                this._A = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._A = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("A");
             }
         }
@@ -238,7 +238,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.Nullable<global::System.Double> B
         {
             get
@@ -248,7 +248,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             set
             {
                 this.ReportPropertyChanging("B");
-                this._B = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._B = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("B");
             }
         }
@@ -258,7 +258,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.Nullable<global::System.Double> C
         {
             get
@@ -268,7 +268,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             set
             {
                 this.ReportPropertyChanging("C");
-                this._C = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._C = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("C");
             }
         }
@@ -278,7 +278,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.Nullable<global::System.Double> D
         {
             get
@@ -288,7 +288,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             set
             {
                 this.ReportPropertyChanging("D");
-                this._D = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._D = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("D");
             }
         }
@@ -298,7 +298,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.Nullable<global::System.Double> Ro
         {
             get
@@ -308,7 +308,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             set
             {
                 this.ReportPropertyChanging("Ro");
-                this._Ro = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._Ro = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("Ro");
             }
         }
@@ -318,7 +318,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.String Reference
         {
             get
@@ -328,7 +328,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             set
             {
                 this.ReportPropertyChanging("Reference");
-                this._Reference = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                this._Reference = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 this.ReportPropertyChanged("Reference");
             }
         }
@@ -338,7 +338,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.Nullable<global::System.Double> Precision
         {
             get
@@ -348,7 +348,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             set
             {
                 this.ReportPropertyChanging("Precision");
-                this._Precision = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._Precision = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("Precision");
             }
         }
@@ -358,7 +358,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.Nullable<global::System.Double> TMelting
         {
             get
@@ -368,7 +368,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             set
             {
                 this.ReportPropertyChanging("TMelting");
-                this._TMelting = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._TMelting = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("TMelting");
             }
         }
@@ -378,7 +378,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.Nullable<global::System.Double> TBoiling
         {
             get
@@ -388,7 +388,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             set
             {
                 this.ReportPropertyChanging("TBoiling");
-                this._TBoiling = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._TBoiling = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("TBoiling");
             }
         }
@@ -398,7 +398,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.Nullable<global::System.Double> Colour
         {
             get
@@ -408,7 +408,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             set
             {
                 this.ReportPropertyChanging("Colour");
-                this._Colour = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._Colour = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("Colour");
             }
         }
@@ -418,7 +418,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// No Metadata Documentation available.
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         public global::System.Nullable<global::System.Double> Solubility
         {
             get
@@ -428,7 +428,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             set
             {
                 this.ReportPropertyChanging("Solubility");
-                this._Solubility = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._Solubility = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("Solubility");
             }
         }
@@ -444,16 +444,16 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
         [global::System.Xml.Serialization.SoapIgnoreAttribute()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("CompoundsModel", "FK_PolynomialData_4", "PhaseState")]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("CompoundsModel", "FK_PolynomialData_4", "PhaseState")]
         public PhaseState PhaseState
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<PhaseState>("CompoundsModel.FK_PolynomialData_4", "PhaseState").Value;
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<PhaseState>("CompoundsModel.FK_PolynomialData_4", "PhaseState").Value;
             }
             set
             {
-                ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<PhaseState>("CompoundsModel.FK_PolynomialData_4", "PhaseState").Value = value;
+                ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<PhaseState>("CompoundsModel.FK_PolynomialData_4", "PhaseState").Value = value;
             }
         }
         /// <summary>
@@ -461,17 +461,17 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// </summary>
         [global::System.ComponentModel.BrowsableAttribute(false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        public global::System.Data.Objects.DataClasses.EntityReference<PhaseState> PhaseStateReference
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityReference<PhaseState> PhaseStateReference
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<PhaseState>("CompoundsModel.FK_PolynomialData_4", "PhaseState");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<PhaseState>("CompoundsModel.FK_PolynomialData_4", "PhaseState");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<PhaseState>("CompoundsModel.FK_PolynomialData_4", "PhaseState", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<PhaseState>("CompoundsModel.FK_PolynomialData_4", "PhaseState", value);
                 }
             }
         }

@@ -5,8 +5,8 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
     /// </summary>
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
     [global::System.Serializable()]
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="CompoundsModel", Name="ThermData")]
-    public partial class ThermData : global::System.Data.Objects.DataClasses.EntityObject
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="CompoundsModel", Name="ThermData")]
+    public partial class ThermData : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject
     {
         /// <summary>
         /// Create a new Lorlevex.Ixrivo.Framework.Chemistry.EDM.ThermData object.
@@ -34,7 +34,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public int SubstanceId
         {
@@ -48,7 +48,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 {
                     this.SubstanceIdChanging(value);
                     this.ReportPropertyChanging("SubstanceId");
-                    this._SubstanceId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    this._SubstanceId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("SubstanceId");
                     this.SubstanceIdChanged();
                 }
@@ -61,7 +61,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public int PhaseId
         {
@@ -75,7 +75,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 {
                     this.PhaseIdChanging(value);
                     this.ReportPropertyChanging("PhaseId");
-                    this._PhaseId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    this._PhaseId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("PhaseId");
                     this.PhaseIdChanged();
                 }
@@ -88,7 +88,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public int SourceId
         {
@@ -102,7 +102,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 {
                     this.SourceIdChanging(value);
                     this.ReportPropertyChanging("SourceId");
-                    this._SourceId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    this._SourceId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("SourceId");
                     this.SourceIdChanged();
                 }
@@ -115,7 +115,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public int SuffixId
         {
@@ -129,7 +129,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 {
                     this.SuffixIdChanging(value);
                     this.ReportPropertyChanging("SuffixId");
-                    this._SuffixId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    this._SuffixId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("SuffixId");
                     this.SuffixIdChanged();
                 }
@@ -142,7 +142,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public double T
         {
@@ -156,7 +156,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 {
                     this.TChanging(value);
                     this.ReportPropertyChanging("T");
-                    this._T = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    this._T = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("T");
                     this.TChanged();
                 }
@@ -169,7 +169,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<double> Ro
         {
@@ -181,7 +181,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             {
                 this.RoChanging(value);
                 this.ReportPropertyChanging("Ro");
-                this._Ro = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._Ro = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("Ro");
                 this.RoChanged();
             }
@@ -193,7 +193,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public string Comment
         {
@@ -205,7 +205,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             {
                 this.CommentChanging(value);
                 this.ReportPropertyChanging("Comment");
-                this._Comment = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                this._Comment = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 this.ReportPropertyChanged("Comment");
                 this.CommentChanged();
             }
@@ -217,7 +217,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<double> Cp
         {
@@ -229,7 +229,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             {
                 this.CpChanging(value);
                 this.ReportPropertyChanging("Cp");
-                this._Cp = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._Cp = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("Cp");
                 this.CpChanged();
             }
@@ -241,7 +241,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<double> S
         {
@@ -253,7 +253,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             {
                 this.SChanging(value);
                 this.ReportPropertyChanging("S");
-                this._S = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._S = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("S");
                 this.SChanged();
             }
@@ -265,7 +265,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<double> GibbsEnergyFunction
         {
@@ -277,7 +277,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             {
                 this.GibbsEnergyFunctionChanging(value);
                 this.ReportPropertyChanging("GibbsEnergyFunction");
-                this._GibbsEnergyFunction = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._GibbsEnergyFunction = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("GibbsEnergyFunction");
                 this.GibbsEnergyFunctionChanged();
             }
@@ -289,7 +289,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<double> EnthalpyIncrement
         {
@@ -301,7 +301,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             {
                 this.EnthalpyIncrementChanging(value);
                 this.ReportPropertyChanging("EnthalpyIncrement");
-                this._EnthalpyIncrement = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._EnthalpyIncrement = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("EnthalpyIncrement");
                 this.EnthalpyIncrementChanged();
             }
@@ -313,7 +313,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<double> G
         {
@@ -325,7 +325,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             {
                 this.GChanging(value);
                 this.ReportPropertyChanging("G");
-                this._G = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._G = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("G");
                 this.GChanged();
             }
@@ -337,7 +337,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<double> DeltaHf
         {
@@ -349,7 +349,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             {
                 this.DeltaHfChanging(value);
                 this.ReportPropertyChanging("DeltaHf");
-                this._DeltaHf = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._DeltaHf = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("DeltaHf");
                 this.DeltaHfChanged();
             }
@@ -361,7 +361,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<double> logKf
         {
@@ -373,7 +373,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             {
                 this.logKfChanging(value);
                 this.ReportPropertyChanging("logKf");
-                this._logKf = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._logKf = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("logKf");
                 this.logKfChanged();
             }
@@ -385,7 +385,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<double> DeltaGf
         {
@@ -397,7 +397,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             {
                 this.DeltaGfChanging(value);
                 this.ReportPropertyChanging("DeltaGf");
-                this._DeltaGf = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._DeltaGf = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("DeltaGf");
                 this.DeltaGfChanged();
             }
@@ -409,7 +409,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public global::System.Nullable<double> H
         {
@@ -421,7 +421,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             {
                 this.HChanging(value);
                 this.ReportPropertyChanging("H");
-                this._H = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                this._H = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                 this.ReportPropertyChanged("H");
                 this.HChanged();
             }
@@ -439,16 +439,16 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         [global::System.Xml.Serialization.XmlIgnore()]
         [global::System.Xml.Serialization.SoapIgnore()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("CompoundsModel", "FK_ThermData_5", "PhaseState")]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("CompoundsModel", "FK_ThermData_5", "PhaseState")]
         public global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.PhaseState PhaseState
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.PhaseState>("CompoundsModel.FK_ThermData_5", "PhaseState").Value;
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.PhaseState>("CompoundsModel.FK_ThermData_5", "PhaseState").Value;
             }
             set
             {
-                ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.PhaseState>("CompoundsModel.FK_ThermData_5", "PhaseState").Value = value;
+                ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.PhaseState>("CompoundsModel.FK_ThermData_5", "PhaseState").Value = value;
             }
         }
         /// <summary>
@@ -456,17 +456,17 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         [global::System.ComponentModel.Browsable(false)]
-        public global::System.Data.Objects.DataClasses.EntityReference<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.PhaseState> PhaseStateReference
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityReference<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.PhaseState> PhaseStateReference
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.PhaseState>("CompoundsModel.FK_ThermData_5", "PhaseState");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.PhaseState>("CompoundsModel.FK_ThermData_5", "PhaseState");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.PhaseState>("CompoundsModel.FK_ThermData_5", "PhaseState", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.PhaseState>("CompoundsModel.FK_ThermData_5", "PhaseState", value);
                 }
             }
         }
@@ -477,16 +477,16 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         [global::System.Xml.Serialization.XmlIgnore()]
         [global::System.Xml.Serialization.SoapIgnore()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("CompoundsModel", "FK_ThermData_4", "Source")]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("CompoundsModel", "FK_ThermData_4", "Source")]
         public global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.Source Source
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.Source>("CompoundsModel.FK_ThermData_4", "Source").Value;
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.Source>("CompoundsModel.FK_ThermData_4", "Source").Value;
             }
             set
             {
-                ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.Source>("CompoundsModel.FK_ThermData_4", "Source").Value = value;
+                ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.Source>("CompoundsModel.FK_ThermData_4", "Source").Value = value;
             }
         }
         /// <summary>
@@ -494,17 +494,17 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// </summary>
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         [global::System.ComponentModel.Browsable(false)]
-        public global::System.Data.Objects.DataClasses.EntityReference<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.Source> SourceReference
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityReference<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.Source> SourceReference
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.Source>("CompoundsModel.FK_ThermData_4", "Source");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedReference<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.Source>("CompoundsModel.FK_ThermData_4", "Source");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.Source>("CompoundsModel.FK_ThermData_4", "Source", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedReference<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.Source>("CompoundsModel.FK_ThermData_4", "Source", value);
                 }
             }
         }

@@ -5,8 +5,8 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
     /// </summary>
     [global::System.Runtime.Serialization.DataContractAttribute(IsReference=true)]
     [global::System.Serializable()]
-    [global::System.Data.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="CompoundsModel", Name="Unit")]
-    public partial class Unit : global::System.Data.Objects.DataClasses.EntityObject
+    [global::System.Data.Entity.Core.Objects.DataClasses.EdmEntityTypeAttribute(NamespaceName="CompoundsModel", Name="Unit")]
+    public partial class Unit : global::System.Data.Entity.Core.Objects.DataClasses.EntityObject
     {
         /// <summary>
         /// Create a new Lorlevex.Ixrivo.Framework.Chemistry.EDM.Unit object.
@@ -25,7 +25,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=true, IsNullable=false)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public int UnitId
         {
@@ -39,7 +39,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
                 {
                     this.UnitIdChanging(value);
                     this.ReportPropertyChanging("UnitId");
-                    this._UnitId = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value);
+                    this._UnitId = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value);
                     this.ReportPropertyChanged("UnitId");
                     this.UnitIdChanged();
                 }
@@ -52,7 +52,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public string Ru
         {
@@ -64,7 +64,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             {
                 this.RuChanging(value);
                 this.ReportPropertyChanging("Ru");
-                this._Ru = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                this._Ru = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 this.ReportPropertyChanged("Ru");
                 this.RuChanged();
             }
@@ -76,7 +76,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         /// <summary>
         /// No Metadata Documentation available.
         /// </summary>
-        [global::System.Data.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmScalarPropertyAttribute(EntityKeyProperty=false, IsNullable=true)]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
         public string Eng
         {
@@ -88,7 +88,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
             {
                 this.EngChanging(value);
                 this.ReportPropertyChanging("Eng");
-                this._Eng = global::System.Data.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
+                this._Eng = global::System.Data.Entity.Core.Objects.DataClasses.StructuralObject.SetValidValue(value, true);
                 this.ReportPropertyChanged("Eng");
                 this.EngChanged();
             }
@@ -106,18 +106,18 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         [global::System.Xml.Serialization.XmlIgnore()]
         [global::System.Xml.Serialization.SoapIgnore()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("CompoundsModel", "FK_Ch_0", "Ch")]
-        public global::System.Data.Objects.DataClasses.EntityCollection<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.Ch> Ch
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("CompoundsModel", "FK_Ch_0", "Ch")]
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityCollection<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.Ch> Ch
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.Ch>("CompoundsModel.FK_Ch_0", "Ch");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.Ch>("CompoundsModel.FK_Ch_0", "Ch");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.Ch>("CompoundsModel.FK_Ch_0", "Ch", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.Ch>("CompoundsModel.FK_Ch_0", "Ch", value);
                 }
             }
         }
@@ -128,18 +128,18 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry.EDM
         [global::System.Xml.Serialization.XmlIgnore()]
         [global::System.Xml.Serialization.SoapIgnore()]
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [global::System.Data.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("CompoundsModel", "FK_NormalState_0", "NormalState")]
-        public global::System.Data.Objects.DataClasses.EntityCollection<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.NormalState> NormalState
+        [global::System.Data.Entity.Core.Objects.DataClasses.EdmRelationshipNavigationPropertyAttribute("CompoundsModel", "FK_NormalState_0", "NormalState")]
+        public global::System.Data.Entity.Core.Objects.DataClasses.EntityCollection<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.NormalState> NormalState
         {
             get
             {
-                return ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.NormalState>("CompoundsModel.FK_NormalState_0", "NormalState");
+                return ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.NormalState>("CompoundsModel.FK_NormalState_0", "NormalState");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((global::System.Data.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.NormalState>("CompoundsModel.FK_NormalState_0", "NormalState", value);
+                    ((global::System.Data.Entity.Core.Objects.DataClasses.IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<global::Lorlevex.Ixrivo.Framework.Chemistry.EDM.NormalState>("CompoundsModel.FK_NormalState_0", "NormalState", value);
                 }
             }
         }
