@@ -1,12 +1,27 @@
 using System.Collections.Generic;
 using System.Linq;
 using Lorlevex.Ixrivo.Framework.Base;
+using Lorlevex.Ixrivo.Framework.Util;
+using Lorlevex.TeDy.Base;
 using Lorlevex.TeDy.Math;
 using Utils = Lorlevex.TeDy.Math.Utils;
 using Xunit;
 
 namespace Lorlevex.TeDy.Tests
 {
+    public class TeDyBaseTests
+    {
+        [Fact]
+        public void LicenceCheckRefusesWithoutSerialAndLicenceFiles()
+        {
+            var messages = LicenceControl.Instance.TerminationMessages;
+            int before = messages.Count;
+            Assert.False(Util.CheckLicenсe());
+            Assert.True(LicenceControl.Instance.TerminateFlag);
+            Assert.True(messages.Count > before);
+        }
+    }
+
     public class TeDyMathTests
     {
         [Fact]
