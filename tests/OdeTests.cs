@@ -23,7 +23,7 @@ namespace Lorlevex.TeDy.Tests
             r.SetValue((double)y.GetValue(0) - 2 * (double)y.GetValue(1), 1);
             r.SetValue(2 * (double)y.GetValue(1), 2);
         };
-        private static double[] ChainAt(double t) => new[] { Math.Exp(-t), Math.Exp(-t) - Math.Exp(-2 * t), Math.Pow(1 - Math.Exp(-t), 2) };
+        private static double[] ChainAt(double t) => new[] { System.Math.Exp(-t), System.Math.Exp(-t) - System.Math.Exp(-2 * t), System.Math.Pow(1 - System.Math.Exp(-t), 2) };
 
         private static void AssertFollows(object result, int points, Func<double, double[]> exact, double tol)
         {
@@ -48,14 +48,14 @@ namespace Lorlevex.TeDy.Tests
         [Fact]
         public void Ode23tbSolvesDecayOnAGridOfCount()
         {
-            AssertFollows(ODE.ode23tb(0, 1, 10, new double[] { 1 }, Decay), 11, t => new[] { Math.Exp(-t) }, 5e-5);
+            AssertFollows(ODE.ode23tb(0, 1, 10, new double[] { 1 }, Decay), 11, t => new[] { System.Math.Exp(-t) }, 5e-5);
         }
 
         [Fact]
         public void Ode15sSolvesAStiffSystemOnAGridOfStep()
         {
             AssertFollows(ODE.ode15s(0, 1, 0.25, new double[] { 2, 1 }, Stiff), 5,
-                t => new[] { Math.Exp(-t) + Math.Exp(-1000 * t), Math.Exp(-t) }, 5e-5);
+                t => new[] { System.Math.Exp(-t) + System.Math.Exp(-1000 * t), System.Math.Exp(-t) }, 5e-5);
         }
 
         [Fact]
@@ -64,7 +64,7 @@ namespace Lorlevex.TeDy.Tests
             // y1' = y2, y2' = -y1 from (0, 1): (sin x, cos x).
             var nodes = new List<NodePoint>();
             ODE.RungeKutt45(new List<double> { 0, 1 }, ref nodes, 0, 1, 0.01, (double x, double[] y, ref double[] r) => { r[0] = y[1]; r[1] = -y[0]; });
-            AssertNodes(nodes, 1, x => new[] { Math.Sin(x), Math.Cos(x) }, 1e-8);
+            AssertNodes(nodes, 1, x => new[] { System.Math.Sin(x), System.Math.Cos(x) }, 1e-8);
         }
 
         [Fact]
@@ -72,7 +72,7 @@ namespace Lorlevex.TeDy.Tests
         {
             var nodes = new List<NodePoint>();
             ODE.Gir(new List<double> { 1 }, ref nodes, 0, 1, 0.01, (double x, double[] y, ref double[] r) => { r[0] = -y[0]; });
-            AssertNodes(nodes, 1, x => new[] { Math.Exp(-x) }, 1e-6);
+            AssertNodes(nodes, 1, x => new[] { System.Math.Exp(-x) }, 1e-6);
         }
 
         [Fact]
@@ -91,12 +91,12 @@ namespace Lorlevex.TeDy.Tests
             {
                 r.SetValue(-(double)y.GetValue(0), 0);
                 r.SetValue(-1000 * (double)y.GetValue(1), 1);
-            }), 11, t => new[] { Math.Exp(-t), Math.Exp(-1000 * t) }, 5e-5);
+            }), 11, t => new[] { System.Math.Exp(-t), System.Math.Exp(-1000 * t) }, 5e-5);
             // One interval: the output follows the solver's steps, more than its first buffer holds.
             var steps = (OutcomeODE)ODE.ode23tb(0, 1, 1, new double[] { 1, 0, 0 }, Chain);
             Assert.True(steps.T.Length > 100);
             AssertFollows(steps, steps.T.Length, ChainAt, 5e-5);
-            AssertFollows(ODE.ode15s(0, 1, 10, new double[] { 1 }, Decay), 11, t => new[] { Math.Exp(-t) }, 5e-5);
+            AssertFollows(ODE.ode15s(0, 1, 10, new double[] { 1 }, Decay), 11, t => new[] { System.Math.Exp(-t) }, 5e-5);
         }
 
         [Fact]
