@@ -1,0 +1,123 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Lorlevex.Ixrivo.Framework.Chemistry;
+using Xunit;
+
+namespace Lorlevex.TeDy.Tests
+{
+    public class ChemistryTests
+    {
+        public ChemistryTests()
+        {
+            // как в программе (002): без базы данных веществ
+            Compound.UseCompoundsDb = false;
+        }
+
+        [Fact]
+        public void FormulaGivesElementalCompositionAndMolarMass()
+        {
+            var acid = new Compound("H2SO4");
+            Assert.Equal(2, acid.Count(ChId.H));
+            Assert.Equal(4, acid.Count(ChId.O));
+            Assert.Equal(7, acid.Count());
+            Assert.Equal(98.072, acid.AeMass, 3);
+            Assert.Equal(4 * 15.999 / 98.072, acid.GetPart(ChId.O), 6);
+
+            Compound lime;
+            Assert.True(Compound.Parse("Ca(OH)2", out lime));
+            Assert.Equal(new[] { ChId.Ca, ChId.O, ChId.H }, lime.BasicElementalComposition.ToArray());
+            Assert.Equal(2, lime.Count(ChId.H));
+
+            Compound fuel;
+            Assert.True(Compound.Parse("U{235:0.9;238:0.1}O2", out fuel));
+            Assert.Equal("U{235:0.9;238:0.1}O2", fuel.GetChemicalContent());
+            Assert.Equal(1 / (0.9 / 235 + 0.1 / 238) + 2 * 15.999, fuel.AeMass, 6);
+            Assert.Equal(0.9, fuel[Iso.Get(ChId.U, 235)]);
+
+            Compound heavyWater = "D2O";
+            Assert.Equal(2 * 2.01410177812 + 15.999, heavyWater.AeMass, 6);
+
+            Assert.True(Compound.IsFormulaValid("Fe2(SO4)3"));
+            Assert.False(Compound.IsFormulaValid("H2Xy4"));
+            Assert.False(Compound.IsFormulaValid("Ca(OH2"));
+            Assert.False(Compound.IsFormulaValid("U{999:1}O2"));
+        }
+
+        [Fact]
+        public void ConvertsMassMolesAndGasVolume()
+        {
+            var water = new Compound("H2O");
+            Assert.Equal(18.015, water.MolarMass(), 3);
+            Assert.Equal(2, water.MolesInGrammes(2 * 18.015), 6);
+            Assert.Equal(36.03, water.MassOfMoles(2), 6);
+            Assert.Equal(1, water.MoleculesInGrammes(18.015) / 6.022141292727273e23, 9);
+            Assert.Equal(3, ChHelper.MolesFromMoleculeCount(ChHelper.MoleculesInMole(3)), 9);
+            Assert.Equal(44.82799278, ChHelper.GetIdealGasVolume(2), 6);
+            Assert.Equal(22.41399639, new Compound("O2").GetVolumeOfGrammes(31.998), 6);
+        }
+
+        [Fact]
+        public void ClassifiesElementsByPeriodicPosition()
+        {
+            var all = Ch.All.ToList();
+            Assert.Equal(118, all.Count);
+            Assert.Equal(new[] { "F", "Cl", "Br", "I", "At", "Ts" }, all.Filter(ChFamily.Halogens).Select(ch => ch.Id));
+            Assert.Equal(new[] { "U", "Pu" }, all.FilterActinides(ActinideType.Major).Select(ch => ch.Id));
+            Assert.Equal(15, all.FilterActinides().Count());
+            Assert.True(ChId.Am.IsActinide(ActinideType.Minor));
+            Assert.False(ChId.Fe.IsActinide());
+            Assert.Equal(ChFamily.NonMetals, Ch.H.Categories.Family);
+            Assert.Equal("Переходные металлы", new ChCategories(4, 8, 4, 8).ToString());
+        }
+
+        [Fact]
+        public void LooksUpIsotopesAndLoadsNucFile()
+        {
+            Assert.Contains(ChId.U.Isotopes(), iso => iso.Id == "U235");
+            Assert.Equal("Am242m1", DecayIsotopeHelper.GetStandardString(ChId.Am, 242, 1));
+            Iso iso;
+            Assert.True(Iso.Parse("Am242m1", out iso));
+            Assert.Same(Iso.Get(ChId.Am, 242, 1), iso);
+            Assert.Equal(1, iso.Level);
+            Assert.False(Iso.Parse("U999", out iso));
+
+            var path = Path.GetTempFileName();
+            File.WriteAllText(path, "U235  0.9\nU238\t0.1\nXx1 5\n");
+            var map = new List<KeyValuePair<Iso, double>>();
+            string error;
+            Assert.True(map.LoadIsoPartsMapFromNucFile(path, out error));
+            File.Delete(path);
+            Assert.Equal(new[] { "U235", "U238" }, map.Select(kvp => kvp.Key.Id));
+            Assert.Equal(0.1, map[1].Value);
+        }
+
+        [Fact]
+        public void DetectsPhaseAndDisperseSystemOfProduct()
+        {
+            var water = new Compound("H2O<Liquid>");
+            var sand = new Compound("SiO2<sol>");
+            Assert.Same(Phases.Liquid, water.Phase);
+            Assert.Equal(AggregateState.Solid, sand.AggregateState);
+            var pulp = new ProductType("pulp");
+            pulp.Add(water, 0.7);
+            pulp.Add(sand, 0.3);
+            Assert.Equal(DisperseSystemType.Suspension, DisperseSystemTypes.Default.Detect(pulp));
+            Assert.Same(Phases.Liquid, PhaseDetectors.Base.Detect(pulp));
+            Assert.Same(Phases.Solid, PhaseDetectors.Base.Detect(new ProductType(ProductForm.Discrete)));
+
+            var info = new PhaseInfo(pulp);
+            Assert.Equal(AggregateState.Liquid, info.MainAggregateState);
+            Assert.Equal(new[] { Phases.Liquid, Phases.Solid }, info);
+            Assert.Equal(DisperseSystemType.None, info.DisperseSystemType);
+            Assert.Equal(DisperseSystemType.Aerosol, new PhaseInfo(new IComponent[] { water }, AggregateState.Gas).DisperseSystemType);
+
+            // фаза суффиксом из базы данных сохраняет свой идентификатор
+            Compound steam = "H2O_GAS";
+            Assert.Equal("H2O", steam.ChemicalContent);
+            Assert.Equal("GAS", steam.Phase.Id);
+            Assert.Equal(AggregateState.Gas, steam.AggregateState);
+        }
+    }
+}
