@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Lorlevex.Ixrivo.Framework.Chemistry;
 using Xunit;
 
@@ -118,6 +119,46 @@ namespace Lorlevex.TeDy.Tests
             Assert.Equal("H2O", steam.ChemicalContent);
             Assert.Equal("GAS", steam.Phase.Id);
             Assert.Equal(AggregateState.Gas, steam.AggregateState);
+        }
+
+        [Fact]
+        public void MendedSlips()
+        {
+            // изотопный состав углерода не попадает в символ хлора
+            Compound tetrachloride;
+            Assert.True(Compound.Parse("C{13:1}Cl4", out tetrachloride));
+            Assert.Equal("C{13:1}Cl4", tetrachloride.GetChemicalContent());
+            // D и T: поиск символа продолжается после вставки (раньше зацикливался)
+            Assert.Equal("D2O", new Compound("D2O").GetChemicalContent());
+
+            // повтор элемента с изотопным составом добавляет массу атома, а не обратную величину
+            Assert.Equal(2 * 13 + 4 * 1.008 + 2 * 15.999, new Compound("C{13:1}H3COOH").AeMass, 6);
+
+            // у лантаноидов и актиноидов есть название семейства
+            Assert.Contains("Лантаноиды", Ch.GetStandard(ChId.Ce).Categories.ToString());
+            Assert.Contains("Актиноиды", Ch.GetStandard(ChId.U).Categories.ToString());
+
+            // твёрдое в жидкости - суспензия, как и у BasicDisperseSystemTypeDetector
+            var sand = new Compound("SiO2<Solid>");
+            Assert.Equal(DisperseSystemType.Suspension, new PhaseInfo(new IComponent[] { sand }, AggregateState.Liquid).DisperseSystemType);
+
+            // файл .nuc читается одинаково при любой культуре
+            var culture = Thread.CurrentThread.CurrentCulture;
+            var path = Path.GetTempFileName();
+            File.WriteAllText(path, "Pu239 0.5\n");
+            var map = new List<KeyValuePair<Iso, double>>();
+            string error;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("ru-RU");
+                Assert.True(map.LoadIsoPartsMapFromNucFile(path, out error), error);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(path);
+            }
+            Assert.Equal(0.5, map.Single().Value);
         }
     }
 }

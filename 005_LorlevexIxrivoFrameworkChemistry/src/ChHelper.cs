@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Lorlevex.Ixrivo.Framework.Base;
@@ -134,7 +135,10 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
                 case ChFamily.RereEarthElements:
                     return "Редкоземельные элементы";
             }
-            return null;
+            // сочетание семейств (лантаноиды, актиноиды) - названия входящих семейств
+            var names = Enum.GetValues(typeof(ChFamily)).Cast<ChFamily>()
+                .Where(f => f != ChFamily.Undefined && f != family && family.HasFlag(f)).Select(GetRuName).Where(name => name != null).ToArray();
+            return names.Length > 0 ? string.Join(", ", names) : null;
         }
 
         /// <summary>
@@ -231,7 +235,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
                 double newValue;
                 // The concentration is taken from the last column, whatever lies between. A bad
                 // number stops the load with an error, but rows already added stay in the map.
-                if (!double.TryParse(splitters.Last(), out newValue))
+                if (!double.TryParse(splitters.Last(), NumberStyles.Float, CultureInfo.InvariantCulture, out newValue))
                 {
                     errorStr = string.Format("ошибка при загрузке изотопов из Nuc файла {0}.\n Строка: {1}", path, temp);
                     LogManager.Log(LogLevel.Error, errorStr);

@@ -131,7 +131,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
                     }
                     // The share of concentration not covered by the listed isotopes (1 - totalP)
                     // is charged at the element's mass.
-                    AeMass += aeMassDelta * count + delta * (1 - totalP);
+                    AeMass += count / (aeMassDelta + (1 - totalP) / nucleus.AeMass);
                 }
             }
             OnFormulaChanged(this, chId, oldCount);
@@ -614,20 +614,26 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
                                 if (isotop.Id == "H3")
                                 {
                                     subFormula = "T";
-                                    i = result.IndexOf("T", index, StringComparison.Ordinal);
+                                    i = result.IndexOf("T", startIndex, StringComparison.Ordinal);
                                 }
                                 else if(isotop.Id == "H2")
                                 {
                                     subFormula = "D";
-                                    i = result.IndexOf("D", index, StringComparison.Ordinal);
+                                    i = result.IndexOf("D", startIndex, StringComparison.Ordinal);
                                 }
                             }
                         }
                         if (i == -1)
                             break;
+                        // символ продолжается строчной буквой - это другой элемент ("C" в "Cl")
+                        if (i + nucleus.Id.Length < result.Length && char.IsLower(result[i + nucleus.Id.Length]))
+                        {
+                            startIndex = i + 1;
+                            continue;
+                        }
                         result = result.Remove(i, nucleus.Id.Length);
                         result = result.Insert(i, subFormula);
-                        startIndex = i + subFormula.Length - nucleus.Id.Length;
+                        startIndex = i + subFormula.Length;
                     }
                 }
                 index += subFormula.Length - 1;

@@ -125,14 +125,14 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
 
 			DisperseSystemType dst = DisperseSystemType.None;
 
-			// Solid in liquid gives Emulsion, and liquid or solid in gas gives Aerosol; every
+			// Solid in liquid gives Suspension, and liquid or solid in gas gives Aerosol; every
 			// other pairing stays None.
 			switch (MainAggregateState)
 			{
 				case AggregateState.Liquid:
 					if (IntegralComponentAggregateState == AggregateState.Solid)
 					{
-						dst = DisperseSystemType.Emulsion;
+						dst = DisperseSystemType.Suspension;
 					}
 					break;
 
