@@ -126,9 +126,10 @@ namespace Lorlevex.TeDy.Database
         /// <param name="gcCollect">Выполнить сборку мусора</param>
         public void ClearCache(bool gcCollect = false)
         {
-            _containtCache.Clear();
-            _getThermDataCache.Clear();
-            _getSubstancesCache.Clear();
+            // Кэши создаются только при первом включении кэширования
+            _containtCache?.Clear();
+            _getThermDataCache?.Clear();
+            _getSubstancesCache?.Clear();
             // A forced collection frees the dropped cached lists right away rather than at the
             // next natural collection.
             if (gcCollect)
@@ -471,7 +472,7 @@ namespace Lorlevex.TeDy.Database
                         {
                             // comp is passed by ref and reused for every parse in this call. After
                             // a successful parse, it holds the current substance.
-                            if (!Compound.Parse(formula, ref comp))
+                            if (!Compound.Parse(formula, out comp))
                             {
                                 errorCollector.Add(String.Format("Ошибка при разборе хим.формулы {0}", formula));
                                 // continue skips adding the substance to processedSubstanceIds. A
