@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Lorlevex.Ixrivo.Framework.Base;
-using Lorlevex.Ixrivo.Framework.Units;
 using Lorlevex.Ixrivo.Framework.Util;
 
 namespace Lorlevex.Ixrivo.Framework.Chemistry
@@ -126,14 +125,14 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
 
 			DisperseSystemType dst = DisperseSystemType.None;
 
-			// Solid in liquid gives Emulsion, and liquid or solid in gas gives Aerosol; every
+			// Solid in liquid gives Suspension, and liquid or solid in gas gives Aerosol; every
 			// other pairing stays None.
 			switch (MainAggregateState)
 			{
 				case AggregateState.Liquid:
 					if (IntegralComponentAggregateState == AggregateState.Solid)
 					{
-						dst = DisperseSystemType.Emulsion;
+						dst = DisperseSystemType.Suspension;
 					}
 					break;
 
