@@ -5,7 +5,7 @@ using Lorlevex.Ixrivo.Framework.Chemistry;
 using Lorlevex.TeDy.Base;
 using Lorlevex.TeDy.Database;
 using Lorlevex.TeDy.Math;
-using TeldaTra.Matrix;
+using Lorlevex.Ixrivo.Framework.Mathematics.Matrix;
 
 namespace Lorlevex.TDModule.Equilibrium
 {
@@ -13,7 +13,7 @@ namespace Lorlevex.TDModule.Equilibrium
 	/// Helpers that turn gross elemental composition into an equilibrium set of substance amounts
 	/// by minimizing Gibbs energy, plus matrix builders and subtask splitting.
 	/// </summary>
-	public class EqUtils
+	public static class EqUtils
 	{
 		/// <summary>
 		/// Rows of vi are substances and columns are reaction coordinates; the simplex searches
@@ -352,7 +352,7 @@ namespace Lorlevex.TDModule.Equilibrium
 		/// возвращает данные по свободной энергии Гибсса из базы данных
 		/// </summary>
 		/// <param name="ows">объект CompoundEx с указанием литературного источника</param>
-		public static SortedDictionary<double, double> GetDefaultData(ObjectWithLitSource<CompoundEx> ows)
+		public static SortedDictionary<double, double> GetDefaultData(this ObjectWithLitSource<CompoundEx> ows)
 		{
 			var result = new SortedDictionary<double, double>();
 			var cEx = ows.Key;
@@ -398,7 +398,7 @@ namespace Lorlevex.TDModule.Equilibrium
 			return elements;
 		}
 
-		public static List<double[]> ElementalCompositions(List<CompoundEx> compounds, int nPoints)
+		public static List<double[]> ElementalCompositions(this List<CompoundEx> compounds, int nPoints)
 		{
 			// With a single point only minimum quantities are used; otherwise nPoints compositions
 			// are spaced from the minimum to the maximum quantities.
@@ -418,7 +418,7 @@ namespace Lorlevex.TDModule.Equilibrium
 		/// Splits the full temperature span at every distinct TMin and TMax, so each subtask covers
 		/// one interval whose compound set does not change inside it.
 		/// </summary>
-		public static IEnumerable<EquilibriumSubTaskData> MakeSubtasks(ICollection<CompoundEx> compounds, List<double> pRange, IEnumerable<double> temperatures, int quantityPoints)
+		public static IEnumerable<EquilibriumSubTaskData> MakeSubtasks(this ICollection<CompoundEx> compounds, List<double> pRange, IEnumerable<double> temperatures, int quantityPoints)
 		{
 			List<EquilibriumSubTaskData> data = new List<EquilibriumSubTaskData>();
 			List<double> allBoarders = new List<double>();

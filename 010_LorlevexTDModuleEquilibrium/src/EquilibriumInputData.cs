@@ -119,7 +119,7 @@ namespace Lorlevex.TDModule.Equilibrium
                         CalcMethodOptions calcMethodOptions = null;
                         // Failure to build the options aborts loading; a null result keeps the
                         // previous options.
-                        if (!ElementGenerator.Instance.Create(el, file, ref calcMethodOptions))
+                        if (!ElementGenerator.Instance.Create(el, file, out calcMethodOptions))
                         {
                             return false;
                         }

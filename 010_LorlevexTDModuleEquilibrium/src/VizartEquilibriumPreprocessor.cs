@@ -311,7 +311,7 @@ namespace Lorlevex.TDModule.Equilibrium
 		        {
 		            switch (compound.Phase.AggregateState)
 		            {
-		                case AggregateState.Gaseous:
+		                case AggregateState.Gas:
 		                    sortedPhases = phases.Where(datas => datas.Key.ToLower().Contains("gas"));
 		                    break;
 		                case AggregateState.Liquid:
@@ -372,7 +372,7 @@ namespace Lorlevex.TDModule.Equilibrium
 		{
 			switch (aggregateState)
 			{
-				case AggregateState.Gaseous:
+				case AggregateState.Gas:
 					return "GAS";
 				case AggregateState.Liquid:
 					return "LIQ";

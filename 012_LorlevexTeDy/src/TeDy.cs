@@ -12,6 +12,7 @@ using Lorlevex.Ixrivo.Framework.Log;
 using Lorlevex.Ixrivo.Framework.Util;
 using Lorlevex.TeDy.Base;
 using Lorlevex.TeDy.Database;
+using LogManager = Lorlevex.Ixrivo.Framework.Log.LogManager;
 
 namespace Lorlevex.TeDy
 {
@@ -144,7 +145,7 @@ namespace Lorlevex.TeDy
       {
         // Without an explicit config, system.cfg must sit in the current working directory, not
         // necessarily beside the executable.
-        var path = Directory.GetCurrentDirectory() + @"\system.cfg";
+        var path = Path.Combine(Directory.GetCurrentDirectory(), @"system.cfg");
         if (!File.Exists(path))
         {
           LogManager.Log(LogLevel.Error, string.Format(Properties.Resources.TDLogError2, path));
@@ -279,7 +280,7 @@ namespace Lorlevex.TeDy
     /// </summary>
     public ITDModuleTask<ITDInputData, ITDOutputData> CreateTDModuleTask(string tdModuleId, bool allowCache = false)
     {
-      if (string.IsNullOrEmpty(@"tdModuleId"))
+      if (string.IsNullOrEmpty(tdModuleId))
         throw new ArgumentNullException(@"tdModuleId");
 
       // Null is returned for no modules, an unknown id, or a module that does not implement

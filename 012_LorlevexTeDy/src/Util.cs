@@ -1,3 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Lorlevex.TeDy.Base;
+
 namespace Lorlevex.TeDy
 {
   public static class Util
@@ -9,6 +14,20 @@ namespace Lorlevex.TeDy
     public static bool IsCalcModule(this ITDModule moduleMetaData)
     {
       return moduleMetaData.GetType().GetInterface(typeof (ICalcTDModule).Name) != null;
+    }
+
+    /// <summary>
+    /// Варианты задач каталога проектов (по папке на вариант: &lt;имя&gt;/&lt;имя&gt;.xml) вместе с их
+    /// результатами; возвращаются только прошедшие фильтр.
+    /// </summary>
+    public static IEnumerable<VariantTDTask> SearchVariantInfos(DirectoryInfo directory, Func<VariantTDTask, bool> filter)
+    {
+      foreach (var dir in directory.GetDirectories())
+      {
+        var variant = VariantTDTask.Read(new FileInfo(Path.Combine(dir.FullName, dir.Name + ".xml")));
+        if (variant != null && filter(variant))
+          yield return variant;
+      }
     }
   }
 }

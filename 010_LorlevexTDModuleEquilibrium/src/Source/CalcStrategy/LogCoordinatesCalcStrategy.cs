@@ -276,7 +276,7 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
                         { m[i] = d2.Contains(i); }
 
                         var dm1 = SelectColumns(IData.vi, m);
-                        var im = TeldaTra.Matrix.Matrix.inverseA(dm1);
+                        var im = Lorlevex.Ixrivo.Framework.Mathematics.Matrix.Matrix.inverseA(dm1);
                         IData.vinv = new double[dm1.GetLength(0), dm1.GetLength(1)];
                         for (int i = 0; i < im.GetLength(0); i++)
                         {
