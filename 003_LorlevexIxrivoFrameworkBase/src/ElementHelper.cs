@@ -11,6 +11,14 @@ namespace Lorlevex.Ixrivo.Framework.Base
     public static class ElementHelper
     {
         /// <summary>
+        /// Полный идентификатор элемента: Id владельцев от корня до элемента через точку
+        /// </summary>
+        public static string GetFullId(this IElement element)
+        {
+            return element.Host == null ? element.Id : element.Host.GetFullId() + "." + element.Id;
+        }
+
+        /// <summary>
         /// Возвращает Id-элементов с разделителем
         /// </summary>
         /// <typeparam name="T">Тип элементов</typeparam>

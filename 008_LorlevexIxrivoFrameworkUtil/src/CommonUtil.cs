@@ -86,6 +86,17 @@ namespace Lorlevex.Ixrivo.Framework.Util
         }
 
         /// <summary>
+        /// Разбор строки в значение типа <typeparamref name="T"/>; при неудаче - <see cref="FormatException"/>.
+        /// </summary>
+        public static T Parse<T>(this string str)
+        {
+            var value = default(T);
+            if (!TryParse(str, ref value))
+                throw new FormatException(str);
+            return value;
+        }
+
+        /// <summary>
         /// Разбор строки в значение типа <typeparamref name="T"/>; при неудаче - значение по умолчанию.
         /// </summary>
         public static bool TryParseType<T>(string str, out T value)

@@ -11,6 +11,7 @@ using Lorlevex.Ixrivo.Framework.Chemistry;
 using Lorlevex.Ixrivo.Framework.Util;
 using Lorlevex.TeDy.Base;
 using Lorlevex.TeDy.Math;
+using Utils = Lorlevex.TeDy.Math.Utils;
 
 namespace Lorlevex.TDModule.Equilibrium
 {

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 using System.IO;
 using System.Xml.Linq;
 using Lorlevex.Ixrivo.Framework.Base;
@@ -67,6 +69,10 @@ namespace Lorlevex.TDModule.Equilibrium
 				subTaskData.Add(element.SerializeToXml(options, fileInfo));
 			}
 	        xElement.Add(subTaskData);
+	        // Элементный состав: по строке на точку
+	        if (ElementalCompositions != null)
+	            xElement.Add(new XElement("ElementalCompositions", ElementalCompositions.Select(c => new XElement("Composition",
+	                c.Select(v => v.ToString(CultureInfo.InvariantCulture)).GetSequence(";")))));
 
             var element1 = CalcMethodOptions.SerializeToXml(options, fileInfo);
             // Renamed so SetDataByXml finds it by this element name whatever the options type
@@ -113,6 +119,10 @@ namespace Lorlevex.TDModule.Equilibrium
 							SubTaskData.Add(subTaskData);
 						}
 					}
+						break;
+					case "ElementalCompositions":
+						ElementalCompositions = el.Elements("Composition").Select(c => EqUtils.ParseToSequence(c.Value, ";"
+							, str => double.Parse(str, CultureInfo.InvariantCulture)).ToArray()).ToList();
 						break;
 					#region MyRegion
 					case "CalcMethodOptions":

@@ -292,7 +292,7 @@ namespace Lorlevex.TDModule.Equilibrium
             var compElement = xElement.Element("Compounds");       //протокол
             if (compElement != null)
             {
-                foreach (var e in compElement.Elements("XCompound"))
+                foreach (var e in compElement.Elements("CompoundEx"))
                 {
                     // Compounds that do not parse are skipped without any error.
                     CompoundEx compEx = CompoundEx.Parse(e);
@@ -316,10 +316,6 @@ namespace Lorlevex.TDModule.Equilibrium
             data.Id = string.Format("{0}-{1}",
                 data._temperatureRange.Min().ToString(CultureInfo.InvariantCulture),
                 data._temperatureRange.Max().ToString(CultureInfo.InvariantCulture));
-            // The second pass sets Id again from the attribute, so a stored Id wins over the
-            // derived one. It also appends the pressures and compounds a second time.
-            if (!data.SetDataByXml(xElement))
-                return null;
             return data;
         }
 

@@ -68,7 +68,8 @@ namespace Lorlevex.TDModule.Equilibrium
                    // Conversion is (initial − remaining) / initial, e.g. 2.0 mol initial and 0.5
                    // remaining give 0.75; a zero initial amount yields NaN or infinity.
                    var koef = (_compoundMolar.Values.ToList().ElementAt(sub.Value) -
-                              item.QuantitiesMap.Values.ToList().ElementAt(sub.Value)) /
+                              item.QuantitiesMap.First(q => q.Key.Split(' ')[0] == _compoundMolar.Keys.ElementAt(sub.Value).ChemicalContent
+                                  && q.Key.Split(' ')[1] == _compoundMolar.Keys.ElementAt(sub.Value).Phase.Id).Value) /
                               _compoundMolar.Values.ToList().ElementAt(sub.Value);
                    // Values just above 1 from rounding, e.g. 1.00003, are snapped to exactly 1;
                    // larger excess is kept.

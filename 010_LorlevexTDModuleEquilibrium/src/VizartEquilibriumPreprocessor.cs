@@ -8,6 +8,7 @@ using Lorlevex.Ixrivo.Framework.Chemistry;
 using Lorlevex.TeDy.Base;
 using Lorlevex.TeDy.Database;
 using Lorlevex.TeDy.Math;
+using Utils = Lorlevex.TeDy.Math.Utils;
 using Lorlevex.TeDy.Database.EDM;
 using Lorlevex.TDModule.Equilibrium.Source.CalcStrategy;
 

@@ -10,6 +10,7 @@ using Lorlevex.TeDy.Base;
 using Lorlevex.TeDy.Database;
 using Lorlevex.TeDy.Database.EDM;
 using Lorlevex.TeDy.Math;
+using Utils = Lorlevex.TeDy.Math.Utils;
 using Phase = Lorlevex.Ixrivo.Framework.Chemistry.Phase;
 
 
@@ -44,7 +45,7 @@ namespace Lorlevex.TDModule.Equilibrium
             _compoundMolarMass = mmDict.ToDictionary(kvp => kvp.Key, kvp => kvp.Value);
 
             var tScalar = parameters.FirstOrDefault(m => m != null && m.Id.Equals("Temperature")) as PScalar<double>;
-            _temperatures.Clear();
+            _temperatures = new List<double>();
             if (tScalar != null)
             {
                 _temperature = tScalar;
@@ -54,7 +55,7 @@ namespace Lorlevex.TDModule.Equilibrium
             if (tScalar == null)
             {
                 var tVector = parameters.FirstOrDefault(m => m != null && m.Id.Equals("Temperature")) as PVector<double>;
-                _temperatures = tVector.ToList();
+                _temperatures = tVector?.ToList();
             }
             if (_temperatures == null)
                 return false;
@@ -137,11 +138,11 @@ namespace Lorlevex.TDModule.Equilibrium
 
                 var thermData = DataManager.Instance.GetThermData(compMolMass.Key.ChemicalContent, phase, null, new[] { _litSource6 });
                 var xy = new SortedDictionary<double, double>();
-                foreach (var td in thermData)
+                foreach (var td in thermData.Where(td => td.G.HasValue))
                 {
                     // A missing G becomes 0, not NaN, so the NaN check below never fires for gaps
                     // in the stored data. A duplicate T from the database makes Add throw.
-                    xy.Add(td.T, td.G ?? 0);
+                    xy.Add(td.T, td.G.Value);
                 }
                 if (extrapolationAllowed)
                 {

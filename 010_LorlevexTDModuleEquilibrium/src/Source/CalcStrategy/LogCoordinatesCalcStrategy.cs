@@ -329,8 +329,8 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
             var xtx = Coord2CompositionE(nnx[0], m, IData, out coordinates);
             var result = new OutputParameters()
             {
-                EnergGibbs = x,
-                EnergGibbsSpec = x / xtx.Sum(),
+                EnergGibbs = x / 1000,
+                EnergGibbsSpec = x / 1000 / xtx.Sum(),
                 Pressure = pAtm,
                 Temperature = t,
                 CoordinatesReact = coordinates.ToList(),
