@@ -7,6 +7,7 @@ using System.Xml.Linq;
 using Lorlevex.Ixrivo.Framework.Log;
 using Lorlevex.TeDy.Base;
 using NLog;
+using LogManager = Lorlevex.Ixrivo.Framework.Log.LogManager;
 
 namespace Lorlevex.TeDy
 {

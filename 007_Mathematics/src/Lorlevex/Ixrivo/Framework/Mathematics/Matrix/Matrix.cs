@@ -367,7 +367,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
                     return convertType(a, typeof(double)).OfType<double>().Select(Math.Abs).Max();
                 else if (double.IsNegativeInfinity(Convert.ToDouble(p)))
                     return convertType(a, typeof(double)).OfType<double>().Select(Math.Abs).Min();
-                else if ((double)p >= 1)
+                else if (Convert.ToDouble(p) >= 1)
                 {
                     List<double> iterator = convertType(a, typeof(double)).OfType<double>().ToList();
                     return Math.Pow(iterator.Sum(m => Math.Pow(Math.Abs(m), Convert.ToDouble(p))), 1 / Convert.ToDouble(p));
