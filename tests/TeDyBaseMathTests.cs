@@ -16,7 +16,7 @@ namespace Lorlevex.TeDy.Tests
         {
             var messages = LicenceControl.Instance.TerminationMessages;
             int before = messages.Count;
-            Assert.False(Util.CheckLicenсe());
+            Assert.False(Base.Util.CheckLicenсe());
             Assert.True(LicenceControl.Instance.TerminateFlag);
             Assert.True(messages.Count > before);
         }
