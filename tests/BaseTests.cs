@@ -15,7 +15,7 @@ namespace Lorlevex.TeDy.Tests
     {
         static string TempFile(string name)
         {
-            var dir = Path.Combine(Path.GetTempPath(), "tedy-base-" + Guid.NewGuid().ToString("N"));
+            var dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "scratch", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             return Path.Combine(dir, name);
         }
