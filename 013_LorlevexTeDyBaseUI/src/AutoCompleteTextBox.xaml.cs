@@ -185,7 +185,7 @@ namespace Lorlevex.TeDy.Base.UI {
       int plusPos = _textBox.Text.LastIndexOf('+');
       int equalPos = _textBox.Text.LastIndexOf('=');
       if ((plusPos != -1) || (equalPos != -1)) {
-        pos = Math.Max(plusPos, equalPos);
+        pos = System.Math.Max(plusPos, equalPos);
       }
       return pos;
     }

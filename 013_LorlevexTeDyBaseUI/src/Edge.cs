@@ -77,7 +77,7 @@ namespace Lorlevex.TeDy.Base.UI {
       get {
         double lx = X2 - X1;
         double ly = Y2 - Y1;
-        return Math.Sqrt(lx * lx + ly * ly);
+        return System.Math.Sqrt(lx * lx + ly * ly);
       }
     }
 
@@ -105,7 +105,7 @@ namespace Lorlevex.TeDy.Base.UI {
         return new Point(xx + b.X, yy + b.Y);
       }
 
-      yy = r / Math.Sqrt((dy * dy) / dx / dx + 1);
+      yy = r / System.Math.Sqrt((dy * dy) / dx / dx + 1);
       return new Point((-dy / dx) * yy + b.X, yy + b.Y);
     }
 

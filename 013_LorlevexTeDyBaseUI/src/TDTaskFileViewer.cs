@@ -101,8 +101,8 @@ namespace Lorlevex.TeDy.Base.UI
             var path = taskFile.FileInfo.FullName;
             if (File.Exists(path))
             {
-                if (MessageBox.Show(Resources.TDTFVWarningMessage1 + taskFile.Label + Resources.TDTFVWarningMessage2,
-                                    Resources.TDTFVWarningMessage3, MessageBoxButton.YesNo, MessageBoxImage.Warning) ==
+                if (MessageBox.Show(Properties.Resources.TDTFVWarningMessage1 + taskFile.Label + Properties.Resources.TDTFVWarningMessage2,
+                                    Properties.Resources.TDTFVWarningMessage3, MessageBoxButton.YesNo, MessageBoxImage.Warning) ==
                     MessageBoxResult.Yes)
                 {
                     if (taskFile.FileInfo.Directory != null)
@@ -130,13 +130,6 @@ namespace Lorlevex.TeDy.Base.UI
             }
             else
                 return;
-
-            // Reached only after the Remove handlers have already been raised above, so
-            // subscribers receive a second call for the same file.
-            if (Remove != null)
-            {
-                Remove(taskFile);
-            }
         }
 
         private void TaskFilesViewMouseDoubleClick(object sender, MouseButtonEventArgs e)

@@ -411,5 +411,35 @@ namespace Lorlevex.TeDy.Base.UI
 
             MessageBox.Show(result.ToString(), "Licenсe Manager", MessageBoxButton.OK, MessageBoxImage.Error);
         }
+
+        #region Implementation of IUserSettings
+
+        public bool USLoad(XElement xElement)
+        {
+            if (xElement.Name != UserSettingsHelper.RootName) return false;
+            bool hideCalcButton = HideCalcButton, hideResultTab = HideResultTab;
+            xElement.TryGetValue("HideCalcButton", ref hideCalcButton);
+            xElement.TryGetValue("HideResultTab", ref hideResultTab);
+            HideCalcButton = hideCalcButton;
+            HideResultTab = hideResultTab;
+            return true;
+        }
+
+        public XElement USSave()
+        {
+            return new XElement(UserSettingsHelper.RootName,
+                                new XElement("HideCalcButton", HideCalcButton),
+                                new XElement("HideResultTab", HideResultTab));
+        }
+
+        /// <summary>
+        /// Настройки применяются построением содержимого (кнопка расчета и вкладка результатов).
+        /// </summary>
+        public bool ApplyUserSettings()
+        {
+            CalcButton.Visibility = HideCalcButton ? Visibility.Collapsed : Visibility.Visible;
+            return BuildContent();
+        }
+        #endregion
     }
 }

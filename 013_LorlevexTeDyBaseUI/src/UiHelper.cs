@@ -69,7 +69,7 @@ namespace Lorlevex.TeDy.Base.UI
                         bitmapSource.CopyPixels(System.Windows.Int32Rect.Empty, data.Scan0, data.Height * data.Stride, data.Stride);
 
                         bitmap.UnlockBits(data);
-                        bitmap.Save(saveDialog.FileName, ImageFormat.Bmp);
+                        bitmap.Save(saveDialog.FileName, System.Drawing.Imaging.ImageFormat.Bmp);
                         break;
                     case 2:
                         using (var s = saveDialog.OpenFile())
