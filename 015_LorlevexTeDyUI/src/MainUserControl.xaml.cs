@@ -48,7 +48,7 @@ namespace Lorlevex.TeDy.UI
             // The wait window is closed in finally, so every path that reaches here closes it,
             // including exceptions.
             WaitWindowApi.ShowWaitWindow();
-            string header = tdModule.GetGuiMetaData().Header;
+            string header = tdModule.GetGuiMetaData()?.Header ?? tdModule.Label;
             try
             {
                 TDModuleConfig tdModuleConfig = null;
@@ -64,7 +64,7 @@ namespace Lorlevex.TeDy.UI
                     // Config, and any other module is not initialized.
                     if (!System.IO.File.Exists(tdModuleInfo.ConfigPath))
                     {
-                        LogManager.Log(LogLevel.Error, String.Format(Resources.MUCError, tabName, tdModuleInfo.ConfigPath));
+                        LogManager.Log(LogLevel.Error, String.Format(Properties.Resources.MUCError, tabName, tdModuleInfo.ConfigPath));
                     }
                     else
                         xElement = XElement.Load(tdModuleInfo.ConfigPath);
@@ -115,8 +115,8 @@ namespace Lorlevex.TeDy.UI
             }
             catch (Exception exception)
             {
-                LogManager.Log(exception, String.Format(Resources.MUCError2, header));
-                ti.Content = (Resources.MUCError3 + exception.Message);
+                LogManager.Log(exception, String.Format(Properties.Resources.MUCError2, header));
+                ti.Content = (Properties.Resources.MUCError3 + exception.Message);
             }
             finally
             {
@@ -133,7 +133,7 @@ namespace Lorlevex.TeDy.UI
             }
             if (!TeDyInstance.IsInitialized)
             {
-                LogManager.Log(LogLevel.Error, Resources.MUCError4);
+                LogManager.Log(LogLevel.Error, Properties.Resources.MUCError4);
                 return false;
             }
 
@@ -176,7 +176,7 @@ namespace Lorlevex.TeDy.UI
                 // Settings are applied only when the root element is named "UserSettings".
                 if (!USLoad(XElement.Load(usfi.FullName)))
                 {
-                    LogManager.Log(LogLevel.Warn, String.Format(Resources.MUCError5, usfi.FullName));
+                    LogManager.Log(LogLevel.Warn, String.Format(Properties.Resources.MUCError5, usfi.FullName));
                 }
                 else
                 {

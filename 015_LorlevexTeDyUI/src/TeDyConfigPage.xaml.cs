@@ -83,8 +83,8 @@ namespace Lorlevex.TeDy.UI
                     // already changed on the line above.
                     if (selectedLang != _currentSessionLang)
                     {
-                        System.Windows.MessageBox.Show(Resources.MIPChangeLangMessage, Resources.MIPWarning, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
-                        TbReloadApp.Text = Resources.MIPChangeLangMessage;
+                        System.Windows.MessageBox.Show(Properties.Resources.MIPChangeLangMessage, Properties.Resources.MIPWarning, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
+                        TbReloadApp.Text = Properties.Resources.MIPChangeLangMessage;
                     }
                     else
                     {

@@ -219,7 +219,7 @@ namespace Lorlevex.TeDy.UI.Properties {
         }
         
         /// <summary>
-        ///   Tra cứu một chuỗi được bản địa hóa tương tự như Dòng {0}, {1} / File:Định dạng / Giá trị:{2} / Mô tả:{3}. Nội dung chú thích: Tên và ID của tham số này.
+        ///   Tra cứu một chuỗi được bản địa hóa tương tự như Không tìm thấy tệp cấu hình của mô-đun [{0}]: [{1}].
         /// </summary>
         public static string MUCError {
             get {
@@ -264,8 +264,7 @@ namespace Lorlevex.TeDy.UI.Properties {
         }
         
         /// <summary>
-        ///   Tra cứu một chuỗi được bản địa hóa tương tự như Sợi không đồng bộ:{0}
-        ///Lỗi ngoại lệ chưa được xử lý:{1}.
+        ///   Tra cứu một chuỗi được bản địa hóa tương tự như Không đọc được tệp cài đặt người dùng [{0}].
         /// </summary>
         public static string MUCError5 {
             get {
