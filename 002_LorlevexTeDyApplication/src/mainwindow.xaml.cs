@@ -31,7 +31,7 @@ namespace Lorlevex.TeDy.Application {
         // A failure while saving is only logged, so closing the window is never cancelled by it.
         if (UserSettingsPage.SaveSettingsOnExit) ((MainUserControl)Content).USSave();
       } catch (Exception ex) {
-        LogManager.Log(ex, Resources.MaintWindowSavingError);
+        LogManager.Log(ex, Properties.Resources.MaintWindowSavingError);
       }
     }
 
@@ -49,7 +49,7 @@ namespace Lorlevex.TeDy.Application {
       var mainControl = new MainUserControl {TeDyInstance = tedy};
       ((IxrivoUserControl)mainControl).BuildContent();
       Content = mainControl;
-      this.Title = Resources.MaintWindowTitle;
+      this.Title = Properties.Resources.MaintWindowTitle;
     }
   }
 }
