@@ -8,6 +8,7 @@ using Lorlevex.Ixrivo.Framework.Chemistry;
 using Lorlevex.TeDy.Base;
 using Lorlevex.TeDy.Database;
 using Lorlevex.TeDy.Math;
+using Utils = Lorlevex.TeDy.Math.Utils;
 using Lorlevex.TeDy.Database.EDM;
 using Lorlevex.TDModule.Equilibrium.Source.CalcStrategy;
 
@@ -311,7 +312,7 @@ namespace Lorlevex.TDModule.Equilibrium
 		        {
 		            switch (compound.Phase.AggregateState)
 		            {
-		                case AggregateState.Gaseous:
+		                case AggregateState.Gas:
 		                    sortedPhases = phases.Where(datas => datas.Key.ToLower().Contains("gas"));
 		                    break;
 		                case AggregateState.Liquid:
@@ -372,7 +373,7 @@ namespace Lorlevex.TDModule.Equilibrium
 		{
 			switch (aggregateState)
 			{
-				case AggregateState.Gaseous:
+				case AggregateState.Gas:
 					return "GAS";
 				case AggregateState.Liquid:
 					return "LIQ";
