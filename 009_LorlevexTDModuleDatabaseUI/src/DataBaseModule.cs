@@ -18,8 +18,9 @@ namespace Lorlevex.TDModule.Database.UI
         /// The lambda creates the view only when the base invokes it.
         /// </summary>
         public DataBaseModule()
-            : base("База данных", () => new DatabaseModuleUI())
+            : base(new System.Lazy<ITDModuleGui, ITDModuleMetaData>(() => new DatabaseModuleUI(), null))
         {
+            Label = "База данных";
         }
     }
 }

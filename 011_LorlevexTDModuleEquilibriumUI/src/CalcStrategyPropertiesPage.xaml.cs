@@ -37,7 +37,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
         {
             ParameterViewer.WidthLimit = 800;
 
-            GuiHelper.FillByEnum<CalcStrategyName>(CbCalcStrategyName, CalcStrategyName.LogCoordMDM);
+            GuiHelper.FillByEnum<CalcStrategyName>(CbCalcStrategyName, CalcStrategyName.LogMDM);
             PageIsInitialized = true;
             return true;
         }
@@ -87,7 +87,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                 case CalcStrategyName.AlgLib:
                     PViewer.Source = new AlgLibCalcOptions("AlgLibCalcOptions");
                     break;
-                case CalcStrategyName.LogCoordMDM:
+                case CalcStrategyName.LogMDM:
                     PViewer.Source = new LogCoordCalcOptions("LogMDMOptions"); 
                     break;
             }

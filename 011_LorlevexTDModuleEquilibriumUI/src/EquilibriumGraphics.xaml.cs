@@ -364,7 +364,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
         /// </summary>
         public void SaveFigure()
         {
-            UiHelper.SavePicture(MainFigure, ref _initialDir);
+            UiHelper.SavePicture(MainFigure, ref _initialDir, "Безыменный");
         }
 
         #endregion

@@ -279,7 +279,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                             switch (@val.Name.ToString())
                             {
                                 case "RangeMode":
-                                    if (!CommonUtil.TryParse(@val.Value, out tmode)) return false;
+                                    if (!CommonUtil.TryParse(@val.Value, ref tmode)) return false;
                                     break;
                                 case "Tmin":
                                     if (!Double.TryParse(@val.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out tmin)) return false;
@@ -299,7 +299,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                             switch (@val.Name.ToString())
                             {
                                 case "RangeMode":
-                                    if (!CommonUtil.TryParse(@val.Value, out pmode)) return false;
+                                    if (!CommonUtil.TryParse(@val.Value, ref pmode)) return false;
                                     break;
                                 case "Tmin":
                                     if (!Double.TryParse(@val.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out pmin)) return false;
