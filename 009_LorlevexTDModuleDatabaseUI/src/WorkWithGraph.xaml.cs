@@ -150,7 +150,7 @@ namespace Lorlevex.TDModule.Database.UI
                             // bytes.
                             bsource.CopyPixels(System.Windows.Int32Rect.Empty, bdata.Scan0, bdata.Height * bdata.Stride, bdata.Stride);
                             bitmap.UnlockBits(bdata);
-                            bitmap.Save(sfd.FileName);
+                            bitmap.Save(sfd.FileName, ImageFormat.Bmp);
                             break;
                         case 2:
                             // OpenFile creates the chosen file, or overwrites it, and the using

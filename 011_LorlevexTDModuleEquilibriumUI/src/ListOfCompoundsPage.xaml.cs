@@ -62,7 +62,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI {
         public EquilibriumInputData InputData { get; set; }
 
         public bool InitializePage() {
-            var sortedF = DataManager.Instance.GetFormulas().OrderBy(f => f);
+            var sortedF = DataManager.Instance.GetFormulas(false).OrderBy(f => f);
             TbFormula.AutoCompletionList.AddRange(sortedF);
 
             LiteraturesComboBox.DataSource = LiterarySources.Instance;
@@ -246,7 +246,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI {
 
             // A formula with no thermodynamic data in the selected sources is rejected before any
             // lookup.
-            if (!DataManager.Instance.ContainsThermData(f, litS: litS)) {
+            if (!DataManager.Instance.ContainsThermData(f, literarySources: litS)) {
                 MessageBox.Show(string.Format(Resources.ErrorMessage6, f), Resources.ErrorMessage6Title,
                     MessageBoxButton.OK, MessageBoxImage.Warning);
 

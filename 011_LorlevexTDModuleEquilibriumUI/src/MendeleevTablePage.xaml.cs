@@ -932,10 +932,10 @@ namespace Lorlevex.TDModule.Equilibrium.UI
         /// </summary>
         public void PrepareToEndWork()
         {
-            // When the selection holds an element with ChId C_12, that entry is replaced by
+            // When the selection holds an element with ChId H, that entry is replaced by
             // whichever of MtCell.CkD, CkT and CkH are set. Out then carries the selected
             // literature and this adjusted list.
-            var chSelected = _chSelected.FirstOrDefault(ch1 => ch1.ChId == ChId.C_12);
+            var chSelected = _chSelected.FirstOrDefault(ch1 => ch1.ChId == ChId.H);
             if (chSelected != null)
             {
                 _chSelected.Remove(chSelected);
