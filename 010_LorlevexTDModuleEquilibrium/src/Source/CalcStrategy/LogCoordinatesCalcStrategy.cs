@@ -276,7 +276,7 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
                         { m[i] = d2.Contains(i); }
 
                         var dm1 = SelectColumns(IData.vi, m);
-                        var im = TeldaTra.Matrix.Matrix.inverseA(dm1);
+                        var im = Lorlevex.Ixrivo.Framework.Mathematics.Matrix.Matrix.inverseA(dm1);
                         IData.vinv = new double[dm1.GetLength(0), dm1.GetLength(1)];
                         for (int i = 0; i < im.GetLength(0); i++)
                         {
@@ -329,8 +329,8 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
             var xtx = Coord2CompositionE(nnx[0], m, IData, out coordinates);
             var result = new OutputParameters()
             {
-                EnergGibbs = x,
-                EnergGibbsSpec = x / xtx.Sum(),
+                EnergGibbs = x / 1000,
+                EnergGibbsSpec = x / 1000 / xtx.Sum(),
                 Pressure = pAtm,
                 Temperature = t,
                 CoordinatesReact = coordinates.ToList(),
