@@ -111,7 +111,7 @@ namespace Lorlevex.TDModule.Database.UI
                 }
                 else
                 {
-                    var line = new LineSeries() { Smooth = false, StrokeThickness = 2, MarkerSize = 3, MarkerType = MarkerType.Circle, CanTrackerInterpolatePoints = false };
+                    var line = new LineSeries() { StrokeThickness = 2, MarkerSize = 3, MarkerType = MarkerType.Circle, CanTrackerInterpolatePoints = false };
                     line.Points.Add(new DataPoint(x.Value, y.Value));
                     line.Title = formula;
                     dic.Add(formula, line);

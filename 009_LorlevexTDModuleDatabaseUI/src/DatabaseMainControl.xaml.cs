@@ -45,8 +45,8 @@ namespace Lorlevex.TDModule.Database.UI
         {
             // Each MappingName must equal a property name of Substances, or the column stays
             // empty.
-            var formula = new GridDataVisibleColumn { HeaderText = Resources.FormulaHeader, MappingName = "Formula" };
-            var nameSubstances = new GridDataVisibleColumn { HeaderText = Resources.CompoundHeader, MappingName = "SubstanceName" };
+            var formula = new GridDataVisibleColumn { HeaderText = Properties.Resources.FormulaHeader, MappingName = "Formula" };
+            var nameSubstances = new GridDataVisibleColumn { HeaderText = Properties.Resources.CompoundHeader, MappingName = "SubstanceName" };
             var idSubstances = new GridDataVisibleColumn()
                                    {
                                        HeaderText = "Идентификатор",
@@ -257,7 +257,7 @@ namespace Lorlevex.TDModule.Database.UI
 
         private static void Hk_HotKeyPressed(HotKeyInterceptor obj)
         {
-            MessageBox.Show(Resources.DemoVersionWarning, "Licence Manager", MessageBoxButton.OK, MessageBoxImage.Warning);
+            MessageBox.Show(Properties.Resources.DemoVersionWarning, "Licence Manager", MessageBoxButton.OK, MessageBoxImage.Warning);
         }
 
         #endregion

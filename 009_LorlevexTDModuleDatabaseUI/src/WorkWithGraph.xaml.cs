@@ -150,7 +150,7 @@ namespace Lorlevex.TDModule.Database.UI
                             // bytes.
                             bsource.CopyPixels(System.Windows.Int32Rect.Empty, bdata.Scan0, bdata.Height * bdata.Stride, bdata.Stride);
                             bitmap.UnlockBits(bdata);
-                            bitmap.Save(sfd.FileName, ImageFormat.Bmp);
+                            bitmap.Save(sfd.FileName, System.Drawing.Imaging.ImageFormat.Bmp);
                             break;
                         case 2:
                             // OpenFile creates the chosen file, or overwrites it, and the using
@@ -178,13 +178,13 @@ namespace Lorlevex.TDModule.Database.UI
                     initialDir = Path.GetDirectoryName(sfd.FileName);
 
                     MessageBox.Show(
-                        Resources.FileSavedSystemMessage,
-                        Resources.GraphSavingSystemMessage);
+                        Properties.Resources.FileSavedSystemMessage,
+                        Properties.Resources.GraphSavingSystemMessage);
                 }
                 catch (Exception ex)
                 {
                     // Any failure is reported in a message box and is not rethrown.
-                    MessageBox.Show(ex.Message, Resources.ErrorSystemMessage);
+                    MessageBox.Show(ex.Message, Properties.Resources.ErrorSystemMessage);
                 }
             }
         }

@@ -29,6 +29,7 @@ using Point = System.Drawing.Point;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.TextFormatting;
 using Lorlevex.TeDy.Math;
+using Utils = Lorlevex.TeDy.Math.Utils;
 using Syncfusion.Windows.Tools.Controls;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -69,10 +70,10 @@ namespace Lorlevex.TDModule.Equilibrium.UI
         private const string Axis1Key = "Y1";
         private const string Axis2Key = "Y2";
 
-        private string _yLabel1 = Resources.AxisN;
-        private readonly string _yLabel2 = Resources.TableHeaderTotalEnergy;
-        private readonly string _yLabel3 = Resources.TableHeaderSpecificEnergy;
-        private string _yLabel4 = Resources.AxisT;
+        private string _yLabel1 = Properties.Resources.AxisN;
+        private readonly string _yLabel2 = Properties.Resources.TableHeaderTotalEnergy;
+        private readonly string _yLabel3 = Properties.Resources.TableHeaderSpecificEnergy;
+        private string _yLabel4 = Properties.Resources.AxisT;
 
         private readonly PlotModel _plotModel1;
         private readonly PlotModel _plotModel2;
@@ -237,21 +238,21 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                             return 0.0;
 
                     };
-                    _xLabel = Resources.AxisN;
-                    f1Title = Resources.ERGraphHeader1;
-                    f2Title = Resources.ERGraphHeader2;
+                    _xLabel = Properties.Resources.AxisN;
+                    f1Title = Properties.Resources.ERGraphHeader1;
+                    f2Title = Properties.Resources.ERGraphHeader2;
                     break;
                 case 1:
                     _funcArg = s => s.Pressure;
-                    _xLabel = Resources.PressureAxis;
-                    f1Title = Resources.ERGraphHeader3;
-                    f2Title = Resources.ERGraphHeader4;
+                    _xLabel = Properties.Resources.PressureAxis;
+                    f1Title = Properties.Resources.ERGraphHeader3;
+                    f2Title = Properties.Resources.ERGraphHeader4;
                     break;
                 case 2:
                     _funcArg = s => s.Temperature;
-                    _xLabel = Resources.AxisT;
-                    f1Title = Resources.ERGraphHeader5;
-                    f2Title = Resources.ERGraphHeader6;
+                    _xLabel = Properties.Resources.AxisT;
+                    f1Title = Properties.Resources.ERGraphHeader5;
+                    f2Title = Properties.Resources.ERGraphHeader6;
                     break;
                 case 3:
                     break;
@@ -321,7 +322,6 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                 Title = _yLabel2,
                 MarkerSize = 3,
                 MarkerType = MarkerType.Circle,
-                Smooth = false,
                 Color = _plotModel2.DefaultColors[0],
                 MarkerFill = _plotModel2.DefaultColors[0],
                 YAxisKey = Axis1Key
@@ -333,7 +333,6 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                 Title = _yLabel2,
                 MarkerSize = 3,
                 MarkerType = MarkerType.Circle,
-                Smooth = false,
                 Color = _plotModel2.DefaultColors[1],
                 MarkerFill = _plotModel2.DefaultColors[1],
                 YAxisKey = Axis2Key
@@ -423,7 +422,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                         }
                         ;
                         _xLabel = _nameComp[indx - 1] + ", моль";
-                        f1Title = Resources.ERGraphHeader7 + _nameComp[indx - 1];
+                        f1Title = Properties.Resources.ERGraphHeader7 + _nameComp[indx - 1];
                     }
                 }
 
@@ -468,7 +467,6 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                             Title = dic.Value,
                             MarkerSize = 3,
                             MarkerType = MarkerType.Circle,
-                            Smooth = false,
                         };
                         //если в списке _solutions есть такое значение то строим графики зависимости от него
                         if (dic.Key >= 1)
@@ -746,9 +744,9 @@ namespace Lorlevex.TDModule.Equilibrium.UI
             listOfResult.Columns.Clear();
             // Columns are rebuilt on each call so that a new decimal count or new substances take
             // effect. Each binding shares the current format string.
-            listOfResult.Columns.Add(new DataGridTextColumn { Header = Resources.TableHeaderTemperature, Binding = new Binding("Temperature") { StringFormat = _valuesStringFormat } });
-            listOfResult.Columns.Add(new DataGridTextColumn { Header = Resources.TableHeaderTotalEnergy, Binding = new Binding("EnergGibbs") { StringFormat = _valuesStringFormat } });
-            listOfResult.Columns.Add(new DataGridTextColumn { Header = Resources.TableHeaderSpecificEnergy, Binding = new Binding("EnergGibbsSpec") { StringFormat = _valuesStringFormat } });
+            listOfResult.Columns.Add(new DataGridTextColumn { Header = Properties.Resources.TableHeaderTemperature, Binding = new Binding("Temperature") { StringFormat = _valuesStringFormat } });
+            listOfResult.Columns.Add(new DataGridTextColumn { Header = Properties.Resources.TableHeaderTotalEnergy, Binding = new Binding("EnergGibbs") { StringFormat = _valuesStringFormat } });
+            listOfResult.Columns.Add(new DataGridTextColumn { Header = Properties.Resources.TableHeaderSpecificEnergy, Binding = new Binding("EnergGibbsSpec") { StringFormat = _valuesStringFormat } });
 
             _nameComp.Clear();
             foreach (var sol in _solutions)
@@ -761,7 +759,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
             {
                 // Each substance column binds through the QuantitiesMap indexer using the raw
                 // name. The name therefore has to be valid inside a binding path.
-                listOfResult.Columns.Add(new DataGridTextColumn { Header = string.Format("{0}, {1}", nn, Resources.TableHeaderSubstanceQuantity), Binding = new Binding(string.Format("QuantitiesMap[{0}]", nn)) { StringFormat = _valuesStringFormat } });
+                listOfResult.Columns.Add(new DataGridTextColumn { Header = string.Format("{0}, {1}", nn, Properties.Resources.TableHeaderSubstanceQuantity), Binding = new Binding(string.Format("QuantitiesMap[{0}]", nn)) { StringFormat = _valuesStringFormat } });
             }
             listOfResult.ItemsSource = _solutions;
         }

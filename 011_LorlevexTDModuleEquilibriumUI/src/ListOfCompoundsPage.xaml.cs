@@ -90,23 +90,23 @@ namespace Lorlevex.TDModule.Equilibrium.UI {
             // This field is readonly and set when it is declared, so the check never adds
             // ErrorMessage1.
             if (_actualData == null) {
-                errorCollector.Add(Resources.ErrorMessage1);
+                errorCollector.Add(Properties.Resources.ErrorMessage1);
             }
 
             if (_actualData.Count == 0) {
-                errorCollector.Add(Resources.ErrorMessage2);
+                errorCollector.Add(Properties.Resources.ErrorMessage2);
             }
 
             // меньше лимита с агрегированными функциями
             if (!_allFunctionActive && _actualData.Count > _limit) {
-                errorCollector.Add($"{Resources.ErrorMessage3}{_limit}");
+                errorCollector.Add($"{Properties.Resources.ErrorMessage3}{_limit}");
 
                 return false;
             }
 
             // если нет, то проверяем вхождение в рамки MaxCompounds
             if (_actualData.Count > MaxCompounds) {
-                errorCollector.Add($"{Resources.ErrorMessage4}{MaxCompounds}");
+                errorCollector.Add($"{Properties.Resources.ErrorMessage4}{MaxCompounds}");
             }
 
 
@@ -166,10 +166,11 @@ namespace Lorlevex.TDModule.Equilibrium.UI {
         /// </summary>
         private void FillActualData(IEnumerable<Ch> selectChs) {
             IEnumerable<LiterarySource> literatures = LiteraturesComboBox.SelectedItems.OfType<LiterarySource>();
+            ErrorCollector ec;
             foreach (
                     ObjectWithLitSource<Substances> objectWithLitSource in
                     DataManager.Instance.GetSubstancesAndApplyFunc(selectChs, literatures,
-                        (subs, ls) => new ObjectWithLitSource<Substances>(subs, ls), out ErrorCollector ec)) {
+                        (subs, ls) => new ObjectWithLitSource<Substances>(subs, ls), out ec)) {
                 _actualData.Add(objectWithLitSource);
             }
 
@@ -236,7 +237,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI {
             // Only formulas from the autocompletion list are accepted, and that list is filled in
             // InitializePage.
             if(!TbFormula.AutoCompletionList.Contains(f)) {
-                MessageBox.Show(string.Format(Resources.ErrorMessage5, f), Resources.ErrorMessage5Title,
+                MessageBox.Show(string.Format(Properties.Resources.ErrorMessage5, f), Properties.Resources.ErrorMessage5Title,
                     MessageBoxButton.OK, MessageBoxImage.Hand);
 
                 return;
@@ -247,7 +248,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI {
             // A formula with no thermodynamic data in the selected sources is rejected before any
             // lookup.
             if (!DataManager.Instance.ContainsThermData(f, literarySources: litS)) {
-                MessageBox.Show(string.Format(Resources.ErrorMessage6, f), Resources.ErrorMessage6Title,
+                MessageBox.Show(string.Format(Properties.Resources.ErrorMessage6, f), Properties.Resources.ErrorMessage6Title,
                     MessageBoxButton.OK, MessageBoxImage.Warning);
 
                 return;

@@ -121,11 +121,11 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                 _extrapolationFormG = new ExtrapolationFormG{VisualThemeName = SkinStorage.GetVisualStyle(this)};
                 // The last argument is passed as-is to PolynomExtrapolation. The labels pair 2
                 // with a linear approximation and 3–6 with polynomials of degree 2–5.
-                _extrapolationFormG.AddExtrapolationMethod((xy, x1) => Extrapolations.PolynomExtrapolation(xy, x1, 2), Resources.QAPPLinearApproximation);
-                _extrapolationFormG.AddExtrapolationMethod((xy, x1) => Extrapolations.PolynomExtrapolation(xy, x1, 3), Resources.QAPPPolynom2);
-                _extrapolationFormG.AddExtrapolationMethod((xy, x1) => Extrapolations.PolynomExtrapolation(xy, x1, 4), Resources.QAPPPolynom3);
-                _extrapolationFormG.AddExtrapolationMethod((xy, x1) => Extrapolations.PolynomExtrapolation(xy, x1, 5), Resources.QAPPPolynom4);
-                _extrapolationFormG.AddExtrapolationMethod((xy, x1) => Extrapolations.PolynomExtrapolation(xy, x1, 6), Resources.QAPPPolynom5);
+                _extrapolationFormG.AddExtrapolationMethod((xy, x1) => Extrapolations.PolynomExtrapolation(xy, x1, 2), Properties.Resources.QAPPLinearApproximation);
+                _extrapolationFormG.AddExtrapolationMethod((xy, x1) => Extrapolations.PolynomExtrapolation(xy, x1, 3), Properties.Resources.QAPPPolynom2);
+                _extrapolationFormG.AddExtrapolationMethod((xy, x1) => Extrapolations.PolynomExtrapolation(xy, x1, 4), Properties.Resources.QAPPPolynom3);
+                _extrapolationFormG.AddExtrapolationMethod((xy, x1) => Extrapolations.PolynomExtrapolation(xy, x1, 5), Properties.Resources.QAPPPolynom4);
+                _extrapolationFormG.AddExtrapolationMethod((xy, x1) => Extrapolations.PolynomExtrapolation(xy, x1, 6), Properties.Resources.QAPPPolynom5);
             }
             _extrapolationFormG.SetData(src.Key.GetFullName(), src.LiterarySource.Label, src.GetDefaultData(), newTemperatures);
             _extrapolationFormG.CalcNewPoints();
@@ -211,7 +211,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
             }
             if (RTable.DataSource == null)
             {
-                errorCollector.Add(Resources.ErrorMessage7);
+                errorCollector.Add(Properties.Resources.ErrorMessage7);
                 return false;
             }
 
@@ -243,25 +243,25 @@ namespace Lorlevex.TDModule.Equilibrium.UI
             }
             if (errorKind == 1)
             {
-                errorCollector.Add(Resources.ErrorMessage8);
+                errorCollector.Add(Properties.Resources.ErrorMessage8);
                 return false;
             }
             if (errorKind == 2)
             {
-                errorCollector.Add(Resources.ErrorMessage9);
+                errorCollector.Add(Properties.Resources.ErrorMessage9);
                 return false;
             }
             // The system must contain some material. Every row having QuantityMax = 0 is treated
             // like an empty table.
             if (RTable.DataSource.Count == zeroQuantityCount)
             {
-                errorCollector.Add(Resources.ErrorMessage7);
+                errorCollector.Add(Properties.Resources.ErrorMessage7);
                 return false;
             }
             // At least one row must have a nonzero activity coefficient.
             if (RTable.DataSource.Count == zeroActivityCount)
             {
-                errorCollector.Add(Resources.ErrorMessage10);
+                errorCollector.Add(Properties.Resources.ErrorMessage10);
                 return false;
             }
 
@@ -273,7 +273,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                 // reported, so two equal rows give two messages.
                 if (RTable.DataSource.Count(t => (t.Tag as ObjectWithLitSource<CompoundEx>)?.Key.GetFullName() == (ows.Tag as ObjectWithLitSource<CompoundEx>)?.Key.GetFullName()) > 1)
                 {
-                    errorCollector.Add(string.Format(Resources.ErrorMessage11, ows.Name, ows.LitSource));
+                    errorCollector.Add(string.Format(Properties.Resources.ErrorMessage11, ows.Name, ows.LitSource));
                 }
             }
             if (count < errorCollector.Count)
@@ -304,7 +304,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
             {
                 foreach (var kvp in elements.Where(kvp => kvp.Value <= 0))
                 {
-                    errorCollector.Add(string.Format(Resources.ErrorMessage12, kvp.Key.ChId));
+                    errorCollector.Add(string.Format(Properties.Resources.ErrorMessage12, kvp.Key.ChId));
                 }
                 return false;
             }
@@ -322,7 +322,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                                    ((ObjectWithLitSource<CompoundEx>) rtr.Tag).Key.TMin <= t &&
                                    ((ObjectWithLitSource<CompoundEx>) rtr.Tag).Key.TMax >= t))
                     {
-                        errorCollector.Add(string.Format(Resources.ErrorMessage15, ch, t));
+                        errorCollector.Add(string.Format(Properties.Resources.ErrorMessage15, ch, t));
                         flag = false;
                     }
                 }
