@@ -208,7 +208,7 @@ namespace Lorlevex.TeDy.Tests
                 Assert.True(config.Initialize());
                 Assert.Equal("ThermoProperties.db", config.DbPath);
                 config.Language = "en-US";
-                config.ModuleInfos.Add(new TDModuleInfo { TDModuleId = "DataBaseModule", IsEnabled = false });
+                config.GetModuleInfo("DataBaseModule").IsEnabled = false;
                 config.Save();
                 var again = new TeDyConfig(new FileInfo(file));
                 Assert.True(again.Initialize());
