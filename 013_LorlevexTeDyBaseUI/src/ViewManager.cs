@@ -36,6 +36,8 @@ namespace Lorlevex.TeDy.Base.UI
         public void RegisterPage(ITDPage<T> page)
         {
             page.InputData = _inputData;
+            // Страница готова сразу после регистрации (модуль ограничивает её содержимое по лицензии после RegisterPage)
+            if (!page.LazyLoading && !page.PageIsInitialized) page.InitializePage();
             _pages.Add(page);
         }
 
@@ -87,6 +89,8 @@ namespace Lorlevex.TeDy.Base.UI
             if (!next.PageIsInitialized) next.InitializePage();
             if (!_builtPages.Contains(next) || page.IsChanged)
             {
+                // Страница строится заново по новому входу: прежнее содержимое (например, список веществ) сбрасывается
+                next.ResetToDefaults();
                 next.BuildContent();
                 _builtPages.Add(next);
             }
