@@ -219,13 +219,7 @@ namespace Lorlevex.Ixrivo.Framework.Base
         /// <returns>Количество параметров</returns>
         public virtual int LoadParameters()
         {
-            foreach (var property in GetType().GetProperties().Where(p => typeof(Parameter).IsAssignableFrom(p.PropertyType) && p.GetIndexParameters().Length == 0))
-            {
-                var parameter = property.GetValue(this, null) as Parameter;
-                if (parameter != null && !Parameters.Contains(parameter))
-                    Parameters.Add(parameter);
-            }
-            return Parameters.Count();
+            return this.CollectParameters(Parameters);
         }
 
         /// <summary>

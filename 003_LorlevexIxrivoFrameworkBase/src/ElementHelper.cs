@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using Lorlevex.Ixrivo.Framework.Log;
 
@@ -16,6 +17,21 @@ namespace Lorlevex.Ixrivo.Framework.Base
         public static string GetFullId(this IElement element)
         {
             return element.Host == null ? element.Id : element.Host.GetFullId() + "." + element.Id;
+        }
+
+        /// <summary>
+        /// Добавляет в группу параметры, которые объект хранит в своих свойствах типа Parameter (кроме индексаторов)
+        /// </summary>
+        /// <returns>Количество параметров в группе</returns>
+        public static int CollectParameters(this object owner, Group<Parameter> parameters)
+        {
+            foreach (var property in owner.GetType().GetProperties().Where(p => typeof(Parameter).IsAssignableFrom(p.PropertyType) && p.GetIndexParameters().Length == 0))
+            {
+                var parameter = property.GetValue(owner, null) as Parameter;
+                if (parameter != null && !parameters.Contains(parameter))
+                    parameters.Add(parameter);
+            }
+            return parameters.Count();
         }
 
         /// <summary>

@@ -601,13 +601,7 @@ namespace Lorlevex.Ixrivo.Framework.Base.UI
     /// <returns>Количество параметров.</returns>
     public virtual int LoadParameters()
     {
-      foreach (var property in GetType().GetProperties().Where( p => typeof( Parameter ).IsAssignableFrom( p.PropertyType ) && p.GetIndexParameters().Length == 0 ))
-      {
-        var parameter = property.GetValue( this, null ) as Parameter;
-        if (parameter != null && !_parameters.Contains( parameter ))
-          _parameters.Add( parameter );
-      }
-      return _parameters.Count();
+      return this.CollectParameters( _parameters );
     }
 
     /// <summary>

@@ -18,14 +18,7 @@ namespace TeldaTra.ODE
         #region конструкторы
         public ode15s(fhandle dxfun, Array tspan, Array y0, Array OutSel, Array NoNeg)
         {
-            Odeset options = new Odeset(
-                new Pair("OutputFcn", "odeplot2"),
-                new Pair("OutputSel", OutSel),
-                new Pair("NonNegative", NoNeg),
-                new Pair("InitialStep", 1e-13),
-                new Pair("RelTol", 1e-6),
-                new Pair("AbsTol", 1e-12)
-                );
+            Odeset options = DefaultOptions(OutSel, NoNeg);
 
             _ode15s(dxfun, tspan, y0, options);
         }

@@ -16,6 +16,21 @@ namespace TeldaTra.ODE
     class odebase
     {
         internal readonly double eps = Math.Pow(2,-52);
+
+        /// <summary>
+        /// Опции, с которыми решатели запускаются из Differential: выбор вывода, неотрицательность и допуски.
+        /// </summary>
+        internal static Odeset DefaultOptions(Array OutSel, Array NoNeg)
+        {
+            return new Odeset(
+                new Pair("OutputFcn", "odeplot2"),
+                new Pair("OutputSel", OutSel),
+                new Pair("NonNegative", NoNeg),
+                new Pair("InitialStep", 1e-13),
+                new Pair("RelTol", 1e-6),
+                new Pair("AbsTol", 1e-12)
+                );
+        }
         #region  Классы
         internal class Odeset
         {
