@@ -347,10 +347,11 @@ namespace Lorlevex.TeDy.Database
                 {
                     foreach (var substance in substances)
                     {
-                        // The loop body returns on its first pass, so only the first substance
-                        // with this formula decides the result. Other substances with the same
-                        // formula are never checked. The same holds for the two loops below.
+                        // A substance without such rows passes on to the next one with this
+                        // formula; the same holds for the two loops below.
                         bool flag = substance.ThermData.Any(td => td.PhaseState.PhaseName == phaseName);
+                        if (!flag)
+                            continue;
                         if (AllowCache)
                             thisCache.Result = flag;
                         return flag;
@@ -375,6 +376,8 @@ namespace Lorlevex.TeDy.Database
                     {
                         //если есть хотя бы 1 свойство, элемент которого содержится в итоткой выборке, то успех
                         bool flag = substance.ThermData.Any(td => litIds.Contains(td.SourceId) && td.PhaseState.PhaseName == phaseName);
+                        if (!flag)
+                            continue;
                         if (AllowCache)
                             thisCache.Result = flag;
                         return flag;
@@ -385,15 +388,18 @@ namespace Lorlevex.TeDy.Database
                     foreach (var substance in substances)
                     {
                         bool flag = substance.ThermData.Any(td => litIds.Contains(td.SourceId));
+                        if (!flag)
+                            continue;
                         if (AllowCache)
                             thisCache.Result = flag;
                         return flag;
                     }
                 }
             }
+            // ни у одного вещества с этой формулой нет подходящих значений
             if (AllowCache)
-                thisCache.Result = true;
-            return true;
+                thisCache.Result = false;
+            return false;
         }
 
         /// <summary>
