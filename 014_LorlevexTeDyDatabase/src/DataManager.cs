@@ -497,9 +497,8 @@ namespace Lorlevex.TeDy.Database
                         {
                             ChId nucleusId = ch.ChId;
                             // D, T and ordinary H all share ChId.H. The symbol in the chemical
-                            // content decides the removal. A D or T request whose symbol is absent
-                            // from the content still removes H when the content contains "H", so
-                            // such a request also keeps substances written with plain H.
+                            // content decides the removal: D and T requests only by their own
+                            // symbol, so they keep no substances written with plain H.
                             if (nucleusId == ChId.H) //если ch - Водород
                             {
                                 string cont = comp.ChemicalContent;
@@ -510,7 +509,7 @@ namespace Lorlevex.TeDy.Database
                                 else if (ch == Ch.T && cont.Contains("T"))
                                     elementalComposition.Remove(ChId.H);
                                 //сразу видно - это вещество ПРОТИЯ, отсюда можно выделить, елы-палы
-                                else if (cont.Contains("H"))
+                                else if (ch != Ch.D && ch != Ch.T && cont.Contains("H"))
                                 elementalComposition.Remove(ChId.H);
                             }
                             else //не водород

@@ -109,7 +109,7 @@ namespace Lorlevex.TeDy.Base
         /// </summary>
         public static IEnumerable<string> GetChIds(IEnumerable<Ch> chs)
         {
-            return chs.Select(ch => ch.ChId.ToString()).Distinct().ToList();
+            return chs.Select(ch => ch == Ch.D ? "D" : ch == Ch.T ? "T" : ch.ChId.ToString()).Distinct().ToList();
         }
 
         /// <summary>

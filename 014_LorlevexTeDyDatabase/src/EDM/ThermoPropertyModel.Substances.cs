@@ -136,5 +136,13 @@ namespace Lorlevex.TeDy.Database.EDM
                 }
             }
         }
+
+        /// <summary>
+        /// The substance reads as its formula, e.g. in the substance grids.
+        /// </summary>
+        public override string ToString()
+        {
+            return this.Formula;
+        }
     }
 }
