@@ -44,8 +44,8 @@ namespace Lorlevex.TDModule.Database.UI
             var dockingManager = ((this._databaseMainControl.BaseData.Items[1] as TabItem).Content as Syncfusion.Windows.Tools.Controls.DockingManager);
             this._workWithGraph = dockingManager.Children[0] as WorkWithGraph;
 
-            // The legend sits outside the plot at the top, so the series titles (formula plus
-            // phase) never cover the curves.
+            // The legend sits outside the plot at the top, so the series titles (formula, phase
+            // and source) never cover the curves.
             this._plotModel = new PlotModel
             {
                 IsLegendVisible = true,
@@ -97,7 +97,7 @@ namespace Lorlevex.TDModule.Database.UI
 
             // хранилище. Имя формулы и её график
             var dic = new Dictionary<string, LineSeries>();
-            // There is one series per formula-and-phase key. A row whose X or Y is null adds no
+            // One series per formula, phase and source key. A row whose X or Y is null adds no
             // point, so a key shows up only if some row has both values. Points keep the
             // ThermDataSource order and are not sorted by X.
             Action<double?, double?, string> action = (x, y, formula) =>
@@ -124,11 +124,11 @@ namespace Lorlevex.TDModule.Database.UI
 
             foreach (var item in this._substances)
             {
-                // Rows are matched by formula, and each phase gets its own series through subName.
-                // A formula with rows in two phases gives two curves.
+                // Rows are matched by formula, and each phase and source gets its own series through
+                // subName. A formula with rows in two phases or two sources gives two curves.
                 foreach (var yi in instance.ThermDataSource.Where(o => o.Substances.Formula == item.Formula))
                 {
-                    var subName = item.Formula + " " + yi.PhaseState.PhaseName;
+                    var subName = item.Formula + " " + yi.PhaseState.PhaseName + " " + yi.SourceInform.NameSource;
                     // This starts at 0, not null. If the Y header matches no case, every point
                     // gets Y = 0. The header strings must match the list in
                     // WorkWithGraph.DerivedBuildContent exactly, including the "∆" character.
