@@ -17,7 +17,7 @@ namespace Lorlevex.TeDy.Tests
             LogManager.Log(LogLevel.Info, marker + "-info", LogDomain.Optimization);
             NLog.LogManager.Flush();
 
-            var dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "logs");
+            var dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "log");
             var system = File.ReadAllText(Path.Combine(dir, "System.log"));
             var errors = File.ReadAllText(Path.Combine(dir, "Errors.log"));
             var optimization = File.ReadAllText(Path.Combine(dir, "Optimization.log"));
