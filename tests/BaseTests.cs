@@ -54,6 +54,12 @@ namespace Lorlevex.TeDy.Tests
             Assert.Equal(3, ((PMatrix<int>)set.Search("M"))[1, 0]);
             Assert.Equal(1.5, ((PDictionary<int, double>)set.Search("D"))[2]);
             Assert.Equal(XElement.Load(file).ToString(), group.ParametersCollectionToXml("Parameters").ToString());
+            group.Add(new PScalar<string>("Phase") { Value = "GAS" });
+            group.AttachToCollection(group, new Parameter[] { new PScalar<string>("Phase") { Value = "LIQ" } });
+            Assert.Null(((PScalar<string>)set.Search("Phase")).DefaultValue);
+            var m2 = (PMatrix<int>)set.Search("M");
+            m2.Initialize(new[] { "r1", "r2" }, new[] { "c1", "c2", "c3" });
+            Assert.Equal(new[] { 2, 3 }, new[] { m2.Height, m2.Width });
 
             var bounds = new PDoubleBounds(new PScalar<double>("X") { Value = 2.5 }) { LeftBound = 1, RightBound = 4 };
             var bounds2 = new PDoubleBounds(new PScalar<double>("X"));
@@ -84,7 +90,22 @@ namespace Lorlevex.TeDy.Tests
             list.Add(new PScalar<int>("x") { Value = 1 }, new PScalar<int>("x") { Value = 2, IsEnabled = false });
             Assert.Equal(2, list.Count());
             Assert.Single(list);
+            Assert.Single(list.ToList());
             Assert.Equal(1, list["x"].Value);
+            Assert.Same(DataGroups.Test, DataGroups.Get(DataGroupId.Test));
+
+            // A tracked scalar's change is recorded once, in the group's "@" dictionary and in a bound vector.
+            var tracked = new PScalar<double>("S") { Tracking = true };
+            var pg = new ParameterGroup("PG");
+            pg.Add(tracked);
+            tracked.Value = 310;
+            Assert.Equal(new[] { 310.0 }, ((PDictionary<DateTime, double>)pg["@S"]).Values);
+            var history = new PVector<double>("V") { AutoCatchScalarValues = true };
+            history.BindScalar(tracked);
+            tracked.Value = 300;
+            tracked.Value = 400;
+            history.Remove(300);
+            Assert.Equal(new[] { 400.0 }, history);
 
             var root = new Node("root");
             var child = new Node("child");
@@ -154,6 +175,9 @@ namespace Lorlevex.TeDy.Tests
             Assert.Equal(new[] { "@Technology:Sand", "@Geography:Ural" }, element.HyperCubeCoordinates.Select(c => c.ToString()));
             Assert.True(sand.Is(HyperCube.Instance[HyperCubeDimension.Technology]));
             Assert.Equal(new IElement[] { element }, sand.All());
+            var casting = HyperCube.Instance[HyperCubeDimension.Technology, "Casting"];
+            Assert.Equal(new IElement[] { element }, casting.All());
+            Assert.Equal(new[] { element }, casting.All<PScalar<int>>());
             Assert.Equal(5, HyperCube.Instance.AllCoordinates().Count());
         }
 
@@ -241,10 +265,11 @@ namespace Lorlevex.TeDy.Tests
                 Thread.CurrentThread.CurrentCulture = culture;
             }
 
-            var x = new PScalar<double>("X") { Value = 1, ValueIsReadOnly = true }.SerializeToXml();
+            var x = new PScalar<double>("X") { DefaultValue = 1, Value = 1, ValueIsReadOnly = true }.SerializeToXml();
             PScalar<double> p;
             Assert.True(ElementGenerator.Instance.Create(x, null, out p));
             Assert.True(p.ValueIsReadOnly);
+            Assert.Equal(1, p.Value);
         }
 
         [Fact]
@@ -256,6 +281,11 @@ namespace Lorlevex.TeDy.Tests
             copy.Add("old");
             Assert.True(copy.SetValue(dirs.ValueString()));
             Assert.Equal(dirs.ToArray(), copy.ToArray());
+            var dict = new PDictionary<int, double>("D") { MaxCount = 3 };
+            dict.Add(new[] { 1, 2, 3, 2 }, new[] { 10, 20, 30, 25.0 });
+            Assert.Equal("(1;10)(2;25)(3;30)", dict.ValueString());
+            Assert.True(dict.SetValue("(1;2)"));
+            Assert.Equal("(1;2)", dict.ValueString());
 
             var file = TempFile("empty.xml");
             new Parameter[] { new PVector<double>("V"), new PDictionary<int, double>("D") }.ParametersCollectionToXml("Parameters").Save(file);

@@ -54,9 +54,6 @@ namespace Lorlevex.Ixrivo.Framework.Base {
         /// </summary>
         public static readonly DataGroup Test;
 
-        /// <summary>
-        /// Test is created but not registered in the map, so Get returns null for DataGroupId.Test.
-        /// </summary>
         static DataGroups() {
             Base = new DataGroup(DataGroupId.Modelling, "Базовые параметры", 100);
             UI = new DataGroup(DataGroupId.UserInterface, "Пользовательский интерфейс", 10);
@@ -67,6 +64,7 @@ namespace Lorlevex.Ixrivo.Framework.Base {
             _map.Add(System.Id, System);
             _map.Add(Info.Id, Info);
             _map.Add(UI.Id, UI);
+            _map.Add(Test.Id, Test);
         }
 
         /// <summary>

@@ -414,9 +414,7 @@ namespace Lorlevex.Ixrivo.Framework.Base
         /// </summary>
         public IEnumerable<IElement> All(Predicate<IElement> predicate = null)
         {
-            // This queries only this exact coordinate in the registry; sub-coordinates are not
-            // walked here.
-            return HyperCube.Instance.GetRegisteredElements(this, predicate);
+            return new[] { this }.Concat(TotalSubElements(null)).SelectMany(c => HyperCube.Instance.GetRegisteredElements(c, predicate)).Distinct();
         }
 
         /// <summary>
@@ -425,7 +423,7 @@ namespace Lorlevex.Ixrivo.Framework.Base
         /// </summary>
         public IEnumerable<T> All<T>(Predicate<T> predicate = null) where T : Element
         {
-            return HyperCube.Instance.GetRegisteredElements(this, predicate);
+            return HyperCube.Instance.GetRegisteredElements(new[] { this }.Concat(TotalSubElements(null)), predicate);
         }
 
         /// <summary>

@@ -145,8 +145,6 @@ namespace Lorlevex.Ixrivo.Framework.Base
         {
             foreach (var item in this)
             {
-                // Only enabled elements are copied, while ICollection.Count reports all stored
-                // ones, so the array may be filled only in part.
                 array[arrayIndex++] = item;
             }
         }
@@ -173,7 +171,7 @@ namespace Lorlevex.Ixrivo.Framework.Base
         /// <value>
         /// The number of elements contained in the <see cref="T:System.Collections.Generic.ICollection`1"/>.
         /// </value>
-        int ICollection<T>.Count { get { return _list.Count; } }
+        int ICollection<T>.Count { get { return _list.Count(e => e.IsEnabled); } }
 
         /// <summary>
         /// Gets a value indicating whether this instance is read only.

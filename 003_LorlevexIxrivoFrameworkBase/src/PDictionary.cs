@@ -91,10 +91,8 @@ namespace Lorlevex.Ixrivo.Framework.Base {
 		public void Add( TKey key, TValue val, Predicate<KeyValuePair<TKey, TValue>> predicate = null ) {
 			// Проверка условия добавления пары в словарь.
 			if( predicate == null ) {
-				// When the table is full, the smallest key is dropped before the key is checked,
-				// so overwriting a key that is already present still drops an entry. With MaxCount
-				// 3 and keys {1,2,3}, adding 2 again removes 1 and leaves {2,3}.
-				if( ( MaxCount > 0 ) && ( _map.Count() >= MaxCount ) ) {
+				// When the table is full, the smallest key is dropped to make room for a new key.
+				if( ( MaxCount > 0 ) && ( _map.Count() >= MaxCount ) && !_map.ContainsKey( key ) ) {
 					RemoveMinKey();
 				}
 				// An overwrite of an existing key raises no OnDataChanged; only a new key does.
@@ -108,7 +106,7 @@ namespace Lorlevex.Ixrivo.Framework.Base {
 			} else if( predicate( new KeyValuePair<TKey, TValue>( key, val ) ) ) {
 				// This branch is the same capacity rule as the no-predicate branch, applied only
 				// after the predicate accepts the pair. A rejected pair never evicts anything.
-				if( ( MaxCount > 0 ) && ( _map.Count() >= MaxCount ) ) {
+				if( ( MaxCount > 0 ) && ( _map.Count() >= MaxCount ) && !_map.ContainsKey( key ) ) {
 					RemoveMinKey();
 				}
 				if( _map.ContainsKey( key ) ) {
@@ -403,8 +401,7 @@ namespace Lorlevex.Ixrivo.Framework.Base {
 		public int Process( Func<TValue, TValue> function, Predicate<KeyValuePair<TKey, TValue>> predicate = null ) {
 			int count = 0;
 			// This works over a snapshot because the indexer setter writes to _map and raises
-			// OnDataChanged for every processed pair. With AutoCatchScalarValues on, each write
-			// can also add a bound scalar value.
+			// OnDataChanged for every processed pair.
 			foreach( KeyValuePair<TKey, TValue> pair in _map.ToList() ) {
 				if( predicate == null ) {
 					this[ pair.Key ] = function( pair.Value );
@@ -455,6 +452,7 @@ namespace Lorlevex.Ixrivo.Framework.Base {
 			// Entries are split on ")(" and the outer brackets are stripped below. A key or value
 			// that itself contains ")(" therefore breaks the round trip.
 			string[] savedParameterList = val.Trim().Split( new[] { ")(" }, StringSplitOptions.RemoveEmptyEntries );
+			_map.Clear();
 			bool parseOk = true;
 
 			//Выкинем первую и последнюю скобочки
@@ -552,11 +550,9 @@ namespace Lorlevex.Ixrivo.Framework.Base {
 		/// <param name="iElement"> Объект, инициировавший событие. </param>
 		/// <param name="propertyName">  Название свойства, содержанимое которого изменилось в процессе обработки события</param>
 		protected override void OnDataChanged( IElement iElement, string propertyName = null ) {
-			// Catching adds a pair through Add. A new key raises OnDataChanged again and catches
-			// again, repeating while _keyProvider keeps returning a new key. An overwrite stops
-			// the chain because it raises no event.
+			// Only a change of the bound scalar is caught; the dictionary's own changes are not.
 			base.OnDataChanged( iElement, propertyName );
-			if( !AutoCatchScalarValues ) {
+			if( !AutoCatchScalarValues || iElement != _boundScalar ) {
 				return;
 			}
 			CatchScalarValue();

@@ -116,8 +116,7 @@ namespace Lorlevex.Ixrivo.Framework.Base
             _rowIndex = new Dictionary<object, int>();
             _colIndex = new Dictionary<object, int>();
             int rowCounter = 0;
-            // Height and Width are incremented from their current values rather than reset, so the
-            // size here assumes they start at zero.
+            Height = Width = 0;
             foreach (var row in rowIndexingElements)
             {
                 // Dictionary.Add throws on a duplicate indexing object, so row and column objects

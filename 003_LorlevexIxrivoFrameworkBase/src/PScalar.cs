@@ -308,6 +308,7 @@ namespace Lorlevex.Ixrivo.Framework.Base {
             // parse specialized data.
             var setValue = false;
             var updateDefault = false;
+            var readOnly = ValueIsReadOnly;
             var lAttributes = xroot.Attributes().ToList();
             foreach (var attr in lAttributes)
             {
@@ -372,7 +373,7 @@ namespace Lorlevex.Ixrivo.Framework.Base {
                         bool flag;
                         if (bool.TryParse(attr.Value, out flag))
                         {
-                            ValueIsReadOnly = flag;
+                            readOnly = flag;
                             attr.Remove();
                         }
                         break;
@@ -387,6 +388,7 @@ namespace Lorlevex.Ixrivo.Framework.Base {
                     Value = DefaultValue;
                 }
             }
+            ValueIsReadOnly = readOnly;
             return result;
         }
 

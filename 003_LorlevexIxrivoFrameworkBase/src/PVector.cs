@@ -24,8 +24,7 @@ namespace Lorlevex.Ixrivo.Framework.Base
         public ISequenceDataSourceBase<TValue> DataSource
         {
             get { return _dataSource; }
-            // Assigning the source raises a change named "DataSource", so the auto-catch logic in
-            // OnDataChanged also runs here.
+            // Assigning the source raises a change named "DataSource".
             set
             {
                 _dataSource = value;
@@ -436,14 +435,13 @@ namespace Lorlevex.Ixrivo.Framework.Base
         }
 
         /// <summary>
-        /// With AutoCatchScalarValues on, every change raised here appends the bound scalar's
-        /// value. This includes changes raised by this vector itself, such as Remove, the indexer
-        /// setter or setting DataSource.
+        /// With AutoCatchScalarValues on, every change of the bound scalar appends its value;
+        /// changes raised by this vector itself (Remove, the indexer setter, DataSource) do not.
         /// </summary>
         protected override void OnDataChanged(IElement iElement, string propertyName = null)
         {
             base.OnDataChanged(iElement, propertyName);
-            if (AutoCatchScalarValues)
+            if (AutoCatchScalarValues && iElement == _boundScalar)
                 CatchScalarValue();
         }
 

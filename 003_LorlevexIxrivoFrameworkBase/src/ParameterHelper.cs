@@ -154,10 +154,10 @@ namespace Lorlevex.Ixrivo.Framework.Base
                             // Assumes a scalar parameter's class is generic with the value type as
                             // its first argument.
                             var t = p.GetType().GetGenericArguments()[0];
-                            // Builds the type's default (0, false, empty string) to tell whether
+                            // Builds the type's default (0, false, NullValueStr) to tell whether
                             // the incoming default was ever set; e.g. an int default of "0" is not
                             // copied over.
-                            var defaultEmulator = t == typeof(string) ? string.Empty : Activator.CreateInstance(t);
+                            var defaultEmulator = t == typeof(string) ? PScalar<string>.NullValueStr : Activator.CreateInstance(t);
                             var attDefVal = p.DefaultValueString();
                             // The invariant-culture format must match how DefaultValueString
                             // renders values, otherwise an unset default would look set and
