@@ -41,6 +41,8 @@ namespace Lorlevex.TeDy.Tests
             var b = new double[,] { { 1, -2, 3 }, { 4, 5, -6 } };
             Assert.Equal(9.0, M.norm(b, 1));
             Assert.Equal(15.0, M.norm(b, double.PositiveInfinity));
+            Assert.Equal(System.Math.Sqrt(91), M.norm(b, "fro"), 12);
+            Assert.Equal(5.0, M.norm(new double[] { 3, 4 }, "fro"));
 
             // Overdetermined: least squares; underdetermined: minimum norm.
             var x = (double[,])M.divideL(new double[,] { { 1, 0 }, { 0, 1 }, { 1, 1 } }, new double[,] { { 1 }, { 2 }, { 4 } });
@@ -50,6 +52,8 @@ namespace Lorlevex.TeDy.Tests
 
             Assert.Equal(new double[,] { { 1, 2, 1, 2 } }, M.Repmat(new double[,] { { 1, 2 } }, 1, 2));
             Assert.Equal(new double[,] { { 6 } }, M.productM(new double[,] { { 2 } }, new double[,] { { 3 } }));
+            Assert.Equal(new double[] { -1, 2 }, M.backA(new double[] { 1, -2 }));
+            Assert.Equal(new double[] { 1, 3 }, M.AdjunctA(new double[] { 1, 2, 3 }, 1));
         }
 
         [Fact]

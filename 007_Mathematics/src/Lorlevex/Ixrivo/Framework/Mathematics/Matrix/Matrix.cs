@@ -360,7 +360,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
 
             if (IsVector)                                                                                               // функция norm(v)
             {
-                if(p == null)
+                if(p == null || "fro".Equals(p))
                     p = 2.0D;
 
                 if (double.IsPositiveInfinity(Convert.ToDouble(p)))
@@ -377,7 +377,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
             if (p == null)                                                                                              // функция norm(M)
                 p = 2.0D;
             
-            if (Convert.ToDouble(p) == 1.0D)
+            if (!"fro".Equals(p) && Convert.ToDouble(p) == 1.0D)
             {
                 Array tmp = (Array)a.Clone();
                 List<double> n = new List<double>();
@@ -392,13 +392,13 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
                 }
 
                 return n.Max(m => m);
-            }else if (Convert.ToDouble(p) == 2.0D)
+            }else if (!"fro".Equals(p) && Convert.ToDouble(p) == 2.0D)
             {
                 MessageBox.Show("Эта функция пока не реализована!", "Ошибка!", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 
                 return 0D;
             }
-            else if (double.IsPositiveInfinity(Convert.ToDouble(p)))
+            else if (!"fro".Equals(p) && double.IsPositiveInfinity(Convert.ToDouble(p)))
             {
                 Array tmp = Converter(a);
                 List<double> n = new List<double>();
@@ -3386,12 +3386,9 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
             return arr_res;
         }
 
-        /// <summary>
-        /// Reads element [0,0] even for rank-1 input, so this path expects rank 2.
-        /// </summary>
         private static Array backASQRT(Array a)
         {
-            Array arr_res = Array.CreateInstance(a.GetValue(0, 0).GetType(), getSize(a));
+            Array arr_res = Array.CreateInstance(a.GetValue(new int[a.Rank]).GetType(), getSize(a));
 
             switch (a.Rank)
             {
@@ -4091,7 +4088,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
                 case 1:
                     for (int i = 0; i < new_arr.GetLength(0); i++)
                     {
-                        int ind = (i >= position[i]) ? i + 1 : i;
+                        int ind = (i >= position[0]) ? i + 1 : i;
                         new_arr.SetValue(a.GetValue(ind), i);
                     }
                     break;
