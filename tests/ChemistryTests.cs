@@ -34,7 +34,7 @@ namespace Lorlevex.TeDy.Tests
             Compound fuel;
             Assert.True(Compound.Parse("U{235:0.9;238:0.1}O2", out fuel));
             Assert.Equal("U{235:0.9;238:0.1}O2", fuel.GetChemicalContent());
-            Assert.Equal(1 / (0.9 / 235 + 0.1 / 238) + 2 * 15.999, fuel.AeMass, 6);
+            Assert.Equal(1 / (0.9 / Iso.Get(ChId.U, 235).AeMass + 0.1 / Iso.Get(ChId.U, 238).AeMass) + 2 * 15.999, fuel.AeMass, 6);
             Assert.Equal(0.9, fuel[Iso.Get(ChId.U, 235)]);
 
             Compound heavyWater = "D2O";
@@ -159,6 +159,24 @@ namespace Lorlevex.TeDy.Tests
                 File.Delete(path);
             }
             Assert.Equal(0.5, map.Single().Value);
+        }
+
+        [Fact]
+        public void ActivityAndEvolutionOnDecayLibrary()
+        {
+            // 1 г Cs-137 (T½ 30,08 лет) и Co-60 (T½ 5,27 года)
+            var cs137 = Iso.Get(ChId.Cs, 137);
+            Assert.Equal(86.8, cs137.ActivityOfGrammes(1), 1);
+            Assert.Equal(3.21e12, cs137.Lambda * cs137.MoleculesInGrammes(1), 0.01e12);
+            Assert.Equal(1131, Iso.Get(ChId.Co, 60).ActivityOfGrammes(1), 1.0);
+
+            // за период полураспада в CsCl остаётся половина Cs-137, остальное - Ba-137
+            var salt = new Compound("Cs{137:1}Cl");
+            var part = salt.GetPart(cs137);
+            var evolved = (Composition)salt.Evolve(30.08);
+            Assert.Equal(part / 2, evolved.GetPart(cs137), 4);
+            Assert.Equal(part / 2, evolved.GetPart(Iso.Get(ChId.Ba, 137)), 4);
+            Assert.Equal(1, evolved.PartSum(), 9);
         }
     }
 }

@@ -1472,11 +1472,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
         /// </summary>
         static DecayIsotopeHelper()
         {
-            var path = typeof(DecayIsotopeHelper).Assembly.CodeBase.Remove(0, 8).Replace("/", "\\");
-            // Cuts the assembly's file name, leaving its folder: "C:\app\bin\Lib.dll" becomes
-            // "C:\app\bin". If the path had no backslash, LastIndexOf would return -1 and Remove
-            // would throw during type initialization.
-            path = path.Remove(path.LastIndexOf("\\", StringComparison.Ordinal));
+            var path = Path.GetDirectoryName(new Uri(typeof(DecayIsotopeHelper).Assembly.CodeBase).LocalPath);
             // PathManager works out where the library sits, starting from the folder of this
             // assembly rather than the process working directory.
             var dllPath = PathManager.GetDecay2Path(path);
