@@ -108,6 +108,19 @@ namespace Lorlevex.TeDy.Tests
             Assert.Same(Phases.Liquid, PhaseDetectors.Base.Detect(pulp));
             Assert.Same(Phases.Solid, PhaseDetectors.Base.Detect(new ProductType(ProductForm.Discrete)));
 
+            // компонент без фазы не отменяет подсчёт следующих; доли компонентов с одним Id не складываются дважды
+            var salty = new ProductType("salty");
+            salty.Add(new Compound("NaCl"), 0.1);
+            salty.Add(new Compound("H2O") { Phase = Phases.Liquid }, 0.6);
+            salty.Add(sand, 0.3);
+            Assert.Equal(DisperseSystemType.Suspension, DisperseSystemTypes.Default.Detect(salty));
+            Assert.Same(Phases.Liquid, PhaseDetectors.Base.Detect(salty));
+            var icy = new ProductType("icy");
+            icy.Add(new Compound("H2O") { Phase = Phases.Liquid }, 0.6);
+            icy.Add(new Compound("H2O") { Phase = Phases.Solid }, 0.1);
+            icy.Add(sand, 0.3);
+            Assert.Same(Phases.Liquid, PhaseDetectors.Base.Detect(icy));
+
             var info = new PhaseInfo(pulp);
             Assert.Equal(AggregateState.Liquid, info.MainAggregateState);
             Assert.Equal(new[] { Phases.Liquid, Phases.Solid }, info);

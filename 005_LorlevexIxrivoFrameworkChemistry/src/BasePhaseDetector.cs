@@ -20,11 +20,10 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
                     return Phases.Gas;
                 case DisperseSystemType.Suspension:
                     {
-                        // Sums the parts of the solid components. GetPart is keyed by component Id
-                        // here, while the type detector uses the GetPart(component, false)
-                        // overload.
-                        double solid = productType.Where(c => c.Phase == Phases.Solid).Sum(c => productType.GetPart(c.Id));
-                        double liquid = productType.Where(c => c.Phase == Phases.Liquid).Sum(c => productType.GetPart(c.Id));
+                        // Sums the parts of the solid (liquid) components, each component once, by
+                        // instance: components with one Id in other phases are not counted twice.
+                        double solid = productType.Where(c => c.Phase == Phases.Solid).Sum(c => productType.GetPart(c, true));
+                        double liquid = productType.Where(c => c.Phase == Phases.Liquid).Sum(c => productType.GetPart(c, true));
                         // With no solid or liquid content, the phase is undetermined and the
                         // caller receives null.
                         if (solid == 0.0 && liquid == 0.0) return null;

@@ -28,9 +28,8 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
                 Phase phase = component.Phase;
                 if (phase == null)
                 {
-                    // The loop stops at the first component without a phase. Components after it
-                    // are not counted at all, so the result depends on component order.
-                    break;
+                    // A component without a phase is skipped; the components after it are still counted.
+                    continue;
                 }
                 if (!phaseCounter.ContainsKey(phase))
                 {
