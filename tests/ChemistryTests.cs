@@ -143,9 +143,23 @@ namespace Lorlevex.TeDy.Tests
             Assert.Equal("C{13:1}Cl4", tetrachloride.GetChemicalContent());
             // D и T: поиск символа продолжается после вставки (раньше зацикливался)
             Assert.Equal("D2O", new Compound("D2O").GetChemicalContent());
+            // элемент из одной буквы один в формуле не теряет изотопный состав
+            Compound uranium;
+            Assert.True(Compound.Parse(new Compound("U{235:0.9;238:0.1}").GetChemicalContent(), out uranium));
+            Assert.Equal(1 / (0.9 / 235 + 0.1 / 238), uranium.AeMass, 6);
+            Assert.Equal("H{2:1}", ((Compound)Ch.D).GetChemicalContent());
 
-            // повтор элемента с изотопным составом добавляет массу атома, а не обратную величину
-            Assert.Equal(2 * 13 + 4 * 1.008 + 2 * 15.999, new Compound("C{13:1}H3COOH").AeMass, 6);
+            // вхождения элемента с изотопным составом и без него - один элемент: C-13 и природный C, D и H
+            var acid = new Compound("C{13:1}H3COOH");
+            Assert.Equal(13 + 12.011 + 4 * 1.008 + 2 * 15.999, acid.AeMass, 6);
+            Assert.Equal(13 / acid.AeMass, acid.GetPart(Iso.Get(ChId.C, 13)), 6);
+            foreach (var formula in new[] { "HDO", "DHO", "CDH3" })
+            {
+                Compound labelled = formula;
+                Assert.Equal(formula == "CDH3" ? 17.049 : 19.021, labelled.AeMass, 3);
+                Assert.Equal(1, labelled.PartSum(), 9);
+                Assert.Equal(2.01410177812 / labelled.AeMass, labelled.GetPart(Iso.Get(ChId.H, 2)), 6);
+            }
 
             // у лантаноидов и актиноидов есть название семейства
             Assert.Contains("Лантаноиды", Ch.GetStandard(ChId.Ce).Categories.ToString());

@@ -194,6 +194,22 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
             return result;
         }
 
+        /// <summary>
+        /// Один элемент из нескольких его вхождений в формулу ("HDO", "C{13:1}H3COOH"): массовые доли изотопов взвешены
+        /// по массе атомов каждого вхождения (вхождение без изотопного состава - природная смесь), атомная масса - средняя на атом
+        /// </summary>
+        internal static Ch Merge(IList<KeyValuePair<Ch, double>> occurrences)
+        {
+            var first = occurrences[0].Key;
+            if (occurrences.All(atom => atom.Key.Equals(first)))
+                return first;
+            var mass = occurrences.Sum(atom => atom.Value * atom.Key.AeMass);
+            var ch = new Ch(first.ChId) { AeMass = mass / occurrences.Sum(atom => atom.Value) };
+            foreach (var iso in occurrences.SelectMany(atom => atom.Key.IsotopicComposition).Distinct().ToList())
+                ch._concentrations.Add(iso, occurrences.Sum(atom => atom.Value * atom.Key.AeMass * atom.Key.GetConcentration(iso)) / mass);
+            return ch;
+        }
+
         #endregion
 
         #region Изотопный состав

@@ -301,6 +301,8 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
             if (!AllowMultipleAtoms && (atoms.Any(atom => atom.Value != 1) || atoms.Select(atom => atom.Key.ChId).Distinct().Count() != atoms.Count))
                 return false;
 
+            // вхождения одного элемента ("HDO") - один элемент с общим изотопным составом
+            atoms = atoms.GroupBy(atom => atom.Key.ChId).Select(g => new KeyValuePair<Ch, double>(Ch.Merge(g.ToList()), g.Sum(atom => atom.Value))).ToList();
             var atomCount = this as IAtomCount;
             foreach (var atom in atoms)
             {

@@ -601,7 +601,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
                     sb.Length -= 1;
                     subFormula += "{" + sb + "}";
                     var startIndex = index;
-                    while (startIndex < result.Length - 1)
+                    while (startIndex < result.Length)
                     {
                         var i = result.IndexOf(nucleus.Id, startIndex, StringComparison.Ordinal);
                         // Pure deuterium or tritium may be written as D or T, so when "H" is
