@@ -167,7 +167,8 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
 
         #endregion
         /// <summary>
-        /// The atom map is created before Initialize, which may add atoms. An invalid formula only
+        /// The atom map is created before Initialize, which may add atoms. As in Parse, densities are
+        /// read before Initialize, while Id is the formula without its phase. An invalid formula only
         /// logs an error; the object is still built, without densities.
         /// </summary>
         public Compound(string formula = null, string label = null) : base(formula, label)
@@ -180,10 +181,13 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
             if (!string.IsNullOrEmpty(formula))
             {
                 ChemicalContent = formula;
+                Id = CommonUtil.RemoveContentInBrakes(formula, '<');
+                if (Id.LastIndexOf("_", StringComparison.Ordinal) > 0)
+                    Id = Id.Remove(Id.LastIndexOf("_", StringComparison.Ordinal));
+                if (UseCompoundsDb)
+                    ReadDensitiesFromDb();
                 if(!Initialize())
                     OnLogMessage(LogLevel.Error, $@"хим. соединение задано неверно: {ChemicalContent}");
-                else if (UseCompoundsDb)
-                    ReadDensitiesFromDb();
             }
         }
 
