@@ -107,8 +107,8 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
                 case ChFamily.Undefined:
                     return "Неопределено";
                 case ChFamily.Basic:
-                    // Basic has no name of its own and falls through to return null, as does any
-                    // value not listed.
+                    // Basic has no name of its own: after the switch it gives null. A value not
+                    // listed (a combination of families) gives the joined names of its families.
                     break;
                 case ChFamily.Alkaline:
                     return "Щелочные элементы";
