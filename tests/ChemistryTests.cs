@@ -146,7 +146,7 @@ namespace Lorlevex.TeDy.Tests
             // элемент из одной буквы один в формуле не теряет изотопный состав
             Compound uranium;
             Assert.True(Compound.Parse(new Compound("U{235:0.9;238:0.1}").GetChemicalContent(), out uranium));
-            Assert.Equal(1 / (0.9 / 235 + 0.1 / 238), uranium.AeMass, 6);
+            Assert.Equal(1 / (0.9 / Iso.Get(ChId.U, 235).AeMass + 0.1 / Iso.Get(ChId.U, 238).AeMass), uranium.AeMass, 6);
             Assert.Equal("H{2:1}", ((Compound)Ch.D).GetChemicalContent());
 
             // вхождения элемента с изотопным составом и без него - один элемент: C-13 и природный C, D и H
