@@ -60,11 +60,29 @@ namespace Lorlevex.TeDy.Tests
                 new Parameter[] { mm, t, new PScalar<double>("Pressure") { Value = 1 } }, new Parameter[] { mm });
         }
 
-        /// <summary>Chemical potential / RT of an ideal gas at 1 atm, from the database's G (kJ/mol), R as 010 takes it.</summary>
-        static double Mu(string formula, double t, double n, double total)
+        static double G(string formula, double t)
         {
-            var g = DataManager.Instance.GetThermData(formula, "GAS", td => td.T == t, LiterarySources.Instance[6]).Single().G.Value;
-            return g * 1000 / (8.314 * t) + System.Math.Log(n / total);
+            return DataManager.Instance.GetThermData(formula, "GAS", td => td.T == t, LiterarySources.Instance[6]).Single().G.Value;
+        }
+
+        /// <summary>Chemical potential / RT of an ideal gas at p atm, from the database's G (kJ/mol), R as 010 takes it.</summary>
+        static double Mu(string formula, double t, double n, double total, double p = 1)
+        {
+            return G(formula, t) * 1000 / (8.314 * t) + System.Math.Log(n / total * p);
+        }
+
+        /// <summary>The input as 011's QuantitiesAndPhasesPage builds it: compounds "H2_GAS"… from the database, PhaseGroup = Phase.Label.</summary>
+        static EquilibriumInputData PageInput(double pressure, double t)
+        {
+            var compounds = Species.Select((f, i) =>
+            {
+                var c = (Compound)(f + "_GAS");
+                var q = f == "H2" ? 2 : f == "O2" ? 1 : 0;
+                return new CompoundEx(i, c, new SortedDictionary<double, double> { { t, G(f, t) } }) { PhaseGroup = c.Phase.Label, QuantityMin = q, QuantityMax = q };
+            }).ToList();
+            var input = new EquilibriumInputData { CalcStrategyName = CalcStrategyName.LogMDM, CalcMethodOptions = new LogCoordCalcOptions(), ElementalCompositions = compounds.ElementalCompositions(1) };
+            input.SubTaskData.AddRange(compounds.MakeSubtasks(new List<double> { pressure }, new[] { t }, 1));
+            return input;
         }
 
         [SQLiteFact]
@@ -86,16 +104,20 @@ namespace Lorlevex.TeDy.Tests
             Assert.True(r.Result);
             var byT = (PDictionary<double, PDictionary<Compound, double>>)r.Parameters.Single();
             Assert.Equal(new[] { 2000d, 2500, 3000 }, byT.Select(kvp => kvp.Key));
-            foreach (var kvp in byT)
+            var points = byT.Select(kvp => Tuple.Create(kvp.Key, 1d, kvp.Value.ToDictionary(c => c.Key.ChemicalContent, c => c.Value))).ToList();
+            // the page's input at 10 atm: pressure acts on the phase group "GAS"
+            var page = Run(PageInput(10, 3000)).Single();
+            points.Add(Tuple.Create(3000d, 10d, page.QuantitiesMap.ToDictionary(c => c.Key.Split(' ')[0], c => c.Value)));
+            foreach (var point in points)
             {
-                var n = kvp.Value.ToDictionary(c => c.Key.ChemicalContent, c => c.Value);
+                var n = point.Item3;
                 var total = n.Values.Sum();
-                var mu = n.ToDictionary(c => c.Key, c => Mu(c.Key, kvp.Key, c.Value, total));
+                var mu = n.ToDictionary(c => c.Key, c => Mu(c.Key, point.Item1, c.Value, total, point.Item2));
                 Assert.Equal(4, 2 * n["H2"] + 2 * n["H2O"] + n["OH"] + n["H"], 6);
                 Assert.Equal(2, 2 * n["O2"] + n["H2O"] + n["OH"] + n["O"], 6);
                 // H2 = 2H, O2 = 2O, H2O = 2H + O, OH = H + O
                 foreach (var d in new[] { mu["H2"] - 2 * mu["H"], mu["O2"] - 2 * mu["O"], mu["H2O"] - 2 * mu["H"] - mu["O"], mu["OH"] - mu["H"] - mu["O"] })
-                    Assert.True(System.Math.Abs(d) < 1e-3, kvp.Key + ": " + d);
+                    Assert.True(System.Math.Abs(d) < 1e-3, point.Item1 + " K, " + point.Item2 + " atm: " + d);
             }
         }
 

@@ -416,7 +416,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
         }
 
         /// <summary>
-        /// Фаза по идентификатору (полному или короткому); незарегистрированная фаза сохраняет идентификатор,
+        /// Фаза по идентификатору (полному или короткому); незарегистрированная фаза сохраняет идентификатор (он же её название),
         /// а агрегатное состояние берёт у зарегистрированной с тем же коротким идентификатором
         /// </summary>
         private static Phase GetPhase(string phaseId)
@@ -424,7 +424,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
             var phase = Phases.Instance[phaseId];
             if (phase != null)
                 return phase;
-            phase = new Phase(phaseId);
+            phase = new Phase(phaseId, phaseId);
             var known = Phases.Instance[phase.ShortId];
             if (known != null)
                 phase.AggregateState = known.AggregateState;
