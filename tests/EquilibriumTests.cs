@@ -155,12 +155,12 @@ namespace Lorlevex.TeDy.Tests
             Assert.Equal("Не удалось задать параметры препроцессора", r.ErrorInfo.Label);
         }
 
-        static EquilibriumInputData Input(CalcStrategyName strategy, CalcMethodOptions options)
+        static EquilibriumInputData Input(CalcStrategyName strategy, CalcMethodOptions options, double pressure = 1)
         {
             var pre = new VizartEquilibriumPreprocessor2();
             var t = new PVector<double>("Temperature");
             t.Add(2000, 3000);
-            Assert.True(pre.Initialize(new Parameter[] { Mixture(Species), t }));
+            Assert.True(pre.Initialize(new Parameter[] { Mixture(Species), t, new PScalar<double>("Pressure") { Value = pressure } }));
             var input = pre.Transform();
             input.CalcStrategyName = strategy;
             input.CalcMethodOptions = options;
@@ -179,10 +179,11 @@ namespace Lorlevex.TeDy.Tests
         public void AlgLibAndMdm_GiveTheSameCompositionAsLogMdm()
         {
             CreateTeDy();
-            var log = Run(Input(CalcStrategyName.LogMDM, new LogCoordCalcOptions()));
-            var alg = Run(Input(CalcStrategyName.AlgLib, new AlgLibCalcOptions()));
-            var input = Input(CalcStrategyName.LogMDM, null);
-            var mdm = MDMCalcStrategy.OptimMDM(input.SubTaskData.Single(), 1, input.ElementalCompositions.Single(), new Simplex53CalcOptions());
+            // at 5 atm: G includes RT ln P of the gases in every strategy
+            var log = Run(Input(CalcStrategyName.LogMDM, new LogCoordCalcOptions(), 5));
+            var alg = Run(Input(CalcStrategyName.AlgLib, new AlgLibCalcOptions(), 5));
+            var input = Input(CalcStrategyName.LogMDM, null, 5);
+            var mdm = MDMCalcStrategy.OptimMDM(input.SubTaskData.Single(), 5, input.ElementalCompositions.Single(), new Simplex53CalcOptions());
             foreach (var other in new[] { alg.ToList(), mdm.ToList() })
             {
                 Assert.Equal(log.Select(o => o.Temperature), other.Select(o => o.Temperature));

@@ -263,9 +263,7 @@ namespace Lorlevex.TDModule.Equilibrium
             // Пропорция
             double[] no = Coord2Composition(_x0, v, x);
 
-            // The reported energy uses g without the pressure factor, so for gas components it
-            // differs from the value that was minimized.
-            double gibbsEnergy = GFunction(_x0, v, x, _phases, g, enGibbs, t)/1000;
+            double gibbsEnergy = GFunction(_x0, v, x, _phases, gi, enGibbs, t)/1000;
             // EnergGibbsSpec divides by the total quantity; a total of zero gives infinity or NaN.
             OutputParameters res = new OutputParameters
             {
