@@ -121,11 +121,11 @@ namespace Lorlevex.TeDy.Tests
             }
         }
 
-        /// <summary>The first pair: H2 + 1/2 O2 = H2O at 3000 K, the conversion of H2.</summary>
+        /// <summary>The first pair: H2 + 1/2 O2 = H2O at 3000 K, the conversion of H2 (the reaction matrix keyed in the reverse order).</summary>
         static double Conversion(TeDy tedy, PDictionary<Compound, double> mm)
         {
             var rm = new PDictionary<Compound, double[]>("ReactionMatrix");
-            foreach (var c in mm.Keys) rm.Add(c, new[] { c.ChemicalContent == "H2O" ? 1 : c.ChemicalContent == "H2" ? -1 : c.ChemicalContent == "O2" ? -0.5 : 0 });
+            foreach (var c in mm.Keys.Reverse()) rm.Add(c, new[] { c.ChemicalContent == "H2O" ? 1 : c.ChemicalContent == "H2" ? -1 : c.ChemicalContent == "O2" ? -0.5 : 0 });
             var keys = new PDictionary<int, int>("ReactionKeyCompound");
             keys.Add(0, mm.Keys.ToList().FindIndex(c => c.ChemicalContent == "H2"));
             var r = tedy.Calculate("EquilibriumModule", "VizartEquilibriumPreprocessor", "VizartEquilibriumPostprocessor",
@@ -249,8 +249,8 @@ namespace Lorlevex.TeDy.Tests
         public void FirstPair_CompoundExcludedFromTheCalculation_ConversionOfTheKeyCompoundUnchanged()
         {
             var tedy = CreateTeDy();
-            // CO has no carbon to form from: the solver leaves it out and lists it last
-            Assert.Equal(Conversion(tedy, Mixture("H2", "O2", "H2O")), Conversion(tedy, Mixture("CO", "H2", "O2", "H2O")), 6);
+            // CO has no carbon to form from: the solver leaves it out, lists it last and keeps the one given reaction
+            Assert.Equal(Conversion(tedy, Mixture(Species)), Conversion(tedy, Mixture(new[] { "CO" }.Concat(Species).ToArray())), 6);
         }
 
         [SQLiteFact]

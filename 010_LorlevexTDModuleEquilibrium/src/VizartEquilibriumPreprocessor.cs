@@ -157,11 +157,11 @@ namespace Lorlevex.TDModule.Equilibrium
 			}
 			st.MatrixV = new double[_reactionMatrix.Count,N];
 			int m = 0;
-			// Matrix rows follow the dictionary enumeration order of _reactionMatrix.
-			foreach (var kvp in _reactionMatrix)
+			// Row m is the row of _reactionMatrix for substance m.
+			foreach (var ce in compMap)
 			{
 				for (int n = 0; n < N; n++)
-					st.MatrixV[m,n] = kvp.Value[n];
+					st.MatrixV[m,n] = _reactionMatrix[ce.Compound][n];
 				m++;
 			}
 

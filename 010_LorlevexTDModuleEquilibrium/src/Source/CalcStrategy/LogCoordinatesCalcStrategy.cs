@@ -73,14 +73,15 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
             if (bData.Any())
             {
                 // Rows keep only elements with E > 0 and columns keep only the remaining
-                // compounds. The reaction matrix is then rebuilt from this reduced S, so a
-                // supplied MatrixV is used only when nothing was excluded.
+                // compounds. A supplied MatrixV keeps its rows of the remaining compounds;
+                // otherwise the reaction matrix is rebuilt from this reduced S.
                 matrixSNZ = new double[E.Length - E.Where(e => e <= 0).Count(), subTaskData.Count - bData.Count];
                 nameCompNZ = new string[subTaskData.Count - bData.Count];
                 phasesIntNZ = new int[subTaskData.Count - bData.Count];
                 gibbsNZ = new Dictionary<int, List<double>>();
                 ENZ = E.Where(e => e != 0).ToArray();
                 giNZ = new double[subTaskData.Count - bData.Count];
+                viNZ = new double[subTaskData.Count - bData.Count, matrixV.GetLength(1)];
                 // k counts the compounds skipped so far, so i - k is the compound's column in the
                 // reduced arrays.
                 int k = 0;
@@ -112,8 +113,11 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
                     // order, matching the order of the reduced columns.
                     gibbsNZ.Add(i, dGmap[i]);
                     giNZ[i - k] = gi[i];
+                    for (int r = 0; r < matrixV.GetLength(1); r++)
+                        viNZ[i - k, r] = matrixV[i, r];
                 }
-                viNZ = MatrixHelper.GetReactionsMatrix(matrixSNZ);
+                if (subTaskData.MatrixV == null)
+                    viNZ = MatrixHelper.GetReactionsMatrix(matrixSNZ);
             }
             else
             {
