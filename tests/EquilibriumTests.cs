@@ -215,7 +215,10 @@ namespace Lorlevex.TeDy.Tests
                 Assert.True(task.Load(variant.Results.Single()));
                 Assert.Equal(loaded.OutputData.Count, task.OutputData.Count);
                 for (int i = 0; i < loaded.OutputData.Count; i++)
+                {
                     Assert.Equal(loaded.OutputData[i].QuantitiesMap["H2O Gas GAS"], task.OutputData[i].QuantitiesMap["H2O Gas GAS"], 12);
+                    Assert.Equal(loaded.OutputData[i].ExitCode + " " + loaded.OutputData[i].IterCount, task.OutputData[i].ExitCode + " " + task.OutputData[i].IterCount);
+                }
             }
             finally { Directory.Delete(Path.GetDirectoryName(dir), true); }
         }

@@ -21,10 +21,12 @@ namespace Lorlevex.TDModule.Equilibrium
 
 			foreach (OutputParameters eqOut in this)
 			{
-				// Only energies, temperature, pressure and amounts are copied and written;
-				// iteration count, exit code and reaction data are lost.
+				// Energies, temperature, pressure, iteration count, exit code and amounts are copied
+				// and written; reaction data are not.
 				OutputParameters outputParameters = new OutputParameters
 				{
+					IterCount = eqOut.IterCount,
+					ExitCode = eqOut.ExitCode,
 					EnergGibbs = eqOut.EnergGibbs,
 					EnergGibbsSpec = eqOut.EnergGibbsSpec,
 					Pressure = eqOut.Pressure,
@@ -92,7 +94,9 @@ namespace Lorlevex.TDModule.Equilibrium
 				new XAttribute("Temperature", Temperature.ToString(System.Globalization.CultureInfo.InvariantCulture)),
 				new XAttribute("EnergGibbs", EnergGibbs.ToString(System.Globalization.CultureInfo.InvariantCulture)),
 				new XAttribute("EnergGibbsSpec", EnergGibbsSpec.ToString(System.Globalization.CultureInfo.InvariantCulture)),
-				new XAttribute("Pressure", Pressure.ToString(System.Globalization.CultureInfo.InvariantCulture))
+				new XAttribute("Pressure", Pressure.ToString(System.Globalization.CultureInfo.InvariantCulture)),
+				new XAttribute("IterCount", IterCount),
+				ExitCode == null ? null : new XAttribute("ExitCode", ExitCode)
 				);
 
 			#region Состав
@@ -151,6 +155,12 @@ namespace Lorlevex.TDModule.Equilibrium
 							break;
 						case "Pressure":
 							CommonUtil.TryParse(attribute.Value, ref outPressure);
+							break;
+						case "IterCount":
+							IterCount = (int)attribute;
+							break;
+						case "ExitCode":
+							ExitCode = attribute.Value;
 							break;
 					}
 				}
