@@ -204,10 +204,13 @@ namespace Lorlevex.TeDy.Tests
             try
             {
                 var task = new EquilibriumTDTask("t");
-                Assert.True(task.SetInputData(Input(CalcStrategyName.LogMDM, new LogCoordCalcOptions())));
+                var options = new LogCoordCalcOptions();
+                options.Eyf.Value = 5e-10;
+                Assert.True(task.SetInputData(Input(CalcStrategyName.LogMDM, options)));
                 Assert.True(task.Save(Path.Combine(dir, "v1.xml"), "v1", "H2 + O2", true));
                 var loaded = new EquilibriumTDTask("t2");
                 Assert.True(loaded.Load(task.Variantes.Single()));
+                Assert.Equal(5e-10, ((LogCoordCalcOptions)loaded.InputData.CalcMethodOptions).Eyf.Value);
                 Assert.True(XNode.DeepEquals(task.InputData.SerializeToXml(), loaded.InputData.SerializeToXml()));
                 Assert.Equal(task.InputData.ElementalCompositions, loaded.InputData.ElementalCompositions);
                 Assert.True(loaded.Calculate());
