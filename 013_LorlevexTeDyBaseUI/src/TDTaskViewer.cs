@@ -28,6 +28,7 @@ namespace Lorlevex.TeDy.Base.UI
             // as a document that cannot be closed once a preprocessor is shown.
             InputPart.ExecuteClose(SavePart);
             ResultViewer.Load += ResultViewerLoad;
+            ResultViewer.Remove += ResultViewerRemove;
         }
 
         public bool HideCalcButton { get; set; }
@@ -44,6 +45,19 @@ namespace Lorlevex.TeDy.Base.UI
             if (v != null && TDTask != null)
             {
                 TDTask.Variantes.Remove(v);
+            }
+        }
+
+        /// <summary>
+        /// Drops the result from its variant's list. TDTaskFileViewer deletes the files before it
+        /// raises Remove.
+        /// </summary>
+        private void ResultViewerRemove(ITDTaskFile taskFile)
+        {
+            if (TDTask != null)
+            {
+                foreach (var variant in TDTask.Variantes)
+                    variant.Results.Remove((ResultTDTask)taskFile);
             }
         }
 
@@ -375,11 +389,12 @@ namespace Lorlevex.TeDy.Base.UI
         }
 
         /// <summary>
-        /// Results are only ever added, never removed, so entries for deleted variants remain in
-        /// the list. Newer variants come first, and within a variant, newer results come first.
+        /// The list is rebuilt from the task's variants, so removed results and results of removed
+        /// variants drop out. Newer variants come first, and within a variant, newer results come first.
         /// </summary>
         private void UpdateResultList()
         {
+            _results.Clear();
             var variants = TDTask.Variantes.OrderByDescending(v => v.CreationTime);
             foreach (var variant in variants)
             {
