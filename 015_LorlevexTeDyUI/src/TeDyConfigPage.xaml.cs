@@ -52,8 +52,9 @@ namespace Lorlevex.TeDy.UI
             GuiHelper.Select(cbLang, TeDyConfig.Language);
             // Remembers the language the running interface uses. Choosing another language and
             // then switching back to this one clears the restart notice, because no restart is
-            // needed.
-            _currentSessionLang = TeDyConfig.Language;
+            // needed. Taken on the first build only: later the saved language may differ from it.
+            if (_currentSessionLang == null)
+                _currentSessionLang = TeDyConfig.Language;
             return true;
         }
 
@@ -62,7 +63,7 @@ namespace Lorlevex.TeDy.UI
         #region Private
 
         /// <summary>
-        /// Language in use when the page content was built
+        /// Language the running interface uses (saved when the page content was first built)
         /// </summary>
         private string _currentSessionLang;
         private void CbLang_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
