@@ -140,8 +140,7 @@ namespace Lorlevex.TDModule.Equilibrium
                 var xy = new SortedDictionary<double, double>();
                 foreach (var td in thermData.Where(td => td.G.HasValue))
                 {
-                    // A missing G becomes 0, not NaN, so the NaN check below never fires for gaps
-                    // in the stored data. A duplicate T from the database makes Add throw.
+                    // Records without G are skipped. A duplicate T from the database makes Add throw.
                     xy.Add(td.T, td.G.Value);
                 }
                 if (extrapolationAllowed)
