@@ -60,11 +60,29 @@ namespace Lorlevex.TeDy.Tests
                 new Parameter[] { mm, t, new PScalar<double>("Pressure") { Value = 1 } }, new Parameter[] { mm });
         }
 
-        /// <summary>Chemical potential / RT of an ideal gas at 1 atm, from the database's G (kJ/mol), R as 010 takes it.</summary>
-        static double Mu(string formula, double t, double n, double total)
+        static double G(string formula, double t)
         {
-            var g = DataManager.Instance.GetThermData(formula, "GAS", td => td.T == t, LiterarySources.Instance[6]).Single().G.Value;
-            return g * 1000 / (8.314 * t) + System.Math.Log(n / total);
+            return DataManager.Instance.GetThermData(formula, "GAS", td => td.T == t, LiterarySources.Instance[6]).Single().G.Value;
+        }
+
+        /// <summary>Chemical potential / RT of an ideal gas at p atm, from the database's G (kJ/mol), R as 010 takes it.</summary>
+        static double Mu(string formula, double t, double n, double total, double p = 1)
+        {
+            return G(formula, t) * 1000 / (8.314 * t) + System.Math.Log(n / total * p);
+        }
+
+        /// <summary>The input as 011's QuantitiesAndPhasesPage builds it: compounds "H2_GAS"… from the database, PhaseGroup = Phase.Label.</summary>
+        static EquilibriumInputData PageInput(double pressure, double t)
+        {
+            var compounds = Species.Select((f, i) =>
+            {
+                var c = (Compound)(f + "_GAS");
+                var q = f == "H2" ? 2 : f == "O2" ? 1 : 0;
+                return new CompoundEx(i, c, new SortedDictionary<double, double> { { t, G(f, t) } }) { PhaseGroup = c.Phase.Label, QuantityMin = q, QuantityMax = q };
+            }).ToList();
+            var input = new EquilibriumInputData { CalcStrategyName = CalcStrategyName.LogMDM, CalcMethodOptions = new LogCoordCalcOptions(), ElementalCompositions = compounds.ElementalCompositions(1) };
+            input.SubTaskData.AddRange(compounds.MakeSubtasks(new List<double> { pressure }, new[] { t }, 1));
+            return input;
         }
 
         [SQLiteFact]
@@ -86,24 +104,28 @@ namespace Lorlevex.TeDy.Tests
             Assert.True(r.Result);
             var byT = (PDictionary<double, PDictionary<Compound, double>>)r.Parameters.Single();
             Assert.Equal(new[] { 2000d, 2500, 3000 }, byT.Select(kvp => kvp.Key));
-            foreach (var kvp in byT)
+            var points = byT.Select(kvp => Tuple.Create(kvp.Key, 1d, kvp.Value.ToDictionary(c => c.Key.ChemicalContent, c => c.Value))).ToList();
+            // the page's input at 10 atm: pressure acts on the phase group "GAS"
+            var page = Run(PageInput(10, 3000)).Single();
+            points.Add(Tuple.Create(3000d, 10d, page.QuantitiesMap.ToDictionary(c => c.Key.Split(' ')[0], c => c.Value)));
+            foreach (var point in points)
             {
-                var n = kvp.Value.ToDictionary(c => c.Key.ChemicalContent, c => c.Value);
+                var n = point.Item3;
                 var total = n.Values.Sum();
-                var mu = n.ToDictionary(c => c.Key, c => Mu(c.Key, kvp.Key, c.Value, total));
+                var mu = n.ToDictionary(c => c.Key, c => Mu(c.Key, point.Item1, c.Value, total, point.Item2));
                 Assert.Equal(4, 2 * n["H2"] + 2 * n["H2O"] + n["OH"] + n["H"], 6);
                 Assert.Equal(2, 2 * n["O2"] + n["H2O"] + n["OH"] + n["O"], 6);
                 // H2 = 2H, O2 = 2O, H2O = 2H + O, OH = H + O
                 foreach (var d in new[] { mu["H2"] - 2 * mu["H"], mu["O2"] - 2 * mu["O"], mu["H2O"] - 2 * mu["H"] - mu["O"], mu["OH"] - mu["H"] - mu["O"] })
-                    Assert.True(System.Math.Abs(d) < 1e-3, kvp.Key + ": " + d);
+                    Assert.True(System.Math.Abs(d) < 1e-3, point.Item1 + " K, " + point.Item2 + " atm: " + d);
             }
         }
 
-        /// <summary>The first pair: H2 + 1/2 O2 = H2O at 3000 K, the conversion of H2.</summary>
+        /// <summary>The first pair: H2 + 1/2 O2 = H2O at 3000 K, the conversion of H2 (the reaction matrix keyed in the reverse order).</summary>
         static double Conversion(TeDy tedy, PDictionary<Compound, double> mm)
         {
             var rm = new PDictionary<Compound, double[]>("ReactionMatrix");
-            foreach (var c in mm.Keys) rm.Add(c, new[] { c.ChemicalContent == "H2O" ? 1 : c.ChemicalContent == "H2" ? -1 : c.ChemicalContent == "O2" ? -0.5 : 0 });
+            foreach (var c in mm.Keys.Reverse()) rm.Add(c, new[] { c.ChemicalContent == "H2O" ? 1 : c.ChemicalContent == "H2" ? -1 : c.ChemicalContent == "O2" ? -0.5 : 0 });
             var keys = new PDictionary<int, int>("ReactionKeyCompound");
             keys.Add(0, mm.Keys.ToList().FindIndex(c => c.ChemicalContent == "H2"));
             var r = tedy.Calculate("EquilibriumModule", "VizartEquilibriumPreprocessor", "VizartEquilibriumPostprocessor",
@@ -133,12 +155,12 @@ namespace Lorlevex.TeDy.Tests
             Assert.Equal("Не удалось задать параметры препроцессора", r.ErrorInfo.Label);
         }
 
-        static EquilibriumInputData Input(CalcStrategyName strategy, CalcMethodOptions options)
+        static EquilibriumInputData Input(CalcStrategyName strategy, CalcMethodOptions options, double pressure = 1)
         {
             var pre = new VizartEquilibriumPreprocessor2();
             var t = new PVector<double>("Temperature");
             t.Add(2000, 3000);
-            Assert.True(pre.Initialize(new Parameter[] { Mixture(Species), t }));
+            Assert.True(pre.Initialize(new Parameter[] { Mixture(Species), t, new PScalar<double>("Pressure") { Value = pressure } }));
             var input = pre.Transform();
             input.CalcStrategyName = strategy;
             input.CalcMethodOptions = options;
@@ -157,10 +179,11 @@ namespace Lorlevex.TeDy.Tests
         public void AlgLibAndMdm_GiveTheSameCompositionAsLogMdm()
         {
             CreateTeDy();
-            var log = Run(Input(CalcStrategyName.LogMDM, new LogCoordCalcOptions()));
-            var alg = Run(Input(CalcStrategyName.AlgLib, new AlgLibCalcOptions()));
-            var input = Input(CalcStrategyName.LogMDM, null);
-            var mdm = MDMCalcStrategy.OptimMDM(input.SubTaskData.Single(), 1, input.ElementalCompositions.Single(), new Simplex53CalcOptions());
+            // at 5 atm: G includes RT ln P of the gases in every strategy
+            var log = Run(Input(CalcStrategyName.LogMDM, new LogCoordCalcOptions(), 5));
+            var alg = Run(Input(CalcStrategyName.AlgLib, new AlgLibCalcOptions(), 5));
+            var input = Input(CalcStrategyName.LogMDM, null, 5);
+            var mdm = MDMCalcStrategy.OptimMDM(input.SubTaskData.Single(), 5, input.ElementalCompositions.Single(), new Simplex53CalcOptions());
             foreach (var other in new[] { alg.ToList(), mdm.ToList() })
             {
                 Assert.Equal(log.Select(o => o.Temperature), other.Select(o => o.Temperature));
@@ -181,10 +204,13 @@ namespace Lorlevex.TeDy.Tests
             try
             {
                 var task = new EquilibriumTDTask("t");
-                Assert.True(task.SetInputData(Input(CalcStrategyName.LogMDM, new LogCoordCalcOptions())));
+                var options = new LogCoordCalcOptions();
+                options.Eyf.Value = 5e-10;
+                Assert.True(task.SetInputData(Input(CalcStrategyName.LogMDM, options)));
                 Assert.True(task.Save(Path.Combine(dir, "v1.xml"), "v1", "H2 + O2", true));
                 var loaded = new EquilibriumTDTask("t2");
                 Assert.True(loaded.Load(task.Variantes.Single()));
+                Assert.Equal(5e-10, ((LogCoordCalcOptions)loaded.InputData.CalcMethodOptions).Eyf.Value);
                 Assert.True(XNode.DeepEquals(task.InputData.SerializeToXml(), loaded.InputData.SerializeToXml()));
                 Assert.Equal(task.InputData.ElementalCompositions, loaded.InputData.ElementalCompositions);
                 Assert.True(loaded.Calculate());
@@ -192,7 +218,10 @@ namespace Lorlevex.TeDy.Tests
                 Assert.True(task.Load(variant.Results.Single()));
                 Assert.Equal(loaded.OutputData.Count, task.OutputData.Count);
                 for (int i = 0; i < loaded.OutputData.Count; i++)
+                {
                     Assert.Equal(loaded.OutputData[i].QuantitiesMap["H2O Gas GAS"], task.OutputData[i].QuantitiesMap["H2O Gas GAS"], 12);
+                    Assert.Equal(loaded.OutputData[i].ExitCode + " " + loaded.OutputData[i].IterCount, task.OutputData[i].ExitCode + " " + task.OutputData[i].IterCount);
+                }
             }
             finally { Directory.Delete(Path.GetDirectoryName(dir), true); }
         }
@@ -226,8 +255,8 @@ namespace Lorlevex.TeDy.Tests
         public void FirstPair_CompoundExcludedFromTheCalculation_ConversionOfTheKeyCompoundUnchanged()
         {
             var tedy = CreateTeDy();
-            // CO has no carbon to form from: the solver leaves it out and lists it last
-            Assert.Equal(Conversion(tedy, Mixture("H2", "O2", "H2O")), Conversion(tedy, Mixture("CO", "H2", "O2", "H2O")), 6);
+            // CO has no carbon to form from: the solver leaves it out, lists it last and keeps the one given reaction
+            Assert.Equal(Conversion(tedy, Mixture(Species)), Conversion(tedy, Mixture(new[] { "CO" }.Concat(Species).ToArray())), 6);
         }
 
         [SQLiteFact]
