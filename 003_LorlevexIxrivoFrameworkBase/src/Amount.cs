@@ -117,6 +117,7 @@ namespace Lorlevex.Ixrivo.Framework.Base
                     // Null only marks the volume as not given; the stored value stays until it is
                     // derived again.
                     this.IsVolumeDefined = false;
+                    this._volumeIsActual = false;
                 }
             }
         }
@@ -158,6 +159,7 @@ namespace Lorlevex.Ixrivo.Framework.Base
                 else
                 {
                     this.IsDensityDefined = false;
+                    this._densityIsActual = false;
                 }
             }
         }
