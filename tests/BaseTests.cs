@@ -154,6 +154,11 @@ namespace Lorlevex.TeDy.Tests
             processor.Process(root);
             Assert.Equal(3, calls);
             Assert.Equal("Property:Tier=1", byTier.ToString());
+
+            Condition<Node> byDynamic, reloaded;
+            Assert.True(ElementGenerator.Instance.Create(new XElement("CalcCondition", new XAttribute("Dynamic", "GetMax(A, B)")), null, out byDynamic));
+            Assert.True(ElementGenerator.Instance.Create(byDynamic.SerializeToXml(), null, out reloaded));
+            Assert.Equal("Dynamic:GetMax(A, B)", reloaded.ToString());
         }
 
         [Fact]
