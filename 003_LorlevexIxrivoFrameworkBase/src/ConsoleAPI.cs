@@ -126,6 +126,11 @@ namespace Lorlevex.Ixrivo.Framework.Base
         /// </summary>
         private static IntPtr _oldOut;
 
+        /// <summary>
+        /// The writers in use before the console was set up.
+        /// </summary>
+        private static TextWriter _oldOutWriter, _oldErrWriter;
+
         #endregion
         #region Constructors and Destructors
 
@@ -163,6 +168,8 @@ namespace Lorlevex.Ixrivo.Framework.Base
 
             // Standard error is redirected to the same writer, so both streams go to the new
             // console.
+            _oldOutWriter = Console.Out;
+            _oldErrWriter = Console.Error;
             Console.SetOut(strOut);
             Console.SetError(strOut);
         }
@@ -177,8 +184,11 @@ namespace Lorlevex.Ixrivo.Framework.Base
         /// </summary>
         public void Dispose()
         {
-            // The order is close the handle, free the console, then restore the old
-            // standard-output handle; an exception at any step skips the steps after it.
+            // The order is restore the old writers, close the handle, free the console, then
+            // restore the old standard-output handle; an exception at any step skips the steps
+            // after it.
+            Console.SetOut(_oldOutWriter);
+            Console.SetError(_oldErrWriter);
             if (!CloseHandle(_conOut))
             {
                 throw new Exception("CloseHandle");
