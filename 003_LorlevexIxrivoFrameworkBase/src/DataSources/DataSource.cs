@@ -34,9 +34,9 @@ namespace Lorlevex.Ixrivo.Framework.Base.DataSources {
             if (values == null) {
                 throw new ArgumentNullException("values");
             }
-            // The constructor assigns the field directly and does not subscribe to collection
-            // changes; only the Values setter hooks CollectionChanged.
-            _values = values;
+            // The constructor goes through the Values setter so an observable collection is
+            // subscribed to CollectionChanged.
+            Values = values;
         }
 
         /// <summary>
@@ -257,8 +257,8 @@ namespace Lorlevex.Ixrivo.Framework.Base.DataSources {
             if (keys == null) {
                 throw new ArgumentNullException("keys");
             }
-            // Uses the property so an observable key collection is subscribed, unlike the values
-            // passed to the base constructor.
+            // Uses the property so an observable key collection is subscribed, as the values
+            // passed to the base constructor are.
             Keys = keys;
         }
 
