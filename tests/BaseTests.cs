@@ -251,6 +251,14 @@ namespace Lorlevex.TeDy.Tests
             var opened = new ExcelFile(file);
             Assert.Equal(new[] { "Хим.формула", "H2O", "CO2" }, opened.ReadCol(1, 0, 0));
             Assert.Equal(2, opened.FindInCol("CO2", 1, 0, 0));
+
+            // a sheet whose data begin below the first row is read to its last row
+            var below = new ExcelFile();
+            below.WriteData("H2O", 1, 2, 1);
+            below.WriteData("CO2", 1, 3, 1);
+            Assert.True(below.Save(file));
+            below.Close();
+            Assert.Equal(new[,] { { "" }, { "H2O" }, { "CO2" } }, ExcelHelper.ReadRows(file, 1, 0, 0, out error));
         }
     
         // Slips: each of these failed before its mend.

@@ -95,9 +95,8 @@ namespace Lorlevex.Ixrivo.Framework.Base
 
                 var sheets = excelApp.Worksheets;
                 var excelWorksheet = (Excel.Worksheet)sheets.get_Item(nPage);
-                // UsedRange row count is used as the last row, which assumes the used range starts
-                // at row 1.
-                var lastRow = excelWorksheet.UsedRange.Rows.Count;
+                // The last used row is the used range's first row plus its row count, minus one.
+                var lastRow = excelWorksheet.UsedRange.Row + excelWorksheet.UsedRange.Rows.Count - 1;
                 // Columns firstCol..lastCol are inclusive; a lastCol below firstCol gives a
                 // negative size and an exception.
                 var data = new string[lastRow, lastCol - firstCol+1];
