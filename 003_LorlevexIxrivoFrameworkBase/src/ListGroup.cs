@@ -472,7 +472,7 @@ namespace Lorlevex.Ixrivo.Framework.Base
         public virtual void Clear(Predicate<T> predicate)
         {
             if (predicate == null)
-                _list.Clear();
+                predicate = e => true;
 
             // Each remaining element is removed one by one so the remove events fire; elements
             // that fail the predicate stay.
