@@ -22,9 +22,9 @@ namespace Lorlevex.Ixrivo.Framework.Base
         /// </summary>
         public virtual bool PrepareInputData(IEnumerable<Group<Parameter>> inputParameterGroups = null, IEnumerable<TIn> inputDataItems = null)
         {
-            // The base call's return value is discarded, so this overload always returns true even
-            // if preparing the parameter groups fails.
-            base.PrepareInputData(inputParameterGroups);
+            // Returns false if preparing the parameter groups fails.
+            if (!base.PrepareInputData(inputParameterGroups))
+                return false;
             // A null argument clears any earlier InputDataItems; callers must pass items on every
             // call.
             this.InputDataItems = inputDataItems;
