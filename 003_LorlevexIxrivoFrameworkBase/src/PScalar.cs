@@ -200,7 +200,7 @@ namespace Lorlevex.Ixrivo.Framework.Base {
             {
                 return string.Format(CultureInfo.InvariantCulture, "{0:" + ValueOutputFormat + '}', val);
             }
-            var valString = val.ToString();
+            var valString = Convert.ToString(val, CultureInfo.InvariantCulture);
             return string.Format(CultureInfo.InvariantCulture, "{0}", valString);
         }
 
