@@ -34,10 +34,13 @@ namespace Lorlevex.Ixrivo.Framework.Base
                 throw new ArgumentException("fullPath");
             if (string.IsNullOrEmpty(basePath))
                 basePath = DefaultBasePath;
-            // Every occurrence of the base is replaced, not only a prefix: base "C:\M" turns
-            // "C:\M\a.xml" into ".\a.xml". With no base at all, the path comes back unchanged.
-            return basePath != null
-                ? fullPath.Replace(basePath, ".")
+            // Only a leading base folder (any letter case, ending at a separator) is replaced:
+            // base "C:\M" turns "C:\M\a.xml" into ".\a.xml", and "C:\M2\a.xml" stays as it is.
+            // With no base at all, the path comes back unchanged.
+            return basePath != null && fullPath.StartsWith(basePath, StringComparison.OrdinalIgnoreCase)
+                   && (fullPath.Length == basePath.Length || basePath.EndsWith("\\") || basePath.EndsWith("/")
+                       || fullPath[basePath.Length] == '\\' || fullPath[basePath.Length] == '/')
+                ? "." + fullPath.Substring(basePath.Length)
                 : fullPath;
         }
 
