@@ -149,10 +149,11 @@ namespace Lorlevex.TeDy.Tests
             var calls = 0;
             processor.Functions.Add(new LocalFunction("count", null, () => ++calls > 0));
 
+            Assert.All(processor.Conditions, c => Assert.True(c.IsTrueFor(node)));
             processor.Process(node);
-            Assert.Equal(3, calls);
+            Assert.Equal(1, calls);
             processor.Process(root);
-            Assert.Equal(3, calls);
+            Assert.Equal(1, calls);
             Assert.Equal("Property:Tier=1", byTier.ToString());
 
             Condition<Node> byDynamic, reloaded;

@@ -50,14 +50,15 @@ namespace Lorlevex.Ixrivo.Framework.Base
             // Indent is restored only on normal exit; an exception from a condition or function
             // leaves it raised.
             LogManager.LogIndentLevel++;
-            // Functions run once for each condition that holds, so with two true conditions every
-            // function is calculated twice.
+            // Functions run once when at least one condition holds, however many conditions
+            // are true.
             foreach (var condition in Conditions)
             {
                 if (!condition.IsTrueFor(composite)) 
                     continue;
                 foreach (var function in Functions)   
                     function.Calculate();
+                break;
             }
             LogManager.LogIndentLevel--;
         }
