@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -37,7 +38,7 @@ namespace Lorlevex.Ixrivo.Framework.Base.UI
         ///     Default background color of all windows.
         /// </summary>
         public static SolidColorBrush DefaultBackground = new SolidColorBrush(
-            new Color {R = 192, G = 219, B = 255});
+            new Color {A = 255, R = 192, G = 219, B = 255});
 
 
         /// <summary>
@@ -467,8 +468,11 @@ namespace Lorlevex.Ixrivo.Framework.Base.UI
                 enc.Frames.Add(BitmapFrame.Create(renderBitmap));
                 enc.Save(outStream);
                 // System.Drawing.Bitmap built from a stream expects the stream to stay open for
-                // the bitmap's lifetime, but this stream is disposed on leaving the block.
-                bitmap = new System.Drawing.Bitmap(outStream);
+                // the bitmap's lifetime, so an independent copy is returned instead.
+                using (var streamBitmap = new System.Drawing.Bitmap(outStream))
+                {
+                    bitmap = new System.Drawing.Bitmap(streamBitmap);
+                }
             }
 
             return bitmap;
@@ -804,9 +808,9 @@ namespace Lorlevex.Ixrivo.Framework.Base.UI
         public static bool CollectDoubleArray(this TextBox textBox, ref double[] array)
         {
             var text = textBox.Text;
-            // Dots become commas, so parsing relies on a culture whose decimal separator is a
-            // comma.
-            text = text.Replace('.', ',');
+            // Commas become dots, and parsing uses the invariant culture whose decimal separator
+            // is a dot.
+            text = text.Replace(',', '.');
 
             // Null text would already have thrown on Replace.
             if (string.IsNullOrEmpty(text))
@@ -821,7 +825,7 @@ namespace Lorlevex.Ixrivo.Framework.Base.UI
             foreach (var str in strVals)
             {
                 double val = 0;
-                if (double.TryParse(str, out val))
+                if (double.TryParse(str, NumberStyles.Float, CultureInfo.InvariantCulture, out val))
                 {
                     ll.Add(val);
                 }
