@@ -366,7 +366,7 @@ namespace Lorlevex.Ixrivo.Framework.Log
 
                 // The method name is printed only when it differs from the one in the previous
                 // message.
-                if (stack.Equals(_lastStackExecutionInfo))
+                if (string.Equals(stack, _lastStackExecutionInfo))
                     stack = string.Empty;
                 else
                     _lastStackExecutionInfo = stack;
