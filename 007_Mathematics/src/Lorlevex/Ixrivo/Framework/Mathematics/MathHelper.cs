@@ -80,16 +80,15 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics {
                 return false;
             }
             KeyValuePair<T, double> first = items.First();
-            double lastValue = items.Last().Value;
             // A single item always gets share 1, and the result is false whatever func returns.
             if (items.Count() == 1) {
                 func(first.Key, 1);
                 return false;
             }
-            // rest is the first value minus the last. If positive, func is called only for the
-            // first key; if negative, all items are rescaled with a warning; if near zero, nothing
-            // is called and the result is true.
-            double rest = first.Value - lastValue;
+            // rest is one minus the sum of all values but the first. If positive, func is called
+            // only for the first key; if negative, all items are rescaled with a warning; if near
+            // zero, nothing is called and the result is true.
+            double rest = 1 - items.Skip(1).Sum(kvp => kvp.Value);
             if (!AEquals(rest, 0)) {
                 if (rest > 0) {
                     return func(first.Key, rest);
