@@ -278,7 +278,7 @@ namespace Lorlevex.TDModule.Equilibrium
             element.Add(new XAttribute("QuantityMin", QuantityMin.ToString(CultureInfo.InvariantCulture)));
             element.Add(new XAttribute("QuantityMax", QuantityMax.ToString(CultureInfo.InvariantCulture)));
             element.Add(new XAttribute("CoefsActivity", CoefsActivity.ToString(CultureInfo.InvariantCulture)));
-            element.Add(new XAttribute("PhaseGroup", PhaseGroup));
+            element.Add(PhaseGroup == null ? null : new XAttribute("PhaseGroup", PhaseGroup));
             // 储存成分信息
             element.Add(Compound.SerializeToXml(options, fileInfo));
 
