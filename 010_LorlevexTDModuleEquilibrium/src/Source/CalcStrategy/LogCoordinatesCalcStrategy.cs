@@ -79,7 +79,7 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
                 nameCompNZ = new string[subTaskData.Count - bData.Count];
                 phasesIntNZ = new int[subTaskData.Count - bData.Count];
                 gibbsNZ = new Dictionary<int, List<double>>();
-                ENZ = E.Where(e => e != 0).ToArray();
+                ENZ = E.Where(e => e > 0).ToArray();
                 giNZ = new double[subTaskData.Count - bData.Count];
                 viNZ = new double[subTaskData.Count - bData.Count, matrixV.GetLength(1)];
                 // k counts the compounds skipped so far, so i - k is the compound's column in the
@@ -93,12 +93,12 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
                         continue;
 
                     }
-                    // l counts the zero-amount elements passed so far, so j - l is the element's
-                    // row in the reduced matrix.
+                    // l counts the zero- or negative-amount elements passed so far, so j - l is
+                    // the element's row in the reduced matrix.
                     int l = 0;
                     for (int j = 0; j < E.Length; j++)
                     {
-                        if (E[j] == 0)
+                        if (E[j] <= 0)
                         {
                             l++;
                         }
