@@ -60,9 +60,11 @@ namespace Lorlevex.TDModule.Equilibrium
                     Compound compound = _compoundMolar.Keys.FirstOrDefault(
                         c => c.Phase.Id == phaseStr && c.ChemicalContent == name);
                     if (compound != null)
+                    {
                         _compoundMolar[compound] = qQmol;
 
-                    compounds.Add(compound, qQmol, null);
+                        compounds.Add(compound, qQmol, null);
+                    }
                 }
                 pDict.Add(outPars.Temperature, compounds, null);
 
