@@ -468,9 +468,9 @@ namespace Lorlevex.TDModule.Equilibrium.UI
             // single curve is drawn.
             if (_nameComp.Contains(MainXAxis.Title) && _nameComp.Contains(MainYAxis.Title))
             {
-                foreach (var series in MainFigure.Series.Where(s => !s.Title.Equals(MainYAxis.Title)))
+                foreach (var series in MainFigure.Series)
                 {
-                    series.Visibility = Visibility.Collapsed;
+                    series.Visibility = series.Title.Equals(MainYAxis.Title) ? Visibility.Visible : Visibility.Collapsed;
                 }
             }
             ResetFigure();
