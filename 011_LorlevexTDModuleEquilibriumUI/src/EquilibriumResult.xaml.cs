@@ -149,16 +149,15 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                             var data = bitmap.LockBits(new Rectangle(Point.Empty, bitmap.Size), ImageLockMode.WriteOnly, PixelFormat.Format32bppPArgb);
                             bitmapSource.CopyPixels(Int32Rect.Empty, data.Scan0, data.Height * data.Stride, data.Stride);
                             bitmap.UnlockBits(data);
-                            bitmap.Save(saveFileDialog.FileName);
+                            bitmap.Save(saveFileDialog.FileName, System.Drawing.Imaging.ImageFormat.Bmp);
                             break;
                         }
                     case 2:
                         {
                             using (Stream stream = saveFileDialog.OpenFile())
                             {
-                                // PNG is rendered on a black background, unlike the white one used
-                                // for BMP.
-                                PngExporter.Export(plotModel, stream, (int)plotModel.Width, (int)plotModel.Height, OxyColors.Black, 96);
+                                // PNG is rendered on the same white background as BMP.
+                                PngExporter.Export(plotModel, stream, (int)plotModel.Width, (int)plotModel.Height, OxyColors.White, 96);
                             }
                             break;
                         }
@@ -207,8 +206,8 @@ namespace Lorlevex.TDModule.Equilibrium.UI
             }
 
             // Only pressure varies, so pressure becomes the X axis. Case 2 is the same for
-            // temperature. If both vary (case 3), none of _funcArg, _xLabel or the titles is
-            // reassigned and the previous values stay in effect.
+            // temperature. If both vary (case 3), the previous values of _funcArg, _xLabel and the
+            // titles stay in effect; when there are none yet, case 2 is used.
             if ((listPressure.Min() != listPressure.Max()) && (listTemperature.Min() == listTemperature.Max()))
             {
                 numberAbscisses = 1;
@@ -255,6 +254,8 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                     f2Title = Properties.Resources.ERGraphHeader6;
                     break;
                 case 3:
+                    if (_funcArg == null)
+                        goto case 2;
                     break;
             }
             //очищаем при загрузки несколько файлов, чтобы не было дублей
@@ -346,13 +347,13 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                 series2.Points.Add(new DataPoint(_funcArg(solution), solution.EnergGibbsSpec));
             }
             // Max/Min over the points throw if there are no solutions. X limits for the energy
-            // chart always come from temperature, whatever _funcArg plots.
+            // chart come from the values _funcArg plots.
             MaxYG = series1.Points.Max(p => p.Y);
             MinYG = series1.Points.Min(p => p.Y);
             MaxY2 = series2.Points.Max(p => p.Y);
             MinY2 = series2.Points.Min(p => p.Y);
-            MinXG = _solutions.Min(c => c.Temperature);
-            MaxXG = _solutions.Max(c => c.Temperature);
+            MinXG = series1.Points.Min(p => p.X);
+            MaxXG = series1.Points.Max(p => p.X);
             _plotModel2.Series.Clear();
             _plotModel2.Series.Add(series1);
             _plotModel2.Series.Add(series2);
@@ -487,12 +488,15 @@ namespace Lorlevex.TDModule.Equilibrium.UI
 
                                 }
                             }
-                            // series.Points.Max throws when no point was added, for example when
-                            // substrX matches nothing and indx is not 0.
-                            MaxY = Math.Max(MaxY, series.Points.Max(p => p.Y));
-                            MinY = Math.Min(MinY, series.Points.Min(p => p.Y));
-                            MaxX = Math.Max(MaxX, series.Points.Max(p => p.X));
-                            MinX = Math.Min(MinX, series.Points.Min(p => p.X));
+                            // The limits are updated only when points were added, which is not the
+                            // case when substrX matches nothing and indx is not 0.
+                            if (series.Points.Count > 0)
+                            {
+                                MaxY = Math.Max(MaxY, series.Points.Max(p => p.Y));
+                                MinY = Math.Min(MinY, series.Points.Min(p => p.Y));
+                                MaxX = Math.Max(MaxX, series.Points.Max(p => p.X));
+                                MinX = Math.Min(MinX, series.Points.Min(p => p.X));
+                            }
                             series.YAxisKey = Axis1Key;
                             _plotModel1.Series.Add(series);
                             _yLabel1 = _yLabel2;
@@ -679,12 +683,12 @@ namespace Lorlevex.TDModule.Equilibrium.UI
 
             // If the span is under 1e-12 (a flat series), the step becomes a tenth of the value so
             // the axis still has a visible range. If the value is also near zero, a fixed 1e-12 is
-            // used instead, which keeps the divisions below from dividing by zero. When a is
-            // negative, a/10 is negative too, and the Ceiling/Floor bounds follow that sign.
+            // used instead, which keeps the divisions below from dividing by zero. The step uses
+            // the magnitude of a, so it stays positive when a is negative.
             majorStep = Math.Abs(a - b) < 1e-12
                 ? Math.Abs(a) < 1e-12
                   ? 1e-12
-                  : a / 10
+                  : Math.Abs(a) / 10
                 : Utils.Power(10, (int)Math.Floor(Math.Log10(Math.Abs(a - b))));
 
             minorStep = majorStep / 2;
@@ -701,6 +705,11 @@ namespace Lorlevex.TDModule.Equilibrium.UI
             {
                 max = Math.Ceiling(b / minorStep) * minorStep;
                 min = Math.Floor(a / minorStep) * minorStep;
+            }
+            if (max - min < 1e-12)
+            {
+                max += minorStep;
+                min -= minorStep;
             }
         }
 
