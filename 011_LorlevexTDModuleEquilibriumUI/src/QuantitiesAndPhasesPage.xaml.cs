@@ -479,7 +479,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                     }
                 }
                 // Drops the trailing "+ " left by the last term on each side.
-                var reaction1 = reactants.Remove(reactants.Length - 2) + " = " + products.Remove(products.Length - 2);
+                var reaction1 = (reactants.Length >= 2 ? reactants.Remove(reactants.Length - 2) : reactants) + " = " + (products.Length >= 2 ? products.Remove(products.Length - 2) : products);
                 Trace.WriteLine($"\tРеакции: {reaction1} ");
             }
         }
@@ -530,6 +530,10 @@ namespace Lorlevex.TDModule.Equilibrium.UI
             compounds.Add((object) new XAttribute("ALitSource", GenericHelper.GetSequence(litss, ";")));
             qualifiedName.Add((object) xElement);
             qualifiedName.Add((object) compounds);
+            if (RTable.DataSource == null)
+            {
+                return qualifiedName;
+            }
             // Each row's compound is saved with its edited quantities, phase group, activity and
             // Gibbs map.
             var      enumerable = RTable.DataSource.Select(r => r.Tag as ObjectWithLitSource<CompoundEx>);
