@@ -94,6 +94,8 @@ namespace Lorlevex.TeDy.Tests
             Assert.True(module.IsCalcModule() && tedy.Config.GetModuleInfo(module.Id).IsCalcModule);
             Assert.Equal(new[] { 6, 7 }, LiterarySources.Instance.Select(s => s.Id).OrderBy(i => i));
             Assert.IsType<EquilibriumTDTask>(tedy.CreateTDModuleTask("EquilibriumModule"));
+            // headless: no GUI part was found, and no default GUI is set
+            Assert.Null(module.GetGui());
         }
 
         [SQLiteFact]

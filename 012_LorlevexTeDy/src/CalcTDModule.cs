@@ -125,9 +125,9 @@ namespace Lorlevex.TeDy
         /// </summary>
         public override IIxrivoUserControl GetGui()
         {
-            // Unlike the base class, ModuleGui is not null-checked here; a module created without
-            // a GUI import fails at this line.
-            var gui = ModuleGui.Value;
+            // ModuleGui may be null when a module is created without a GUI import; then gui is
+            // null.
+            var gui = ModuleGui?.Value;
             if (gui != null)
             {
                 gui.SetupConstractions(CheckLicenceResult, AllFunctionIsActive);
