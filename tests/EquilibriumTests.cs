@@ -234,7 +234,10 @@ namespace Lorlevex.TeDy.Tests
             var file = Path.GetTempFileName();
             try
             {
-                File.Copy(Path.Combine(Dir, "system.cfg"), file, true);
+                // a configuration without DefaultProjectsDirectory is saved without it too
+                var xml = XElement.Load(Path.Combine(Dir, "system.cfg"));
+                xml.Element("DefaultProjectsDirectory").Remove();
+                xml.Save(file);
                 var config = new TeDyConfig(new FileInfo(file));
                 Assert.True(config.Initialize());
                 Assert.Equal("ThermoProperties.db", config.DbPath);
@@ -245,6 +248,7 @@ namespace Lorlevex.TeDy.Tests
                 Assert.True(again.Initialize());
                 Assert.Equal("en-US", again.Language);
                 Assert.Equal(config.ModulesDirectory, again.ModulesDirectory);
+                Assert.Null(again.DefaultProjectsDirectory);
                 Assert.Equal(new[] { "EquilibriumModule True True", "DataBaseModule False False" },
                     again.ModuleInfos.Select(m => m.TDModuleId + " " + m.IsCalcModule + " " + m.IsEnabled));
             }

@@ -117,8 +117,10 @@ namespace Lorlevex.TeDy
       root.Add(new XElement("ModulesDirectory", ModulesDirectory));
       root.Add(new XElement("DBPath", DbPath));
       // XElement stores the DirectoryInfo text, which is the path it was built from.
-      root.Add(new XElement("UserSettingsDirectory", UserSettingsDirectory));
-      root.Add(new XElement("DefaultProjectsDirectory", DefaultProjectsDirectory));
+      if (UserSettingsDirectory != null)
+        root.Add(new XElement("UserSettingsDirectory", UserSettingsDirectory));
+      if (DefaultProjectsDirectory != null)
+        root.Add(new XElement("DefaultProjectsDirectory", DefaultProjectsDirectory));
       var moduleInfos = new XElement("ModuleInfos");
       foreach (var moduleInfo in ModuleInfos)
       {
