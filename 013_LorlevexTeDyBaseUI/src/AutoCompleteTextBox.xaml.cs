@@ -110,11 +110,13 @@ namespace Lorlevex.TeDy.Base.UI {
         // A space separates the item from a kept numeric prefix. For "x=2ab" and the item "abc",
         // the cut is at 1+1+1 = 3, which gives "x=2 abc".
         string stringIndex = (_index == 0) ? string.Empty : " ";
+        string rest = _textBox.Text.Substring(lastNumericCommaPos + 1);
+        int leading = rest.Length - rest.TrimStart().Length;
         if (lastNumericCommaPos == -1) {
-          _textBox.Text = _textBox.Text.Substring(0, _index) + stringIndex + item.Content;
+          _textBox.Text = _textBox.Text.Substring(0, leading + _index) + stringIndex + item.Content;
         }
         else {
-          _textBox.Text = _textBox.Text.Substring(0, lastNumericCommaPos + 1 + _index) + stringIndex + item.Content;
+          _textBox.Text = _textBox.Text.Substring(0, lastNumericCommaPos + 1 + leading + _index) + stringIndex + item.Content;
         }
         _textBox.Focus();
         // Puts the caret at the end without a selection, so typing continues after the inserted
