@@ -76,6 +76,8 @@ namespace Lorlevex.TeDy.Base.UI
           }
           UpdateCbText();
         }
+        else
+          Cb.Text = GenericHelper.GetSequence(_selectionsStrings, ", ");
       }
     }
 
