@@ -99,10 +99,10 @@ namespace Lorlevex.TeDy.Base.UI
 			SelectedMethod = _selected;
 			try
 			{
-				// Parsed with the current culture, while the boxes were filled with the invariant
-				// culture, so a decimal point may not round-trip.
-				StartPoint = double.Parse(TbLeft.Text);
-				EndPoint = double.Parse(TbRight.Text);
+				// Parsed with the invariant culture, matching how the boxes were filled; a decimal
+				// comma typed by the user is read as a point.
+				StartPoint = double.Parse(TbLeft.Text.Replace(',', '.'), CultureInfo.InvariantCulture);
+				EndPoint = double.Parse(TbRight.Text.Replace(',', '.'), CultureInfo.InvariantCulture);
 				
 				Result = true;
 			}
