@@ -82,8 +82,8 @@ namespace Lorlevex.TeDy.Base.UI
             if(this.Source == null)
                 return false;
             this.tbTitle.Text = Title;
-            // With the default WidthLimit of 0 the grid's MaxWidth is 0.
-            this.mainGrid.MaxWidth = WidthLimit;
+            // A WidthLimit of 0 (the default) leaves the grid's width unlimited.
+            this.mainGrid.MaxWidth = WidthLimit > 0 ? WidthLimit : double.PositiveInfinity;
             // Row 0 is the title, so parameter rows start at 1 and count only parameters that pass
             // Filter.
             int row = 1;
