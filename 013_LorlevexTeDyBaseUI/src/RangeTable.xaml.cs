@@ -255,7 +255,7 @@ namespace Lorlevex.TeDy.Base.UI
           QuantityMin = selectedRow.QuantityMin,
           QuantityMax = selectedRow.QuantityMax,
           CoefsActivity = selectedRow.CoefsActivity,
-          Id = _dataSource.Max(d => d.Id) + 1,
+          Id = _dataSource.Max(d => d.Id) + 1 + resultDict.Count,
           Tag = selectedRow.Tag
         };
         resultDict.Add(selectedRow, newRow);
@@ -309,11 +309,12 @@ namespace Lorlevex.TeDy.Base.UI
     }
 
     /// <summary>
-    /// PreviewKeyDown is used so the Delete key reaches DeleteClick before the grid handles it.
+    /// PreviewKeyDown is used so the Delete key reaches DeleteClick before the grid handles it; a
+    /// Delete typed while a cell's text is edited stays with that cell.
     /// </summary>
     private void Table_OnPreviewKeyDown(object sender, System.Windows.Input.KeyEventArgs e)
     {
-      if (e.Key == System.Windows.Input.Key.Delete)
+      if (e.Key == System.Windows.Input.Key.Delete && !(e.OriginalSource is TextBox))
         DeleteClick(sender, e);
     }
 
