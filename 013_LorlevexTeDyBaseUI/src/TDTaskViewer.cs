@@ -167,6 +167,11 @@ namespace Lorlevex.TeDy.Base.UI
                 return;
             }
 
+            if (GuiPostprocessor == null)
+            {
+                return;
+            }
+
             var result = (ResultTDTask)taskFile;
             TbVariantLabel.Text = TbVariantName.Text = result.Label;
             TbDescription.Text = result.Description;
