@@ -102,6 +102,7 @@ namespace Lorlevex.TeDy.UI
                                 moduleInfo.TDModuleId, moduleInfo.ConfigPath),
                             Properties.Resources.MIPError, MessageBoxButton.OK,
                             MessageBoxImage.Error);
+                        _selectedConfig = null;
                         ConfigViewer.ResetToDefaults();
                         GridProjectsDirectories.Visibility =
                             Visibility.Collapsed;
