@@ -149,11 +149,17 @@ namespace Lorlevex.TeDy.Tests
             var calls = 0;
             processor.Functions.Add(new LocalFunction("count", null, () => ++calls > 0));
 
+            Assert.All(processor.Conditions, c => Assert.True(c.IsTrueFor(node)));
             processor.Process(node);
-            Assert.Equal(3, calls);
+            Assert.Equal(1, calls);
             processor.Process(root);
-            Assert.Equal(3, calls);
+            Assert.Equal(1, calls);
             Assert.Equal("Property:Tier=1", byTier.ToString());
+
+            Condition<Node> byDynamic, reloaded;
+            Assert.True(ElementGenerator.Instance.Create(new XElement("CalcCondition", new XAttribute("Dynamic", "GetMax(A, B)")), null, out byDynamic));
+            Assert.True(ElementGenerator.Instance.Create(byDynamic.SerializeToXml(), null, out reloaded));
+            Assert.Equal("Dynamic:GetMax(A, B)", reloaded.ToString());
         }
 
         [Fact]
@@ -246,6 +252,14 @@ namespace Lorlevex.TeDy.Tests
             var opened = new ExcelFile(file);
             Assert.Equal(new[] { "Хим.формула", "H2O", "CO2" }, opened.ReadCol(1, 0, 0));
             Assert.Equal(2, opened.FindInCol("CO2", 1, 0, 0));
+
+            // a sheet whose data begin below the first row is read to its last row
+            var below = new ExcelFile();
+            below.WriteData("H2O", 1, 2, 1);
+            below.WriteData("CO2", 1, 3, 1);
+            Assert.True(below.Save(file));
+            below.Close();
+            Assert.Equal(new[,] { { "" }, { "H2O" }, { "CO2" } }, ExcelHelper.ReadRows(file, 1, 0, 0, out error));
         }
     
         // Slips: each of these failed before its mend.

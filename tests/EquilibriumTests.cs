@@ -94,6 +94,8 @@ namespace Lorlevex.TeDy.Tests
             Assert.True(module.IsCalcModule() && tedy.Config.GetModuleInfo(module.Id).IsCalcModule);
             Assert.Equal(new[] { 6, 7 }, LiterarySources.Instance.Select(s => s.Id).OrderBy(i => i));
             Assert.IsType<EquilibriumTDTask>(tedy.CreateTDModuleTask("EquilibriumModule"));
+            // headless: no GUI part was found, and no default GUI is set
+            Assert.Null(module.GetGui());
         }
 
         [SQLiteFact]
@@ -232,7 +234,10 @@ namespace Lorlevex.TeDy.Tests
             var file = Path.GetTempFileName();
             try
             {
-                File.Copy(Path.Combine(Dir, "system.cfg"), file, true);
+                // a configuration without DefaultProjectsDirectory is saved without it too
+                var xml = XElement.Load(Path.Combine(Dir, "system.cfg"));
+                xml.Element("DefaultProjectsDirectory").Remove();
+                xml.Save(file);
                 var config = new TeDyConfig(new FileInfo(file));
                 Assert.True(config.Initialize());
                 Assert.Equal("ThermoProperties.db", config.DbPath);
@@ -243,6 +248,7 @@ namespace Lorlevex.TeDy.Tests
                 Assert.True(again.Initialize());
                 Assert.Equal("en-US", again.Language);
                 Assert.Equal(config.ModulesDirectory, again.ModulesDirectory);
+                Assert.Null(again.DefaultProjectsDirectory);
                 Assert.Equal(new[] { "EquilibriumModule True True", "DataBaseModule False False" },
                     again.ModuleInfos.Select(m => m.TDModuleId + " " + m.IsCalcModule + " " + m.IsEnabled));
             }
