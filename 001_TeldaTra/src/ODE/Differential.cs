@@ -165,10 +165,10 @@ namespace TeldaTra.ODE
                 var a = (-6.0 - Math.Sqrt(6) + Math.Sqrt(58 + 20 * Math.Sqrt(6))) / (6.0 + 2.0 * Math.Sqrt(6));
                 var a1 = (-6.0 - Math.Sqrt(6) + Math.Sqrt(58 + 20 * Math.Sqrt(6))) / (6.0 + 2.0 * Math.Sqrt(6));
 
-                var deegrees = new List<GirDelegate>();
-                deegrees.Add(Function);
+                var functions = new List<GirDelegate>();
+                functions.Add(Function);
 
-                var jacobyanMatrix = Jacobian(deegrees, CurrentNodePoint.F.ToArray(), 0.00000001);
+                var jacobyanMatrix = Jacobian(functions, CurrentNodePoint.F.ToArray(), 0.00000001);
                 var lEr = Matrix.Matrix.inverseA(Matrix.Matrix.ConvertMass(Matrix.Matrix.subtractionAB(new Array[] { Matrix.Matrix.OnesE(new[] { jacobyanMatrix.GetLength(0), jacobyanMatrix.GetLength(0) }), Matrix.Matrix.productAN(jacobyanMatrix, p * _step) }), 2));
 
                 var fx = Function(CurrentNodePoint.X, CurrentNodePoint.F);
@@ -183,7 +183,7 @@ namespace TeldaTra.ODE
                 for (var i = 0; i < _size; i++)
                     yy1[i] = CurrentNodePoint.F[i] + a * (double)Matrix.Matrix.ConvertMass(k1, 2).GetValue(i, 0);
 
-                var jacobyanMatrix1 = Jacobian(deegrees, yy1, 0.00000001);
+                var jacobyanMatrix1 = Jacobian(functions, yy1, 0.00000001);
                 var lEr1 = Matrix.Matrix.inverseA(Matrix.Matrix.ConvertMass(Matrix.Matrix.subtractionAB(new Array[] { Matrix.Matrix.OnesE(new[] { jacobyanMatrix1.GetLength(0), jacobyanMatrix1.GetLength(0) }), Matrix.Matrix.productAN(jacobyanMatrix1, p1 * _step) }), 2));
 
                 var yy2 = new double[_size];
@@ -223,15 +223,15 @@ namespace TeldaTra.ODE
             var m = f.Count;
             var n = args.Length;
             var res = new double[n, n];
-            var next = f.ElementAt(0);
+            var func = f.ElementAt(0);
 
             for (var i = 0; i < n; i++)
             {
                 // The unshifted value is recomputed on every column, so this costs 2n
                 // right-hand-side calls for n unknowns.
-                var yk = next.Invoke(CurrentNodePoint.X, args.ToList()).ToArray();
+                var yk = func.Invoke(CurrentNodePoint.X, args.ToList()).ToArray();
                 var shifted = Matrix.Matrix.sumAB(new Array[] { args, Matrix.Matrix.productAN(Matrix.Matrix.OneE(new[] { n, i }), step, new[] { i }) });
-                var diff = Matrix.Matrix.subtractionAB(new Array[] { next(CurrentNodePoint.X, shifted.OfType<double>().ToList()).ToArray(), yk });
+                var diff = Matrix.Matrix.subtractionAB(new Array[] { func(CurrentNodePoint.X, shifted.OfType<double>().ToList()).ToArray(), yk });
 
                 for (var j = 0; j < n; j++)
                     res[j, i] = (double)Matrix.Matrix.ConvertMass(diff, 1).GetValue(j) / step;
@@ -348,19 +348,19 @@ namespace TeldaTra.ODE
 
     public class OutcomeODE
     {
-        System.Array hs;
-        System.Array ht;
+        System.Array _y;
+        System.Array _t;
 
         public System.Array Y
         {
-            get { return hs; }
-            set { hs = value; }
+            get { return _y; }
+            set { _y = value; }
         }
 
         public System.Array T
         {
-            get { return ht; }
-            set { ht = value; }
+            get { return _t; }
+            set { _t = value; }
         }
     }
 }

@@ -139,8 +139,7 @@ namespace TeldaTra.ODE
             try
             {
                 Differential d = new Differential(step, fy, 0);
-                object node = d.ode23tb(x.ToArray(), _feval);
-                return node;
+                return d.ode23tb(x.ToArray(), _feval);
             }
             catch (Exception exc)
             {
@@ -170,8 +169,7 @@ namespace TeldaTra.ODE
             try
             {
                 Differential d = new Differential(step, fy, 0);
-                object node = d.ode23tb(x.ToArray(), _feval);
-                return node;
+                return d.ode23tb(x.ToArray(), _feval);
             }
             catch (Exception exc)
             {
@@ -196,8 +194,7 @@ namespace TeldaTra.ODE
             try
             {
                 Differential d = new Differential(step, fy, 0);
-                object node = d.ode15s(x.ToArray(), _feval);
-                return node;
+                return d.ode15s(x.ToArray(), _feval);
             }
             catch (Exception exc)
             {
@@ -220,8 +217,7 @@ namespace TeldaTra.ODE
             try
             {
                 Differential d = new Differential(step, fy, 0);
-                object node = d.ode15s(x.ToArray(), _feval);
-                return node;
+                return d.ode15s(x.ToArray(), _feval);
             }
             catch (Exception exc)
             {

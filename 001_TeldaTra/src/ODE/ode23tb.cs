@@ -47,7 +47,7 @@ namespace TeldaTra.ODE
             double rtol = (double)parames[9];
             bool normcontrol = (bool)parames[10];
             double hmax = (double)parames[11];
-            double forig = (double)parames[12];
+            double htry = (double)parames[12];
             Array normy = (Array)parames[14];
 
             neval=neval+1;
@@ -92,8 +92,7 @@ namespace TeldaTra.ODE
                 {                   
                     odenonnegative(ref ode, out thresholdNonNeg, y0, threshold, idxNonNegative);
 
-                    object[] _param = { ode, t0, y0 };
-                    fzero = feval(_param);
+                    fzero = feval(new object[] { ode, t0, y0 });
                     neval += 1;               
                 }
                 else
@@ -162,8 +161,8 @@ namespace TeldaTra.ODE
             // hmin grows with |t|: at t = 1000 it is 16 * 2^-52 * 1000 ≈ 3.6e-12, so a smaller
             // step would no longer change t in double precision.
             double hmin = 16 * eps * Math.Abs(t);
-            // The first step is forig (InitialStep), kept between hmin and hmax.
-            double absh = Math.Min(hmax, Math.Max(hmin, forig));
+            // The first step is htry (InitialStep), kept between hmin and hmax.
+            double absh = Math.Min(hmax, Math.Max(hmin, htry));
             double h = tdir * absh;
 
             Array torigout;
@@ -470,7 +469,7 @@ namespace TeldaTra.ODE
                     for (int k = 0; k < ynewNonNeg.Count(); k++)
                     {
                         if (ynewNonNeg.ElementAt(k) < 0)
-                            ynew.SetValue(0d, (int)Convert.ToInt16(ConvertMass(idxNonNegative, 1).GetValue(k)), 0);
+                            ynew.SetValue(0d, Convert.ToInt16(ConvertMass(idxNonNegative, 1).GetValue(k)), 0);
                     }
                 }
 
@@ -559,7 +558,7 @@ namespace TeldaTra.ODE
                             }
                             for (int k = 0; k < outIdx.Length; k++)
                             {
-                                int col = (int)Convert.ToInt16(outIdx.GetValue(k, 0));
+                                int col = Convert.ToInt16(outIdx.GetValue(k, 0));
                                 torigout.SetValue(tout_new.GetValue(k), col);
                                 for (int r = 0; r < youtorig.GetLength(0); r++)
                                 {
@@ -723,7 +722,7 @@ namespace TeldaTra.ODE
 
         Array ntrp23tb(double tint, double t, Array y,double tnew, Array ynew, double t2 , Array y2, Array idxNonNegative)
         {
-            List<int> alpha;
+            List<int> negativeIdx;
             Array ynew_this, temp;
 
             // Quadratic Lagrange weights through (t, y), (t2, y2), (tnew, ynew); at tint = t they
@@ -738,19 +737,19 @@ namespace TeldaTra.ODE
 
             if(idxNonNegative != null && idxNonNegative.Length>0)
             {
-                alpha = new List<int>();
+                negativeIdx = new List<int>();
                 ynew_this = ConvertMass(Matrix.Matrix.take(yint, idxNonNegative),1);
                 for (int i = 0; i < ynew_this.Length; i++)
 			    {
                     if((double) ynew_this.GetValue(i) < 0)
                     {
-                        alpha.Add(i);
+                        negativeIdx.Add(i);
                     }
                 }
-                if (alpha.Count != 0)
+                if (negativeIdx.Count != 0)
                 {
                     temp = (Array)ynew_this.Clone();
-                    foreach (int s in alpha)
+                    foreach (int s in negativeIdx)
                     {
                         temp.SetValue(0.0, s);
                     }
@@ -758,7 +757,7 @@ namespace TeldaTra.ODE
                     // done for the step result.
                     for (int i = 0; i < idxNonNegative.Length; i++)
                     {
-                        yint.SetValue(temp.OfType<double>().ElementAt(i), (int)Convert.ToInt16(ConvertMass(idxNonNegative, 1).GetValue(i)), 0);
+                        yint.SetValue(temp.OfType<double>().ElementAt(i), Convert.ToInt16(ConvertMass(idxNonNegative, 1).GetValue(i)), 0);
                     }
                 }
             }
@@ -766,15 +765,13 @@ namespace TeldaTra.ODE
             return new object[] { yint };
         }
 
-        #region task 3
+        #region Sparse-matrix helpers
         /// <summary>
         /// Arrays here are always held in full storage, so no matrix counts as sparse: a diagonal
         /// one takes the dense LU path too (Matrix.LU gives no Q and R factors for the sparse one).
         /// </summary>
         internal bool issparse(Array A)
         {
-            bool result = false;
-
             if(A.Rank == 2)
             {
                 for (int i = 0; i < A.GetLength(0); i++)
@@ -786,7 +783,7 @@ namespace TeldaTra.ODE
 			        }
 			    }
             }
-            return result;
+            return false;
         }
 
         internal void lu(Array Miter, out object[] parames)

@@ -127,7 +127,7 @@ namespace TeldaTra.ODE
         internal static Array _idxNonNegative;
         #endregion
 
-        #region Task 2
+        #region Solver helpers
         /// <summary>
         /// Calls the first argument when it is an fhandle, passing the whole argument array
         /// including the handle itself; any other first argument yields 0.
@@ -137,8 +137,8 @@ namespace TeldaTra.ODE
             object _X = X[0];
             if (_X.GetType().Name.Equals("fhandle"))
             {
-                fhandle type = _X as fhandle;
-                return type(X);
+                fhandle handle = _X as fhandle;
+                return handle(X);
             }
             else
                 return 0d;
@@ -194,25 +194,25 @@ namespace TeldaTra.ODE
 
             yp =Matrix.Matrix.ConvertMass((Array)feval(new object[] { _ode, t, y }),1);
 
-            Array thetaD_Sz1 = Matrix.Matrix.take(y, idxNonNegative);
+            Array yNonNeg = Matrix.Matrix.take(y, idxNonNegative);
 
-            // zeroMus has one slot for each constrained component at or below zero; those slots
+            // nonPositiveIdx has one slot for each constrained component at or below zero; those slots
             // are filled below.
-            Array zeroMus = new int[thetaD_Sz1.OfType<double>().Count(m => m<=0.0)];
+            Array nonPositiveIdx = new int[yNonNeg.OfType<double>().Count(m => m<=0.0)];
 
             int ll = 0;
-            for (int ii = 0; ii <thetaD_Sz1.Length ; ii++)
+            for (int ii = 0; ii <yNonNeg.Length ; ii++)
             {
-                if ((double)Matrix.Matrix.ConvertMass(thetaD_Sz1,1).GetValue(ii) > 0)
+                if ((double)Matrix.Matrix.ConvertMass(yNonNeg,1).GetValue(ii) > 0)
                     continue;
 
-                else zeroMus.SetValue(idxNonNegative.GetValue(ii), ll);
+                else nonPositiveIdx.SetValue(idxNonNegative.GetValue(ii), ll);
                 ll = ll + 1;
             }
 
-            for (int ii = 0; ii < zeroMus.Length; ii++)
+            for (int ii = 0; ii < nonPositiveIdx.Length; ii++)
             {
-                yp.SetValue(Math.Max((double)yp.GetValue(((int[])zeroMus)[ii]),0),((int[])zeroMus)[ii]);
+                yp.SetValue(Math.Max((double)yp.GetValue(((int[])nonPositiveIdx)[ii]),0),((int[])nonPositiveIdx)[ii]);
             }
 
 
@@ -229,7 +229,7 @@ namespace TeldaTra.ODE
         {
             parames = new object[15];
             int tdir;
-            int rs;
+            int ntspan;
             int nt;
             double t0;
             double threshold;
@@ -237,15 +237,15 @@ namespace TeldaTra.ODE
             Array _tspan;
             Array _f0;
             Array _f;
-            object h;     
+            object rtol;     
             fhandle odeFcn;
-            double orig;
+            double hmax;
 
             tfinal = Math.Abs((double)tspan.GetValue(1) - (double)tspan.GetValue(0));
             parames.SetValue(tfinal, 13);
 
-            rs = tspan.Length;
-            parames.SetValue(rs, 1);
+            ntspan = tspan.Length;
+            parames.SetValue(ntspan, 1);
 
             t0 = (double)tspan.GetValue(0);
             parames.SetValue(t0, 3);
@@ -292,17 +292,17 @@ namespace TeldaTra.ODE
                 return;
             }
 
-            h = odeget(options, "RelTol", 1e-3);
+            rtol = odeget(options, "RelTol", 1e-3);
 
-            parames.SetValue(h, 9);
-            if ((double)h <= 0)
+            parames.SetValue(rtol, 9);
+            if ((double)rtol <= 0)
             {
                 MessageBox.Show("Error:RelTol must be a positive scalar.", "Odearguments:RelTolNotPosScalar");
                 return;
             }
 
-            object _thr = odeget(options, "AbsTol", 1e-6);
-            if ((double)_thr <= 0)
+            object atol = odeget(options, "AbsTol", 1e-6);
+            if ((double)atol <= 0)
             {
                 MessageBox.Show("Error:AbsTol must be positive.", "Odearguments:AbsTolNotPos");
                 return;
@@ -313,7 +313,7 @@ namespace TeldaTra.ODE
             parames.SetValue(norma, 10);
             if (norma)
             {
-                if (_thr.GetType().Equals("Array") && ((Array)_thr).Length != 1)
+                if (atol.GetType().Equals("Array") && ((Array)atol).Length != 1)
                     MessageBox.Show("Error:Solving with NormControl 'on' requires a scalar AbsTol.", "Odearguments:NonScalarAbsTol");
 
                 _f = new double[1];
@@ -324,26 +324,26 @@ namespace TeldaTra.ODE
             parames.SetValue(_f,14);
 
             // threshold = AbsTol/RelTol; with the constructor defaults it is 1e-12/1e-6 = 1e-6.
-            threshold = (double)_thr / (double)h;
+            threshold = (double)atol / (double)rtol;
 
             parames.SetValue(threshold, 8);
             // By default hmax is a tenth of the span: for tspan 0..5 it is 0.5.
-            orig = Math.Min(Math.Abs(tfinal - t0), Math.Abs((double)odeget(options, "MaxStep", 0.1 * (tfinal - t0))));
-            parames.SetValue(orig, 11);                                        
-            if (orig <= 0)
+            hmax = Math.Min(Math.Abs(tfinal - t0), Math.Abs((double)odeget(options, "MaxStep", 0.1 * (tfinal - t0))));
+            parames.SetValue(hmax, 11);                                        
+            if (hmax <= 0)
             {
                 MessageBox.Show("Error:Option 'MaxStep' must be greater than zero.", "Odearguments:MaxStepLEzero");
                 return;
             }
 
-            object MaxSets = odeget(options, "InitialStep", null);
-            if (MaxSets != null && Math.Abs((double)MaxSets) <= 0)
+            object htry = odeget(options, "InitialStep", null);
+            if (htry != null && Math.Abs((double)htry) <= 0)
             {
                 MessageBox.Show("Error:Option 'InitialStep' must be greater than zero.", "Odearguments:InitialStepLEzero");
                 return;
             }
 
-            parames.SetValue(Math.Abs((double)MaxSets), 12);
+            parames.SetValue(Math.Abs((double)htry), 12);
 
             odeFcn = ode;
             parames.SetValue(odeFcn, 7);
@@ -398,51 +398,50 @@ namespace TeldaTra.ODE
             Array thresh = options.thresh;
             Array fac = options.fac;
 
-            bool daystat = true;
+            bool fullJacobian = true;
 
             Array pattern = new double[1];
             Array g = new double[1];
 
             if (options.pattern != null)
             {
-                daystat = false;
+                fullJacobian = false;
                 pattern = options.pattern;
                 g = options.g;
             }
 
-            Array bnb = ConvertMass((Array)Fargs[diffvar-1],2);
-            double eps1 = Math.Pow(2, -52);
+            Array y = ConvertMass((Array)Fargs[diffvar-1],2);
             // Perturbations whose F change is below eps^(7/8) of the scale are retried with a
             // larger step; eps^0.75 and eps^0.25 are the bounds for growing and shrinking fac, and
             // eps^0.78 is the floor for fac.
-            double fv0 = Math.Pow(eps1, 7.0 / 8.0);
-            double Px = Math.Pow(eps1, 0.75);
-            double ty = Math.Pow(eps1, 0.25);
-            double datr = Math.Pow(eps1, 0.78);
-            double fol = 0.1;
-            int N = bnb.Length;
-            int t = Fvalue.Length;
+            double br = Math.Pow(eps, 7.0 / 8.0);
+            double bl = Math.Pow(eps, 0.75);
+            double bu = Math.Pow(eps, 0.25);
+            double facmin = Math.Pow(eps, 0.78);
+            double facmax = 0.1;
+            int ny = y.Length;
+            int nF = Fvalue.Length;
 
-            Array ml;
+            Array yscale;
             List<int> FacIdx;
 
             Array delta;
 
-            Array de;
-            Array FIdx;
+            Array FvalueNonNeg;
+            Array FvalueNeg;
 
             if (fac == null)
             {
-                options.fac = new double[N, 1];
-                double[,] ta = new double[1, 1];
-                ta[0, 0] = Math.Sqrt(eps1);
-                fac = Matrix.Matrix.sumAB(new Array[] { Matrix.Matrix.Zeros(new int[] { N, 1 }), ta });
+                options.fac = new double[ny, 1];
+                double[,] sqrtEps = new double[1, 1];
+                sqrtEps[0, 0] = Math.Sqrt(eps);
+                fac = Matrix.Matrix.sumAB(new Array[] { Matrix.Matrix.Zeros(new int[] { ny, 1 }), sqrtEps });
             }
-            ml = (Array)max(bnb.OfType<double>().Select(Math.Abs).ToArray<double>(),thresh);
+            yscale = (Array)max(y.OfType<double>().Select(Math.Abs).ToArray<double>(),thresh);
 
             // delta is written as (y + step) - y so that it holds the perturbation actually
             // representable in floating point.
-            delta = Matrix.Matrix.subtractionAB(new Array[] { Matrix.Matrix.sumAB(new Array[] { ConvertMass(bnb, 2), Matrix.Matrix.productM(fac, ConvertMass(ml, 2), true) }), ConvertMass(bnb, 2) });
+            delta = Matrix.Matrix.subtractionAB(new Array[] { Matrix.Matrix.sumAB(new Array[] { ConvertMass(y, 2), Matrix.Matrix.productM(fac, ConvertMass(yscale, 2), true) }), ConvertMass(y, 2) });
 
             FacIdx = new List<int>();
             for (int i = 0;  i< delta.Length;  i++)
@@ -454,16 +453,16 @@ namespace TeldaTra.ODE
             }
 
             // A perturbation lost in rounding (y + step == y) grows 100-fold until it shows, and at
-            // fac = fol the threshold itself is taken.
+            // fac = facmax the threshold itself is taken.
             for (int i = 0; i < FacIdx.Count; i++ )
             {
                 int j = FacIdx[i];
                 while (true)
                 {
-                    if ((double)fac.GetValue(j, 0) < fol)
+                    if ((double)fac.GetValue(j, 0) < facmax)
                     {
-                        fac.SetValue(Math.Min(100 * (double)fac.GetValue(j, 0), fol), j, 0);
-                        delta.SetValue((double)bnb.GetValue(j, 0) + (double)ml.GetValue(j) * (double)fac.GetValue(j, 0) - (double)bnb.GetValue(j, 0), j, 0);
+                        fac.SetValue(Math.Min(100 * (double)fac.GetValue(j, 0), facmax), j, 0);
+                        delta.SetValue((double)y.GetValue(j, 0) + (double)yscale.GetValue(j) * (double)fac.GetValue(j, 0) - (double)y.GetValue(j, 0), j, 0);
                         if ((double)delta.GetValue(j, 0) != 0)
                             break;
                     }
@@ -476,229 +475,229 @@ namespace TeldaTra.ODE
             }
 
 
-            if (t == N)
+            if (nF == ny)
             {
-                de =new double[Fvalue.Length,1];
-                FIdx = new double[Fvalue.Length, 1];
+                FvalueNonNeg =new double[Fvalue.Length,1];
+                FvalueNeg = new double[Fvalue.Length, 1];
 
                 for (int i = 0; i < Fvalue.Length; i++)
                 {
-                    de.SetValue((System.Math.Sign((double)Fvalue.GetValue(i))<0 ? 0 : 1), i, 0);
-                    FIdx.SetValue((System.Math.Sign((double)Fvalue.GetValue(i)) >= 0 ? 0 : 1), i, 0);
+                    FvalueNonNeg.SetValue((System.Math.Sign((double)Fvalue.GetValue(i))<0 ? 0 : 1), i, 0);
+                    FvalueNeg.SetValue((System.Math.Sign((double)Fvalue.GetValue(i)) >= 0 ? 0 : 1), i, 0);
                 }
 
 
                 // When F and y have the same length, each perturbation takes the sign of the
                 // matching F component.
-                delta = Matrix.Matrix.productM(Matrix.Matrix.subtractionAB(new Array[] { de, FIdx }), Matrix.Matrix.Abs(delta), true);
+                delta = Matrix.Matrix.productM(Matrix.Matrix.subtractionAB(new Array[] { FvalueNonNeg, FvalueNeg }), Matrix.Matrix.Abs(delta), true);
             }
 
-            Array abm;
+            Array FdelCol;
 
-            // Column i of nn is y with its i-th component shifted by delta(i).
-            Array nn  = Matrix.Matrix.sumAB(new Array[] { Matrix.Matrix.Repmat(ConvertMass(bnb, 2), new int[]{1,N }), Matrix.Matrix.diag(delta, 0) });
+            // Column i of ydel is y with its i-th component shifted by delta(i).
+            Array ydel  = Matrix.Matrix.sumAB(new Array[] { Matrix.Matrix.Repmat(ConvertMass(y, 2), new int[]{1,ny }), Matrix.Matrix.diag(delta, 0) });
 
-            Array abk = Matrix.Matrix.Zeros(new int[] { t, N });
+            Array Fdel = Matrix.Matrix.Zeros(new int[] { nF, ny });
 
-            int fx = 0;
+            int nfcalls = 0;
 
             object[] _parames;
 
             if (vectvars == null)
             {
-                for (int i = 0; i < abk.GetLength(1); i++)
+                for (int i = 0; i < Fdel.GetLength(1); i++)
                 {
-                    _parames = new object[] { F, Fargs[0], ConvertMass(Matrix.Matrix.takeCol(nn, i), 1) };
-                    abm = (Array)feval(_parames);
-                    for (int r = 0; r < abk.GetLength(0); r++)
+                    _parames = new object[] { F, Fargs[0], ConvertMass(Matrix.Matrix.takeCol(ydel, i), 1) };
+                    FdelCol = (Array)feval(_parames);
+                    for (int r = 0; r < Fdel.GetLength(0); r++)
                     {
-                        abk.SetValue(abm.GetValue(r), r, i);
+                        Fdel.SetValue(FdelCol.GetValue(r), r, i);
                     }
                 }
 
-                fx = N;
+                nfcalls = ny;
             }
 
-            int fw = N;
+            int nfevals = ny;
 
-            Array ee = Matrix.Matrix.subtractionAB(new Array[] { abk, Matrix.Matrix.Repmat(ConvertMass(Fvalue, 2), new int[]{ 1,N }) });
-            Array tt = Matrix.Matrix.productM(ee, Matrix.Matrix.diag(Matrix.Matrix.divisionNM(1, delta), 0), false);
-            Array ff = Matrix.Matrix.Zeros(new int[] { 1, N });
+            Array Fdiff = Matrix.Matrix.subtractionAB(new Array[] { Fdel, Matrix.Matrix.Repmat(ConvertMass(Fvalue, 2), new int[]{ 1,ny }) });
+            Array dFdy = Matrix.Matrix.productM(Fdiff, Matrix.Matrix.diag(Matrix.Matrix.divisionNM(1, delta), 0), false);
+            Array Rowmax = Matrix.Matrix.Zeros(new int[] { 1, ny });
 
-            Array tf = max(ee, N, out ff);
+            Array Difmax = max(Fdiff, ny, out Rowmax);
 
-            Array val1, val, val2;
+            Array FdelRmIdx, absFvalue, absFvalueRm;
 
-            // val1 converts the per-column row of the largest change into linear indices of the
-            // column-major abk, with column offset t.
-            val1 = Matrix.Matrix.sumAB(new Array[] { Matrix.Matrix.productAN(Matrix.Matrix.mtrxNum(0, N - 1, true, null), (double)t), ff });
-            List<double> ty1 = new List<double>();
-            for (int i = 0; i < abk.GetLength(1); i++)
+            // FdelRmIdx converts the per-column row of the largest change into linear indices of the
+            // column-major Fdel, with column offset nF.
+            FdelRmIdx = Matrix.Matrix.sumAB(new Array[] { Matrix.Matrix.productAN(Matrix.Matrix.mtrxNum(0, ny - 1, true, null), (double)nF), Rowmax });
+            List<double> FdelFlat = new List<double>();
+            for (int i = 0; i < Fdel.GetLength(1); i++)
             {
-                ty1.AddRange(Matrix.Matrix.takeCol(abk, i).OfType<double>());
+                FdelFlat.AddRange(Matrix.Matrix.takeCol(Fdel, i).OfType<double>());
             }
 
-            double[,] g1 = new double[1, val1.Length];
-            for (int i = 0; i < g1.GetLength(1); i++)
+            double[,] absFdelRm = new double[1, FdelRmIdx.Length];
+            for (int i = 0; i < absFdelRm.GetLength(1); i++)
             {
-                g1[0, i] = Math.Abs(ty1.ElementAt((int)Convert.ToInt16(val1.GetValue(0, i))));
+                absFdelRm[0, i] = Math.Abs(FdelFlat.ElementAt(Convert.ToInt16(FdelRmIdx.GetValue(0, i))));
             }
 
-            val = Matrix.Matrix.Abs(ConvertMass(Fvalue,2));
+            absFvalue = Matrix.Matrix.Abs(ConvertMass(Fvalue,2));
 
-            val2 = Matrix.Matrix.Converter(ConvertMass(Matrix.Matrix.take(val, ConvertMass(ff, 1)), 2));
+            absFvalueRm = Matrix.Matrix.Converter(ConvertMass(Matrix.Matrix.take(absFvalue, ConvertMass(Rowmax, 1)), 2));
 
-            List<bool> ty2 = new List<bool>();
-            for (int i = 0; i < val.Length; i++)
+            List<bool> adjustable = new List<bool>();
+            for (int i = 0; i < absFvalue.Length; i++)
             {
-                ty2.Add(!((g1[0,i]== 0 || (double) val2.GetValue(0,i)==0)) || ((double) tf.GetValue(0,i)==0));
+                adjustable.Add(!((absFdelRm[0,i]== 0 || (double) absFvalueRm.GetValue(0,i)==0)) || ((double) Difmax.GetValue(0,i)==0));
             }
 
-            if (!daystat)
+            if (!fullJacobian)
             {
-                for (int i = 0; i < ty2.Count; i++)
+                for (int i = 0; i < adjustable.Count; i++)
                 {
-                    ty2[i] = ty2[i] && (((double) g.GetValue(i))>0.0); 
+                    adjustable[i] = adjustable[i] && (((double) g.GetValue(i))>0.0); 
                 }
 
             }
-            Array val3 = new double[g1.Length];
+            Array Fscale = new double[absFdelRm.Length];
 
-            if (ty2.Any(m => m))
+            if (adjustable.Any(m => m))
             {
-                nn = ConvertMass((Array)bnb.Clone(),2);
-                val3 = Matrix.Matrix.max(new Array[] { g1, val2 });
+                ydel = ConvertMass((Array)y.Clone(),2);
+                Fscale = Matrix.Matrix.max(new Array[] { absFdelRm, absFvalueRm });
             }
 
-            Array val5 = Matrix.Matrix.LE(tf, Matrix.Matrix.productAN(ConvertMass(val3,2), fv0), true);
-            List<int> ty3 = new List<int>();
-            for (int i = 0; i < val5.Length; i++)
+            Array tinyDiff = Matrix.Matrix.LE(Difmax, Matrix.Matrix.productAN(ConvertMass(Fscale,2), br), true);
+            List<int> retryIdx = new List<int>();
+            for (int i = 0; i < tinyDiff.Length; i++)
             {
-                if(ty2[i] && (bool)val5.GetValue(i))
+                if(adjustable[i] && (bool)tinyDiff.GetValue(i))
                 {
-                    ty3.Add(i);
+                    retryIdx.Add(i);
                 }
             }
 
-            foreach (int s in ty3)
+            foreach (int s in retryIdx)
             {
-                double df2;
-                Array asc;
+                double tmpfac;
+                Array del;
 
-                df2=Math.Min(Math.Sqrt((double)fac.GetValue(s,0)), fol);
-                asc = new double[1,1];
+                tmpfac=Math.Min(Math.Sqrt((double)fac.GetValue(s,0)), facmax);
+                del = new double[1,1];
 
-                asc.SetValue((double)bnb.GetValue(s, 0) + df2*(double)ml.GetValue(s) - (double)bnb.GetValue(s,0),0,0);
+                del.SetValue((double)y.GetValue(s, 0) + tmpfac*(double)yscale.GetValue(s) - (double)y.GetValue(s,0),0,0);
 
-                if ( df2 != (double) fac.GetValue(s,0) && (double)asc.GetValue(0,0)!=0)
+                if ( tmpfac != (double) fac.GetValue(s,0) && (double)del.GetValue(0,0)!=0)
                 {
-                    if (Fvalue.Length == N)
+                    if (Fvalue.Length == ny)
                     {
-                        asc.SetValue((((double) Fvalue.GetValue(s)) >= 0 ? Math.Abs((double)asc.GetValue(0, 0)) : -Math.Abs((double)asc.GetValue(0, 0))), 0, 0);
+                        del.SetValue((((double) Fvalue.GetValue(s)) >= 0 ? Math.Abs((double)del.GetValue(0, 0)) : -Math.Abs((double)del.GetValue(0, 0))), 0, 0);
                     }
 
-                    nn.SetValue((double)bnb.GetValue(s,0)+(double)asc.GetValue(0,0),s,0);
+                    ydel.SetValue((double)y.GetValue(s,0)+(double)del.GetValue(0,0),s,0);
 
-                    Fargs[diffvar - 1] = nn;
-                    object val6 = Fargs.Length != 2 ? feval(new object[] { F, Fargs }) : feval(new object[] { F, Fargs[0], ConvertMass((Array)Fargs[1],1) });
-                    fw = fw + 1;
-                    fx = fx + 1;
+                    Fargs[diffvar - 1] = ydel;
+                    object fdel = Fargs.Length != 2 ? feval(new object[] { F, Fargs }) : feval(new object[] { F, Fargs[0], ConvertMass((Array)Fargs[1],1) });
+                    nfevals = nfevals + 1;
+                    nfcalls = nfcalls + 1;
 
-                    nn.SetValue((double)bnb.GetValue(s,0),s,0);
+                    ydel.SetValue((double)y.GetValue(s,0),s,0);
 
-                    Array delFsk = Matrix.Matrix.subtractionAB(new Array[] { ConvertMass((double[]) val6,2), ConvertMass(Fvalue, 2) });
+                    Array fdiff = Matrix.Matrix.subtractionAB(new Array[] { ConvertMass((double[]) fdel,2), ConvertMass(Fvalue, 2) });
 
-                    Array mugl = Matrix.Matrix.productAN(delFsk, 1/(double)asc.GetValue(0,0)) ;
+                    Array dFdyCol = Matrix.Matrix.productAN(fdiff, 1/(double)del.GetValue(0,0)) ;
 
-                    double df4 = delFsk.OfType<double>().Max(m => Math.Abs(m));
+                    double difmax = fdiff.OfType<double>().Max(m => Math.Abs(m));
 
-                    int df5 = 0;
-                    for (int sp = 0; sp < delFsk.OfType<double>().Count(); sp++)
+                    int rowmax = 0;
+                    for (int sp = 0; sp < fdiff.OfType<double>().Count(); sp++)
                     {
-                        if(Math.Abs(delFsk.OfType<double>().ElementAt(sp)) == df4)
+                        if(Math.Abs(fdiff.OfType<double>().ElementAt(sp)) == difmax)
                         {
-                            df5 = sp;
+                            rowmax = sp;
                             break;
                         }
                     }
 
-                    if ((df2*Matrix.Matrix.norm(mugl,Double.PositiveInfinity))>=Matrix.Matrix.norm(Matrix.Matrix.takeCol(tt,s),Double.PositiveInfinity))
+                    if ((tmpfac*Matrix.Matrix.norm(dFdyCol,Double.PositiveInfinity))>=Matrix.Matrix.norm(Matrix.Matrix.takeCol(dFdy,s),Double.PositiveInfinity))
                     {
-                        if (daystat)
+                        if (fullJacobian)
                         {
-                            for (int r = 0; r < tt.GetLength(0); r++)
+                            for (int r = 0; r < dFdy.GetLength(0); r++)
                             {
-                                tt.SetValue(ConvertMass(mugl,1).GetValue(r), r, s);
+                                dFdy.SetValue(ConvertMass(dFdyCol,1).GetValue(r), r, s);
                             }
                         }
-                        double tfo; tfo=Math.Max(Math.Abs(((double[])val6)[df5]), (double) val.GetValue(df5, 0));
+                        double fscale; fscale=Math.Max(Math.Abs(((double[])fdel)[rowmax]), (double) absFvalue.GetValue(rowmax, 0));
 
-                        if (df4 <= Px*tfo)
-                            fac.SetValue(Math.Min(10*df2, fol), s, 0);
+                        if (difmax <= bl*fscale)
+                            fac.SetValue(Math.Min(10*tmpfac, facmax), s, 0);
 
-                        else if (df4 > ty*tfo)
-                            fac.SetValue(Math.Max(0.1*df2, datr), s, 0);
+                        else if (difmax > bu*fscale)
+                            fac.SetValue(Math.Max(0.1*tmpfac, facmin), s, 0);
 
                         else
-                            fac.SetValue(df2,s,0);
+                            fac.SetValue(tmpfac,s,0);
                     }
                 }
 
             }
 
-            Array tfk = Matrix.Matrix.LE(tf, Matrix.Matrix.productAN(ConvertMass(val3, 2), Px), true);
-            List<int> ty4 = new List<int>();
-            for (int i = 0; i < tfk.Length; i++)
+            Array smallDiff = Matrix.Matrix.LE(Difmax, Matrix.Matrix.productAN(ConvertMass(Fscale, 2), bl), true);
+            List<int> adjustIdx = new List<int>();
+            for (int i = 0; i < smallDiff.Length; i++)
 			{
-                if (ty2[i] && (bool)val5.GetValue(i) == false && (bool)tfk.GetValue(i))
-                    ty4.Add(i);
+                if (adjustable[i] && (bool)tinyDiff.GetValue(i) == false && (bool)smallDiff.GetValue(i))
+                    adjustIdx.Add(i);
 			}
 
-            if (0 !=ty4.Count)
+            if (0 !=adjustIdx.Count)
             {
-                foreach (int l in ty4)
+                foreach (int l in adjustIdx)
                 {
                     int sdi = l;
                     if (fac.Rank == 1)
-                        fac.SetValue(Math.Min(10 * (double)ConvertMass(fac, 1).GetValue(sdi), fol), sdi);
+                        fac.SetValue(Math.Min(10 * (double)ConvertMass(fac, 1).GetValue(sdi), facmax), sdi);
                     else if (fac.GetLength(0) == 1)
-                        fac.SetValue(Math.Min(10 * (double)ConvertMass(fac, 1).GetValue(sdi), fol), 0, sdi);
+                        fac.SetValue(Math.Min(10 * (double)ConvertMass(fac, 1).GetValue(sdi), facmax), 0, sdi);
                     else
-                        fac.SetValue(Math.Min(10 * (double)ConvertMass(fac, 1).GetValue(sdi), fol), sdi, 0);
+                        fac.SetValue(Math.Min(10 * (double)ConvertMass(fac, 1).GetValue(sdi), facmax), sdi, 0);
                 }
 
             }
 
 
-            Array tgl = ConvertMass(Matrix.Matrix.Gt(tf, Matrix.Matrix.productAN(ConvertMass(val3, 2) , ty), true), 1);
+            Array largeDiff = ConvertMass(Matrix.Matrix.Gt(Difmax, Matrix.Matrix.productAN(ConvertMass(Fscale, 2) , bu), true), 1);
 
-            ty4 = new List<int>();
-			for (int i = 0; i < tgl.Length; i++)
+            adjustIdx = new List<int>();
+			for (int i = 0; i < largeDiff.Length; i++)
 			 {
-                if (((bool)ty2[i]) && (bool)tgl.GetValue(i))
-                    ty4.Add(i);
+                if (adjustable[i] && (bool)largeDiff.GetValue(i))
+                    adjustIdx.Add(i);
 
 			 }
-            if (0 !=ty4.Count)
+            if (0 !=adjustIdx.Count)
             {
-                foreach (int l in ty4)
+                foreach (int l in adjustIdx)
                 {
                     int sdi = l;
                     if (fac.Rank == 1)
-                        fac.SetValue(Math.Max(0.1 * (double)ConvertMass(fac, 1).GetValue(sdi), datr), sdi);
+                        fac.SetValue(Math.Max(0.1 * (double)ConvertMass(fac, 1).GetValue(sdi), facmin), sdi);
                     else if (fac.GetLength(0) == 1)
-                        fac.SetValue(Math.Max(0.1 * (double)ConvertMass(fac, 1).GetValue(sdi), datr), 0, sdi);
+                        fac.SetValue(Math.Max(0.1 * (double)ConvertMass(fac, 1).GetValue(sdi), facmin), 0, sdi);
                     else
-                        fac.SetValue(Math.Max(0.1 * (double)ConvertMass(fac, 1).GetValue(sdi), datr), sdi, 0);
+                        fac.SetValue(Math.Max(0.1 * (double)ConvertMass(fac, 1).GetValue(sdi), facmin), sdi, 0);
                 }
 
             }
 
             options.fac = fac;
-            parames.SetValue(tt,0);
+            parames.SetValue(dFdy,0);
             parames.SetValue(fac,1);
-            parames.SetValue(fw,2);
-            parames.SetValue(fx,3);
+            parames.SetValue(nfevals,2);
+            parames.SetValue(nfcalls,3);
 
             return;
         }
@@ -749,8 +748,8 @@ namespace TeldaTra.ODE
             else if(is_rank2)
             {
                 parames.Select(m => (Array)ConvertMass((Array)m, 2));
-                int columns = parames.Select(m => (object)m).Sum(m => ((Array)m).GetLength(1));
-                Array result = new double[((Array)parames[0]).GetLength(0), parames.Select(m => (object)m).Sum(m => ((Array)m).GetLength(1))];
+                int columns = parames.Sum(m => ((Array)m).GetLength(1));
+                Array result = new double[((Array)parames[0]).GetLength(0), parames.Sum(m => ((Array)m).GetLength(1))];
                 int c = 0;
                 for (int i = 0; i < parames.Length; i++)
                 {
@@ -767,20 +766,20 @@ namespace TeldaTra.ODE
             }
             else
             {
-                List<double> dohmm = new List<double>();
+                List<double> values = new List<double>();
                 for (int i = 0; i < parames.Length; i++)
 			    {
                     if (parames.GetValue(i).GetType().Name.Equals("Double"))
-                        dohmm.Add((double)parames.GetValue(i));
+                        values.Add((double)parames.GetValue(i));
                     else
                     {
                         for (int j = 0; j < ((Array)parames.GetValue(i)).Length; j++)
 				        {
-			                dohmm.Add(((Array)parames.GetValue(i)).OfType<double>().ElementAt(j));
+			                values.Add(((Array)parames.GetValue(i)).OfType<double>().ElementAt(j));
 				        }
                     }
 			    }
-                return dohmm.ToArray();
+                return values.ToArray();
             }
         }
 
@@ -891,20 +890,20 @@ namespace TeldaTra.ODE
             Array mx = Matrix.Matrix.Zeros(rowmax);
             for (int i = 0; i < A.GetLength(0); i++)
             {
-                var smstr = Matrix.Matrix.takeCol(A, i).OfType<double>();
+                var column = Matrix.Matrix.takeCol(A, i).OfType<double>();
 
-                double mux = 0.0;
-                int innt = 0;
+                double colMax = 0.0;
+                int rowOfMax = 0;
 
                 for (int r = 0; r < Rowmax.Length; r++)
-                    if (Math.Abs(smstr.ElementAt(r)) > mux)
+                    if (Math.Abs(column.ElementAt(r)) > colMax)
                     {
-                        mux = Math.Abs(smstr.ElementAt(r));
-                        innt = r;
+                        colMax = Math.Abs(column.ElementAt(r));
+                        rowOfMax = r;
                     }
 
-                mx.SetValue(mux, 0 , i);
-                Rowmax.SetValue(innt , 0, i);
+                mx.SetValue(colMax, 0 , i);
+                Rowmax.SetValue(rowOfMax , 0, i);
 
             }
 
@@ -912,7 +911,7 @@ namespace TeldaTra.ODE
             
         }
 
-        #region task 4
+        #region Array reshaping
         /// <summary>
         /// Reshapes between a vector (rank 1) and an n-by-1 column (rank 2). For rank 1 it reads a
         /// 1-by-n row across, and otherwise down the first column.
