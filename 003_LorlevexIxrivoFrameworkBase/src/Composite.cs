@@ -331,8 +331,7 @@ namespace Lorlevex.Ixrivo.Framework.Base
         protected override XElement DerivedSerializeToXml(XElement xRoot, string options = null, FileInfo fileInfo = null)
         {
             // No fields are added at this level; the override only passes the base result through.
-            var xElement = base.DerivedSerializeToXml(xRoot, options, fileInfo);
-            return xElement;
+            return base.DerivedSerializeToXml(xRoot, options, fileInfo);
         }
 
         #region Processing

@@ -12,7 +12,7 @@ namespace Lorlevex.Ixrivo.Framework.Base
 {
     /// <summary>
     /// Класс ConsoleAPI является оберткой для 
-    /// viidcapi windows kernel32.dll и предназначен 
+    /// WinAPI windows kernel32.dll и предназначен 
     /// для организации Console-вывода
     /// </summary>
     public class ConsoleAPI : IDisposable

@@ -58,8 +58,7 @@ namespace Lorlevex.Ixrivo.Framework.Base
                 {
                     // The delegate type must match the native signature and calling convention; a
                     // mismatch is not detected here and fails at call time.
-                    var methodDelegate = Marshal.GetDelegateForFunctionPointer(funcPointer, funcDelegateType);
-                    return methodDelegate;
+                    return Marshal.GetDelegateForFunctionPointer(funcPointer, funcDelegateType);
                 }
                 LogManager.Log(NLog.LogLevel.Error,
                     string.Format("не удалось получить указатель на функцию \"{0}\"", funcName));

@@ -15,13 +15,13 @@ namespace Lorlevex.Ixrivo.Framework.Base
         private static void OutputExcelData( string fileName)
         {
             var excelApplication = new Excel.Application();
-            var excelapp = excelApplication.Workbooks.Open(fileName,
+            var workbook = excelApplication.Workbooks.Open(fileName,
                 Type.Missing, Type.Missing, Type.Missing, Type.Missing,
                 Type.Missing, Type.Missing, Type.Missing, Type.Missing,
                 Type.Missing, Type.Missing, Type.Missing, Type.Missing,
                 Type.Missing, Type.Missing);
 
-            var sheets = excelapp.Worksheets;
+            var sheets = workbook.Worksheets;
             var excelWorksheet = (Excel.Worksheet)sheets.get_Item(1); 
 
             var lastCells = excelWorksheet.Cells;
@@ -71,7 +71,7 @@ namespace Lorlevex.Ixrivo.Framework.Base
             var excelApplication = new Excel.Application();
             try
             {
-                var excelApp = excelApplication.Workbooks.Open(fileName,
+                var workbook = excelApplication.Workbooks.Open(fileName,
                     System.Reflection.Missing.Value, System.Reflection.Missing.Value,
                     System.Reflection.Missing.Value, System.Reflection.Missing.Value,
                     System.Reflection.Missing.Value, System.Reflection.Missing.Value,
@@ -80,20 +80,20 @@ namespace Lorlevex.Ixrivo.Framework.Base
                     System.Reflection.Missing.Value, System.Reflection.Missing.Value,
                     System.Reflection.Missing.Value, System.Reflection.Missing.Value);
 
-                if (excelApp.Worksheets.Count == 0)
+                if (workbook.Worksheets.Count == 0)
                 {
                     errorStr = string.Format("Эксель файл: {0} не содержит книг",fileName);
                     return null;
                 }
                 // nPage is 1-based; values below 1 are not checked here and fail in get_Item,
                 // reported through the catch.
-                if (excelApp.Worksheets.Count < nPage)
+                if (workbook.Worksheets.Count < nPage)
                 {
                     errorStr = string.Format("Эксель файл: {0} не содержит книгу с номером {1}", fileName,nPage);
                     return null;
                 }
 
-                var sheets = excelApp.Worksheets;
+                var sheets = workbook.Worksheets;
                 var excelWorksheet = (Excel.Worksheet)sheets.get_Item(nPage);
                 // The last used row is the used range's first row plus its row count, minus one.
                 var lastRow = excelWorksheet.UsedRange.Row + excelWorksheet.UsedRange.Rows.Count - 1;

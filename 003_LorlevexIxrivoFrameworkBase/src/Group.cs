@@ -466,8 +466,8 @@ namespace Lorlevex.Ixrivo.Framework.Base
         protected override bool DerivedInitialize()
         {
             var result = base.DerivedInitialize();
-            var failed = this.ApplyFunction(e => !e.IsInitialized, e => e.Initialize(), false);
-            return (failed) && result;
+            var allInitialized = this.ApplyFunction(e => !e.IsInitialized, e => e.Initialize(), false);
+            return (allInitialized) && result;
         }
 
         /// <summary>

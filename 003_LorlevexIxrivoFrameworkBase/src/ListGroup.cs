@@ -238,9 +238,9 @@ namespace Lorlevex.Ixrivo.Framework.Base
             if (predicate == null)
                 element = _list.FirstOrDefault(e => e.Id == elementId);
             else
-                foreach (var _ in _list.Where(e => e.Id == elementId && predicate(e)))
+                foreach (var match in _list.Where(e => e.Id == elementId && predicate(e)))
                 {
-                    element = _;
+                    element = match;
                     break;
                 }
 
@@ -452,14 +452,13 @@ namespace Lorlevex.Ixrivo.Framework.Base
         public bool Remove(T element, Predicate<T> predicate)
         {
             // The list is copied because the removal below changes it during enumeration.
-            foreach (var _ in _list.ToList().Where(_ => ReferenceEquals(element, _) &&
-                                                        (predicate == null || predicate(_))))
+            foreach (var match in _list.ToList().Where(match => ReferenceEquals(element, match) &&
+                                                                (predicate == null || predicate(match))))
             {
                 // Removal goes through the Id overload with a reference check so that, among
                 // several elements sharing the Id, this exact instance is the one removed and the
                 // remove events fire.
-                var result = Remove(_.Id, (el => ReferenceEquals(el, element)));
-                return result;
+                return Remove(match.Id, (el => ReferenceEquals(el, element)));
             }
             return false;
         }

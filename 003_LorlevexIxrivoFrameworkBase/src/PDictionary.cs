@@ -430,13 +430,13 @@ namespace Lorlevex.Ixrivo.Framework.Base {
 			StringBuilder sb = new StringBuilder();
 			string strValue;
 
-			foreach( KeyValuePair<TKey, TValue> map in _map ) {
+			foreach( KeyValuePair<TKey, TValue> pair in _map ) {
 				// A null value throws NullReferenceException here. For double, a decimal comma
 				// from the current culture becomes a dot, giving for example "(1;2.5)(3;4.75)".
 				// Keys go through the default formatting unchanged.
-				strValue = map.Value.ToString();
+				strValue = pair.Value.ToString();
 				if( typeof ( TValue ) == typeof ( double ) ) strValue = strValue.Replace( ',', '.' );
-				sb.AppendFormat( "({0};{1})", map.Key, strValue );
+				sb.AppendFormat( "({0};{1})", pair.Key, strValue );
 			}
 			return sb.ToString();
 		}

@@ -616,12 +616,11 @@ namespace Lorlevex.Ixrivo.Framework.Base
                         LogDomain.Modeling);
                     return null;
                 }
-                var res = element;
 
                 //успешно создали, удаляем заготовку индексирующего объекта
                 xElement.Remove();
                 XmlHelper.RemoveIfEmpty(xIdxElement);
-                return res;
+                return element;
             }
             else
             {
@@ -714,15 +713,13 @@ namespace Lorlevex.Ixrivo.Framework.Base
             var xRowElements = new XElement("RowObjects");
             foreach (var idxObj in _rowIndex.Keys)
             {
-                XElement xRowIdxObj = SaveIndexingObject(idxObj, "RowObject");
-                xRowElements.Add(xRowIdxObj);
+                xRowElements.Add(SaveIndexingObject(idxObj, "RowObject"));
             }
             xSelf.Add(xRowElements);
             var xColElems = new XElement("ColumnObjects");
             foreach (var idxObj in _colIndex.Keys)
             {
-                var xColIdxObj = SaveIndexingObject(idxObj, "ColumnObject");
-                xColElems.Add(xColIdxObj);
+                xColElems.Add(SaveIndexingObject(idxObj, "ColumnObject"));
             }
             xSelf.Add(xColElems);
 
@@ -731,28 +728,28 @@ namespace Lorlevex.Ixrivo.Framework.Base
 
         private static XElement SaveIndexingObject(object o, string name)
         {
-            var xRowIdx = new XElement(name);
+            var xIndexingObject = new XElement(name);
 
             // классифицируем тип элемента и выписываем соответствующим образом
             var objType = o.GetType();
-            xRowIdx.Add(new XElement("SystemType",
+            xIndexingObject.Add(new XElement("SystemType",
                                      new XAttribute("Assembly", objType.Assembly.FullName.Split(',')[0]),
                                      new XAttribute("Type", objType.FullName)
                          ));
             var elm = o as IElement;
             if (elm != null)
             {
-                xRowIdx.Add(new XAttribute("IsElement", true));
-                xRowIdx.Add(((IXmlSerializable) elm).SerializeToXml());
+                xIndexingObject.Add(new XAttribute("IsElement", true));
+                xIndexingObject.Add(elm.SerializeToXml());
             }
             else
             {
                 // Non-element objects are stored as their ToString text, so they reload only if
                 // the named type can parse that text back.
-                xRowIdx.Add(o.ToString());
+                xIndexingObject.Add(o.ToString());
             }
 
-            return xRowIdx;
+            return xIndexingObject;
         }
 
         #endregion

@@ -200,8 +200,7 @@ namespace Lorlevex.Ixrivo.Framework.Base {
             {
                 return string.Format(CultureInfo.InvariantCulture, "{0:" + ValueOutputFormat + '}', val);
             }
-            var valString = Convert.ToString(val, CultureInfo.InvariantCulture);
-            return string.Format(CultureInfo.InvariantCulture, "{0}", valString);
+            return Convert.ToString(val, CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -422,8 +421,7 @@ namespace Lorlevex.Ixrivo.Framework.Base {
         }
         public override string GetLogId(LogIdType logIdType = LogIdType.GenericId)
         {
-            var result = string.Format("{0}<{1}>={2}", Id, typeof(TValue).Name, ValueString());
-            return result;
+            return string.Format("{0}<{1}>={2}", Id, typeof(TValue).Name, ValueString());
         }
     }
 }

@@ -183,7 +183,7 @@ namespace Lorlevex.Ixrivo.Framework.Base
         public int Count(Predicate<TValue> predicate = null)
         {
             if(predicate != null)
-                return _list.Count(pair => predicate(pair));
+                return _list.Count(item => predicate(item));
 
             return _list.Count;
         }
@@ -276,7 +276,7 @@ namespace Lorlevex.Ixrivo.Framework.Base
 
         public bool Any(Predicate<TValue> predicate)
         {
-            return _list.Any(pair => predicate(pair));
+            return _list.Any(item => predicate(item));
         }
 
         #endregion

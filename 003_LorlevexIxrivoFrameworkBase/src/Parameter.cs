@@ -190,10 +190,9 @@ namespace Lorlevex.Ixrivo.Framework.Base
             if (Type == ParameterType.Scalar && (generalType.IsEnum || generalType.Name == "Nullable`1")
                || Type != ParameterType.Scalar)
             {
-                var esType = SystemType;
                 // Only the simple assembly name before the first space or comma is written.
                 xnew.Add(new XAttribute("SystemAssembly", SystemType.Assembly.FullName.Split(CommonUtil.SpaceCommaSplits)[0]));
-                xnew.Add(new XAttribute("SystemType", esType.FullName));
+                xnew.Add(new XAttribute("SystemType", SystemType.FullName));
             }
             if (ParameterGroups.Any())
                 xnew.Add(new XAttribute("Groups", ParameterGroups.Select(pg => pg.Id).GetSequence()));

@@ -179,8 +179,7 @@ namespace Lorlevex.Ixrivo.Framework.Base
         /// <param name="fileInfo">Файл, содержащий xml-объект.</param>
         protected override XElement DerivedSerializeToXml(XElement xRoot, string options = null, FileInfo fileInfo = null)
         {
-            XElement xResult = base.DerivedSerializeToXml(xRoot, options, fileInfo);
-            return xResult;
+            return base.DerivedSerializeToXml(xRoot, options, fileInfo);
         }
     }
 }

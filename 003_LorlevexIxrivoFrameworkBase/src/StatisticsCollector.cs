@@ -90,9 +90,7 @@ namespace Lorlevex.Ixrivo.Framework.Base
                     list.Remove(origRecord);
                     list.Insert(index, record);
 
-                    NLog.LogLevel logLevel = NLog.LogLevel.Warn;
-                    string message = string.Format("{0}: перезапись {1} {2} {3}", this.GetLogId(), dateTime, record.EventType, record.GetLogId());
-                    this.OnLogMessage(logLevel, message, LogDomain.Flow);
+                    this.OnLogMessage(NLog.LogLevel.Warn, string.Format("{0}: перезапись {1} {2} {3}", this.GetLogId(), dateTime, record.EventType, record.GetLogId()), LogDomain.Flow);
                 }
             }
             else

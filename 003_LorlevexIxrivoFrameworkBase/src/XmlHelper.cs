@@ -345,23 +345,23 @@ namespace Lorlevex.Ixrivo.Framework.Base
             {
                 var assembly = typeof(IUnit).Assembly;
                 var types = assembly.GetTypes();
-                var unitType = types.FirstOrDefault(t1 => t1.Name == unitPair[0]);
-                if (unitType != null)
+                var quantityType = types.FirstOrDefault(t1 => t1.Name == unitPair[0]);
+                if (quantityType != null)
                 {
-                    var unit = Activator.CreateInstance(unitType) as IQuantity;
-                    if (unit != null)
+                    var quantity = Activator.CreateInstance(quantityType) as IQuantity;
+                    if (quantity != null)
                     {
                         if (unitPair.Length == 1)
                         {
-                            value = unit.StandardUnit;
+                            value = quantity.StandardUnit;
                             return true;
                         }
                         // A unit is found by comparing each public static IUnit field's Symbol
                         // exactly and case-sensitively with the given symbol.
-                        var fieldInfos = unitType.GetFields(BindingFlags.Public | BindingFlags.Static);
+                        var fieldInfos = quantityType.GetFields(BindingFlags.Public | BindingFlags.Static);
                         foreach (var fieldInfo in fieldInfos)
                         {
-                            var f = fieldInfo.GetValue(unit) as IUnit;
+                            var f = fieldInfo.GetValue(quantity) as IUnit;
                             if (f != null && f.Symbol == unitPair[1])
                             {
                                 value = f;
@@ -370,7 +370,7 @@ namespace Lorlevex.Ixrivo.Framework.Base
                         }
                         LogManager.Log(NLog.LogLevel.Warn,
                             string.Format("не удается найти единицу измерения {0} для физической единицы {1}",
-                                unitPair[1], unit.RuName), LogDomain.Framework);
+                                unitPair[1], quantity.RuName), LogDomain.Framework);
                     }
                 }
                 else

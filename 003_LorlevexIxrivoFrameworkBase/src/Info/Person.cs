@@ -81,16 +81,16 @@ namespace Lorlevex.Ixrivo.Framework.Base.Info {
             if (Id == "@guest") return "Гость";
             var builder = new StringBuilder();
             var names = new List<string> { LastName, FirstName, MiddleName };
-            bool digit = true;
+            bool isFirstPart = true;
             foreach (var name in names.Where(str => !string.IsNullOrEmpty(str))) {
                 string s = name;
-                if (digit) {
+                if (isFirstPart) {
                     s += ' ';
                 } else {
                     s = string.Format("{0}.", Char.ToUpper(name[0]));
                 }
                 builder.AppendFormat("{0}", s);
-                if (digit) digit = false;
+                if (isFirstPart) isFirstPart = false;
             }
             return builder.ToString();
         }
