@@ -381,7 +381,6 @@ namespace Lorlevex.Ixrivo.Framework.Log
 
             string indent = new string(' ', LogIndentLevel * 2);
             var currentLogMessage = string.Format("{0,-6} {1} {2,-140} {3}", time, indent, message, stack);
-            var appLogMessage = currentLogMessage;
 
             // Stored for ExcludeDuplicateCharSequence, even though the text written below does not
             // go through that method.
@@ -390,21 +389,21 @@ namespace Lorlevex.Ixrivo.Framework.Log
             // The primary log always gets the message, whatever logDomain is. Default is not
             // checked on its own.
             if (PrimaryLogger != null)
-                PrimaryLogger.Log(logLevel, appLogMessage);
+                PrimaryLogger.Log(logLevel, currentLogMessage);
 
             // Each topic log is written only when its flag is set in logDomain. Any combination of
             // flags is allowed.
             if ((logDomain & LogDomain.MemoryUsage) == LogDomain.MemoryUsage && MemoryUsageLogger != null)
-                MemoryUsageLogger.Log(logLevel, appLogMessage);
+                MemoryUsageLogger.Log(logLevel, currentLogMessage);
 
             if ((logDomain & LogDomain.IsoEvolution) == LogDomain.IsoEvolution && EvolutionLogger != null)
-                EvolutionLogger.Log(logLevel, appLogMessage);
+                EvolutionLogger.Log(logLevel, currentLogMessage);
 
             if ((logDomain & LogDomain.Optimization) == LogDomain.Optimization && OptimizationLogger != null)
-                OptimizationLogger.Log(logLevel, appLogMessage);
+                OptimizationLogger.Log(logLevel, currentLogMessage);
 
             if ((logDomain & LogDomain.CritParam) == LogDomain.CritParam && CritParamLogger != null)
-                CritParamLogger.Log(logLevel, appLogMessage);
+                CritParamLogger.Log(logLevel, currentLogMessage);
 
             // The error log gets only Warn, Error and Fatal. For any other level logMessage stays
             // empty.
