@@ -154,7 +154,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
         /// 1 where all coordinates are equal, 0 elsewhere. For two dimensions this is the identity,
         /// also for non-square shapes.
         /// </summary>
-        public static Array OnesE(Type type = null, params int[] pSize)                                                        // function "косых" Единиц из semТТТ
+        public static Array OnesE(Type type = null, params int[] pSize)                                                        // function "косых" Единиц из MATLAB
         {
             if (type == null)
                 type = typeof(double);
@@ -179,7 +179,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
             return arr_res;
         }
 
-        public static Array OnesE(params int[] pSize)                                                           // function "косых" Единиц из semТТТ
+        public static Array OnesE(params int[] pSize)                                                           // function "косых" Единиц из MATLAB
         {
             Type type = typeof(double);
 
@@ -369,8 +369,8 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
                     return convertType(a, typeof(double)).OfType<double>().Select(Math.Abs).Min();
                 else if (Convert.ToDouble(p) >= 1)
                 {
-                    List<double> iterator = convertType(a, typeof(double)).OfType<double>().ToList();
-                    return Math.Pow(iterator.Sum(m => Math.Pow(Math.Abs(m), Convert.ToDouble(p))), 1 / Convert.ToDouble(p));
+                    List<double> values = convertType(a, typeof(double)).OfType<double>().ToList();
+                    return Math.Pow(values.Sum(m => Math.Pow(Math.Abs(m), Convert.ToDouble(p))), 1 / Convert.ToDouble(p));
                 }
             }
 
@@ -501,7 +501,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
                         Array row_arr = Array.CreateInstance(typeof(double), 1, order.Length);
 
                         for (int i = 0; i < row_arr.Length; i++)
-                            row_arr.SetValue((double)Convert.ChangeType(a.GetValue(0, convertType(order, typeof(int)).OfType<int>().ElementAt(i)), typeof(double)), 0, i);
+                            row_arr.SetValue(Convert.ChangeType(a.GetValue(0, convertType(order, typeof(int)).OfType<int>().ElementAt(i)), typeof(double)), 0, i);
 
                         return row_arr;
 
@@ -509,7 +509,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
                         Array col_arr = Array.CreateInstance(typeof(double), order.Length, 1);
 
                         for (int i = 0; i < col_arr.Length; i++)
-                            col_arr.SetValue((double)Convert.ChangeType(a.GetValue(convertType(order, typeof(int)).OfType<int>().ElementAt(i), 0), typeof(double)), i, 0);
+                            col_arr.SetValue(Convert.ChangeType(a.GetValue(convertType(order, typeof(int)).OfType<int>().ElementAt(i), 0), typeof(double)), i, 0);
 
                         return col_arr;
                 }
@@ -691,7 +691,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
         /// same instance. The comparison uses the boxed elements' own ordering, so every array must
         /// hold the same element type.
         /// </summary>
-        public static Array max(params Array[] M)                                                               // function MAX из ТТТ  (ну или хз как называется, но суть её такова
+        public static Array max(params Array[] M)                                                               // function MAX из MATLAB  (ну или хз как называется, но суть её такова
         {                                                                                                       // когда у нас в input много матриц одного размера, то на выходе получаем одну
             if (M.Length == 1)                                                                                  // матрицу одного размера, но с макс элментами всех входных матриц
                 return M.First();
@@ -1552,8 +1552,8 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
         public static Array sumAB(params Array[] m)
         {
             List<Array> one              = m.Where(k => k.Length == 1).Select(array => ConvertMass(array, 1)).ToList();
-            IEnumerable<Array> mummorn  =  m.Where(k => !(k.Length == 1));
-            List<Array> _m              = mummorn.Select(array => (isVector(array)) ? ConvertMass(array, 2) : array).ToList();
+            IEnumerable<Array> nonScalars  =  m.Where(k => !(k.Length == 1));
+            List<Array> _m              = nonScalars.Select(array => (isVector(array)) ? ConvertMass(array, 2) : array).ToList();
 
             // All operands scalar: the total is returned as a one-element array shaped like the
             // first operand, built by adding it to zeros.
@@ -1614,8 +1614,8 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
         {
             IEnumerable<Array> one        = m.Where(k => k.Length == 1);
             List<Array>        one_r      = one.Select(array => ConvertMass(array, 1)).ToList();
-            IEnumerable<Array> mummorn    = m.Where(k => !(k.Length == 1));
-            List<Array>        _m         = mummorn.Select(array => (isVector(array)) ? ConvertMass(array, 2) : array).ToList();
+            IEnumerable<Array> nonScalars = m.Where(k => !(k.Length == 1));
+            List<Array>        _m         = nonScalars.Select(array => (isVector(array)) ? ConvertMass(array, 2) : array).ToList();
 
             // All operands scalar: result is {first - second - …}, shaped like the first operand.
             if (one_r.Count == m.Length)
@@ -2406,9 +2406,8 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
             {
                 List<int[]> tmp = indexes.Select(lI => new { lI, priz = !lI.Where((t, i) => i != dim && t != ind[i]).Any() }).Where(z => z.priz).Select(@as => @as.lI).ToList();
                 bool p = tmp.Where(l => ((double)Convert.ChangeType(a.GetValue(l), typeof(double)) != 0)).Any(l => !(double.IsNaN((double)Convert.ChangeType(a.GetValue(l), typeof(double)))));
-                int pp = (p) ? 1 : 0;
 
-                arr_res.SetValue(pp, ind);
+                arr_res.SetValue((p) ? 1 : 0, ind);
             }
 
             return arr_res;
@@ -2607,13 +2606,13 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
             double[,] inverse = new double[a.GetLength(0), a.GetLength(1)];
 
             double prods = 1;
-            int shift      = 1;
-            int nSub       = 0;
+            int nSub       = 1;
+            int shift      = 0;
             Dictionary<int, Pair> shuffle = new Dictionary<int, Pair>();
 
             // One elimination serves all n columns. The multipliers below the diagonal of t drive
             // the right-hand-side updates.
-            double[,] t = (double[,])triangularM(a, new Pair(0, 0), ref prods, ref nSub, ref shuffle, ref shift);
+            double[,] t = (double[,])triangularM(a, new Pair(0, 0), ref prods, ref shift, ref shuffle, ref nSub);
 
             for (int i = 0; i < inverse.GetLength(1); i++)
             {
@@ -2643,8 +2642,8 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
 
                     while (q > k)
                     {
-                        nSub = 0;
-                        l = (double[,])shifting(l, (int)shuffle[q].Second, (int)shuffle[q].First, ref nSub, false);
+                        shift = 0;
+                        l = (double[,])shifting(l, (int)shuffle[q].Second, (int)shuffle[q].First, ref shift, false);
 
                         v--;
                         if (v < 0)
@@ -2706,13 +2705,13 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
             }
             
             double prods = 1;
-            int shift      = 1;
-            int nSub       = 0;
+            int nSub       = 1;
+            int shift      = 0;
             Dictionary<int, Pair> shuffle = new Dictionary<int, Pair>();
 
             // t keeps the multipliers below the diagonal, but only the diagonal is read here, so
             // they do no harm.
-            Array t = triangularM(a, new Pair(0, 0), ref prods, ref nSub, ref shuffle, ref shift);
+            Array t = triangularM(a, new Pair(0, 0), ref prods, ref shift, ref shuffle, ref nSub);
 
             double det = 1;
 
@@ -2756,12 +2755,12 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
             double[,] L = (double[,])OnesE(a.GetLength(0), a.GetLength(1));
 
             double prod = 1;
-            int shift = 1;
-            int nSub  = 0;
+            int nSub  = 1;
+            int shift = 0;
 
             Dictionary<int, Pair> shuffle = new Dictionary<int, Pair>();
 
-            Array U = triangularM(a, new Pair(0, 0), ref prod, ref nSub, ref shuffle, ref shift);
+            Array U = triangularM(a, new Pair(0, 0), ref prod, ref shift, ref shuffle, ref nSub);
 
             // P starts as the column 0..n-1 and receives every recorded move, so it ends as the
             // row order chosen by pivoting.
@@ -2787,8 +2786,8 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
 
                 while (q > k)
                 { 
-                    nSub = 0;
-                    l = (double[,])shifting(l, (int)shuffle[q].Second, (int)shuffle[q].First, ref nSub, false);
+                    shift = 0;
+                    l = (double[,])shifting(l, (int)shuffle[q].Second, (int)shuffle[q].First, ref shift, false);
 
                     v--;
                     if (v < 0)
@@ -3075,12 +3074,12 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
         #endregion
 
         /// <summary>
-        /// Recursive fill for Repmat. size is the running index into the result and sizeA the
+        /// Recursive fill for Repmat. resultIndex is the running index into the result and sourceIndex the
         /// matching index into the source. Each source coordinate wraps to 0 when it reaches the
         /// source length, so the source repeats. Example: a 2×3 source in a 4×6 result puts source
         /// [1,1] at result [3,4].
         /// </summary>
-        internal static void RepmatHelp(Array a, ref Array repmatMatrix, int r, int[] size, int[] sizeA)
+        internal static void RepmatHelp(Array a, ref Array repmatMatrix, int r, int[] resultIndex, int[] sourceIndex)
         {                                                                                                               // aux помимо полезного выполения задачи задачи метода repmat, также помогает
             // On the last dimension one row of the result is written, wrapping the source column
             // every a.GetLength(r) steps.
@@ -3091,40 +3090,40 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
                 for(int i = 0; i < repmatMatrix.GetLength(r); i++)                                                      // тут мы проходимся по последнему иерархическому индексу в repmat матрице
                 {                                                                                                       // а затем присваиваем значения based матрицы
 
-                    if (j >= a.GetLength(r)) { j = 0; sizeA[r] = 0; }
-                    repmatMatrix.SetValue(a.GetValue(sizeA), size);
-                    size[r]++;
-                    sizeA[r]++;
+                    if (j >= a.GetLength(r)) { j = 0; sourceIndex[r] = 0; }
+                    repmatMatrix.SetValue(a.GetValue(sourceIndex), resultIndex);
+                    resultIndex[r]++;
+                    sourceIndex[r]++;
                     j++;                                                                                                // в случае превышения размерности based матрицы - обнуляем счётчики а затем перезаписываем input матрицу,
                 }
 
                 // Both counters are reset so the next call for this dimension starts at 0.
-                size[r] = 0;
-                sizeA[r] = 0;
+                resultIndex[r] = 0;
+                sourceIndex[r] = 0;
 
                 return;
             }
 
             // The first pass handles coordinate 0 of dimension r. The loop below then advances
             // coordinate r, wrapping the source coordinate as it goes.
-            RepmatHelp(a, ref repmatMatrix, r + 1, size, sizeA);            // помимо этого функция идёт по всем индексам repmat матрицы
+            RepmatHelp(a, ref repmatMatrix, r + 1, resultIndex, sourceIndex);            // помимо этого функция идёт по всем индексам repmat матрицы
 
-            // Runs until size[r] reaches the last index of dimension r. A result dimension of
+            // Runs until resultIndex[r] reaches the last index of dimension r. A result dimension of
             // length 1 is visited only by the call above.
             if (repmatMatrix.GetLength(r) > 1)
             do
             {
-                size[r]++;
-                sizeA[r]++;
-                if (sizeA[r] >= a.GetLength(r)) sizeA[r] = 0;
+                resultIndex[r]++;
+                sourceIndex[r]++;
+                if (sourceIndex[r] >= a.GetLength(r)) sourceIndex[r] = 0;
 
-                RepmatHelp(a, ref repmatMatrix, r + 1, size, sizeA);        // результат всей этой рекурсии - корерктный проход по всем индексам repmat матрицы
+                RepmatHelp(a, ref repmatMatrix, r + 1, resultIndex, sourceIndex);        // результат всей этой рекурсии - корерктный проход по всем индексам repmat матрицы
             }
-            while (size[r] + 1 < repmatMatrix.GetLength(r));                // т.е например для 3d массива she идёт по индексам [0][0][0]; [0][0][1]; [0][0][2]; [0][1][0] и т.д 
+            while (resultIndex[r] + 1 < repmatMatrix.GetLength(r));         // т.е например для 3d массива she идёт по индексам [0][0][0]; [0][0][1]; [0][0][2]; [0][1][0] и т.д 
                                                                             // причём на каждой итерации RepmatHelp для каждого индекса responsived матрица перезаписывается
-            size[r] = 0;
+            resultIndex[r] = 0;
             // Resets dimension r so the enclosing level's next pass starts from zero.
-            sizeA[r] = 0;
+            sourceIndex[r] = 0;
         }
 
         /// <summary>
@@ -3158,16 +3157,16 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
         }
 
         /// <summary>
-        /// Lists every index of a, last coordinate varying fastest, starting at size (all zeros
+        /// Lists every index of a, last coordinate varying fastest, starting at startIndex (all zeros
         /// when null). Every rank-agnostic loop in this class goes through it. The position of an
         /// index in this list matches the order in which a multi-dimensional array is enumerated.
         /// </summary>
-        internal static List<int[]> createListIndexes(Array a, int[] size = null)                           // возвращает список индексов
+        internal static List<int[]> createListIndexes(Array a, int[] startIndex = null)                     // возвращает список индексов
         {
-            if (size == null)
-                size = new int[a.Rank];
+            if (startIndex == null)
+                startIndex = new int[a.Rank];
 
-            List<int[]> indexes = new List<int[]>() { (int[])size.Clone() };
+            List<int[]> indexes = new List<int[]>() { (int[])startIndex.Clone() };
 
             int i = 0;
 
@@ -3203,7 +3202,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
         {
             get
             {
-                List<string> myType = new List<string>()
+                return new List<string>()
             {
                 typeof(double).FullName,
                 typeof(short).FullName,
@@ -3216,16 +3215,12 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
                 typeof(sbyte).FullName,
                 typeof(float).FullName
             };
-                                              
-                return myType;
             }
         }
 
         internal static List<double> svd(Array a)
         {
-            List<double> v = new List<double>();
-
-            return v;
+            return new List<double>();
         }
 
         /// <summary>
@@ -3255,7 +3250,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
 
             List<int[]> indexes = createListIndexes(a, null);
 
-            return indexes.All(intse => a.GetValue(intse).GetType().Name == type.Name);
+            return indexes.All(index => a.GetValue(index).GetType().Name == type.Name);
 
 
         }
@@ -3349,7 +3344,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
             return arr_res;
         }
 
-        private static Array OnesESQRT(Type type = null, params int[] pSize)                                                   // function "косых" Единиц из semТТТ
+        private static Array OnesESQRT(Type type = null, params int[] pSize)                                                   // function "косых" Единиц из MATLAB
         {
             if (type == null)
                 type = typeof(double);
@@ -3662,7 +3657,6 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
 
         private static Array AESQRT(Array a, double n, bool isBool = true)
         {
-            bool t = true;
             Array arr_res = (isBool) ? Array.CreateInstance(typeof(bool), getSize(a)) : Array.CreateInstance(typeof(int), getSize(a));
 
             if(isBool == false)
@@ -3679,7 +3673,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
                                 arr_res.SetValue((double)Convert.ChangeType(a.GetValue(i, j), typeof(double)) >= n ? 1 : 0, i, j);
                         break;
                 }
-            else if (isBool == t)
+            else if (isBool)
                 switch (a.Rank)
                 {
                     case 1:
@@ -3699,7 +3693,6 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
 
         private static Array AESQRT(Array a, Array b, bool isBool = true)
         {
-            bool t = true;
             Array arr_res = isBool ? Array.CreateInstance(typeof(bool), getSize(a)) : Array.CreateInstance(typeof(int), getSize(a));
 
             if (isBool == false)
@@ -3718,7 +3711,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
                                                  (double)Convert.ChangeType(b.GetValue(i, j), typeof(double)) ? 1 : 0, i, j);
                         break;
                 }
-            else if (isBool == t)
+            else if (isBool)
                 switch (a.Rank)
                 {
                     case 1:
@@ -3740,7 +3733,6 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
 
         private static Array GtSQRT(Array a, double n, bool isBool = true)
         {
-            bool t = true;
             Array arr_res = (isBool) ? Array.CreateInstance(typeof(bool), getSize(a)) : Array.CreateInstance(typeof(int), getSize(a));
 
             if (isBool == false)
@@ -3757,7 +3749,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
                                 arr_res.SetValue((double)Convert.ChangeType(a.GetValue(i, j), typeof(double)) > n ? 1 : 0, i, j);
                         break;
                 }
-            else if (isBool == t)
+            else if (isBool)
                 switch (a.Rank)
                 {
                     case 1:
@@ -3777,7 +3769,6 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
 
         private static Array GtSQRT(Array a, Array b, bool isBool = true)
         {
-            bool t = true;
             Array arr_res = isBool ? Array.CreateInstance(typeof(bool), getSize(a)) : Array.CreateInstance(typeof(int), getSize(a));
 
             if (isBool == false)
@@ -3796,7 +3787,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
                                                  (double)Convert.ChangeType(b.GetValue(i, j), typeof(double)) ? 1 : 0, i, j);
                         break;
                 }
-            else if (isBool == t)
+            else if (isBool)
                 switch (a.Rank)
                 {
                     case 1:
@@ -3818,7 +3809,6 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
 
         private static Array LESQRT(Array a, double n, bool isBool = true)
         {
-            bool t = true;
             Array arr_res = (isBool) ? Array.CreateInstance(typeof(bool), getSize(a)) : Array.CreateInstance(typeof(int), getSize(a));
 
             if (isBool == false)
@@ -3835,7 +3825,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
                                 arr_res.SetValue((double)Convert.ChangeType(a.GetValue(i, j), typeof(double)) <= n ? 1 : 0, i, j);
                         break;
                 }
-            else if (isBool == t)
+            else if (isBool)
                 switch (a.Rank)
                 {
                     case 1:
@@ -3855,7 +3845,6 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
 
         private static Array LESQRT(Array a, Array b, bool isBool = true)
         {
-            bool t = true;
             Array arr_res = isBool ? Array.CreateInstance(typeof(bool), getSize(a)) : Array.CreateInstance(typeof(int), getSize(a));
 
             if (isBool == false)
@@ -3874,7 +3863,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
                                                  (double)Convert.ChangeType(b.GetValue(i, j), typeof(double)) ? 1 : 0, i, j);
                         break;
                 }
-            else if (isBool == t)
+            else if (isBool)
                 switch (a.Rank)
                 {
                     case 1:
@@ -3896,7 +3885,6 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
 
         private static Array LSQRT(Array a, double n, bool isBool = true)
         {
-            bool t = true;
             Array arr_res = (isBool) ? Array.CreateInstance(typeof(bool), getSize(a)) : Array.CreateInstance(typeof(int), getSize(a));
 
             if (isBool == false)
@@ -3913,7 +3901,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
                                 arr_res.SetValue((double)Convert.ChangeType(a.GetValue(i, j), typeof(double)) < n ? 1 : 0, i, j);
                         break;
                 }
-            else if (isBool == t)
+            else if (isBool)
                 switch (a.Rank)
                 {
                     case 1:
@@ -3933,7 +3921,6 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
 
         private static Array LSQRT(Array a, Array b, bool isBool = true)
         {
-            bool t = true;
             Array arr_res = isBool ? Array.CreateInstance(typeof(bool), getSize(a)) : Array.CreateInstance(typeof(int), getSize(a));
 
             if (isBool == false)
@@ -3952,7 +3939,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
                                                  (double)Convert.ChangeType(b.GetValue(i, j), typeof(double)) ? 1 : 0, i, j);
                         break;
                 }
-            else if (isBool == t)
+            else if (isBool)
                 switch (a.Rank)
                 {
                     case 1:
