@@ -7,6 +7,7 @@ using Lorlevex.Ixrivo.Framework.Base;
 using Lorlevex.Ixrivo.Framework.Base.Units;
 using Lorlevex.Ixrivo.Framework.Base.Units.Quantities;
 using Lorlevex.Ixrivo.Framework.Log;
+using Lorlevex.Ixrivo.Framework.Mathematics;
 using NLog;
 using LogManager = Lorlevex.Ixrivo.Framework.Log.LogManager;
 
@@ -666,7 +667,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
         public static double MolesFromMoleculeCount(double moleculeCount)
         {
             // Divides by the Avogadro constant. Example: 6.022e23 molecules gives about 1 mole.
-            return moleculeCount / 6.022141292727273e+23;
+            return moleculeCount / Const.Na;
         }
 
         // Конвертация массы в молекулы
@@ -675,7 +676,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
             // Mass divided by molar mass gives moles, which times Avogadro gives molecules.
             // Example: 235 g with AeMass 235 gives about 6.022e23. An AeMass of zero gives
             // infinity.
-            return mGrammes * 6.022141292727273e+23 / aeMass.AeMass;
+            return mGrammes * Const.Na / aeMass.AeMass;
         }
 
         // Получение молекулярной массы
@@ -693,7 +694,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
         // Конвертация из молей в число молекул
         public static double MoleculesInMole(double moles = 1)
         {
-            return moles * 6.022141292727273e+23;
+            return moles * Const.Na;
         }
 
         // Конвертация массы в молы
@@ -707,7 +708,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
         {
             // Uses the molar volume of an ideal gas at standard conditions, about 22.414 per mole,
             // so the result is in litres. Example: 2 moles gives about 44.83.
-            return moles * 22.41399639;
+            return moles * Const.Vm;
         }
 
         // Получение объёма газа любого химического элемента (на основании граммов вещества газа)
@@ -715,7 +716,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
         {
             // Grammes over molar mass gives moles, times the molar volume. Example: 32 g with
             // AeMass 32 gives about 22.414.
-            return 22.41399639 * mGrammes / aeMass.AeMass;
+            return Const.Vm * mGrammes / aeMass.AeMass;
         }
 
         #endregion Конвертация состав
@@ -846,23 +847,23 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
                     }
 
                     // получение доли этого изотопа
-                    double randomASlope = _random.Next(1, 100);
-                    // Next(1, 2) always returns 1, so slope is 1/n with n from 1 to 99.
-                    double randomBSlope = _random.Next(1, 2);
+                    double denominatorBase = _random.Next(1, 100);
+                    // Next(1, 2) always returns 1, so isotopeShare is 1/n with n from 1 to 99.
+                    double exponent = _random.Next(1, 2);
 
-                    double slope = Math.Pow(randomASlope, (-randomBSlope));
+                    double isotopeShare = Math.Pow(denominatorBase, (-exponent));
 
                     // A share larger than what is left is redrawn without increasing j. When very
                     // little remains, this can loop for a long time.
-                    if (slope - partsLeftIso > 0)
+                    if (isotopeShare - partsLeftIso > 0)
                         continue;
 
                     // записываем в само вещество
 
-                    ch.SetConcentration(iso, slope);
+                    ch.SetConcentration(iso, isotopeShare);
 
                     // выводим из цикла
-                    partsLeftIso = partsLeftIso - slope;
+                    partsLeftIso = partsLeftIso - isotopeShare;
                     j++;
                 }
                 while (partsLeftIso > 0.001 && j < 100);
@@ -871,21 +872,21 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
                 // total left over.
                 ch.AlignConcentrations();
 
-                double concSlope = 0; // доля состоящая из данного химического элемента
+                double elementShare = 0; // доля состоящая из данного химического элемента
                 do
                 {
                     // формируем случайное число
-                    double randomSlopeA = _random.Next(1, 100);
+                    double denominatorBase = _random.Next(1, 100);
                     // Exponent 1 or 2, so the share is 1/n or 1/n² with n from 1 to 99.
-                    double randomSlopeB = _random.Next(1, 3);
-                    concSlope = Math.Pow(randomSlopeA, (-randomSlopeB));
+                    double exponent = _random.Next(1, 3);
+                    elementShare = Math.Pow(denominatorBase, (-exponent));
                 }
-                while (concSlope - partsLeft > 0);
+                while (elementShare - partsLeft > 0);
 
-                composition.Add(ch, concSlope);
+                composition.Add(ch, elementShare);
 
                 // достигли выхода по пропорции
-                partsLeft = partsLeft - concSlope;
+                partsLeft = partsLeft - elementShare;
                 // Stops once less than 0.001 of the total is left; NormalizeParts then scales the
                 // parts to the full amount.
                 if (partsLeft < 0.001)

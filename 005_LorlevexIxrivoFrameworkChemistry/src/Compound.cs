@@ -57,7 +57,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
         /// <summary>
         /// True only when Parse ran with the database off; ReadDensitiesFromDb clears it.
         /// </summary>
-        private bool noReadDensityToCreated;
+        private bool densitiesNotRead;
         /// <summary>
         ///     журнал отсутствует в БД
         /// </summary>
@@ -200,7 +200,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
         {
             if (string.IsNullOrEmpty(id))
                 id = Id;
-            if (noReadDensityToCreated)
+            if (densitiesNotRead)
                 return false;
             if (DensityMap.ContainsKey(id) && DensityMap[id].ContainsKey(phase))
                 Density = DensityMap[id][phase];
@@ -333,7 +333,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
         /// </summary>
         private bool ReadDensitiesFromDb()
         {
-            noReadDensityToCreated = false;
+            densitiesNotRead = false;
             if (DensityMap.ContainsKey(Id))
                 return true;
 
@@ -356,12 +356,12 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
             var substance = formula.Substances.FirstOrDefault(s => s.SuffixId == 6214); // STP - Standard Temperature and Pressure
             if (substance != null)
             {
-                var index = 0;
+                var storedCount = 0;
                 // Rows are taken in ascending Prevalence; a later row for a phase already cached
                 // is skipped by the check below, so the first one wins.
-                foreach (var spro in substance.NormalState.OrderBy(spro => spro.Prevalence))
+                foreach (var normalState in substance.NormalState.OrderBy(normalState => normalState.Prevalence))
                 {
-                    var phaseName = GetCommonPhaseName(spro.PhaseState.PhaseName);
+                    var phaseName = GetCommonPhaseName(normalState.PhaseState.PhaseName);
 
                     if (Phases.Instance.TryGetValue(phaseName, out phase))
                     {
@@ -369,7 +369,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
                         {
                             // A NULL density is logged by phase name and does not count as a
                             // stored phase.
-                            if (spro.Ro0 == null)
+                            if (normalState.Ro0 == null)
                             {
                                 if (!DbNullDensity.ContainsKey(Id))
                                     DbNullDensity.Add(Id, new List<string>());
@@ -378,8 +378,8 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
                                 continue;
                             }
 
-                            var density = spro.Ro0.Value;
-                            var unit = spro.Unit;
+                            var density = normalState.Ro0.Value;
+                            var unit = normalState.Unit;
                             // With a NULL or unrecognised unit the raw value is still stored, only
                             // a message is logged.
                             if (unit != null)
@@ -417,14 +417,14 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
                                 DensityMap.Add(Id, new Dictionary<Phase, double>());
                             DensityMap[Id].Add(phase, density);
 
-                            ++index;
+                            ++storedCount;
                             if (LogDensityWarnings)
                                 LogManager.Log(LogLevel.Debug, $"установлена плотность {Id}<{phaseName}> = {density} кг*м-3");
                         }
                     }
                 }
 
-                if (index == 0)
+                if (storedCount == 0)
                 {
                     if (LogDensityWarnings)
                         LogManager.Log(LogLevel.Error, $"плотность {Id} в БД не определена");
@@ -476,8 +476,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
         /// </summary>
         private static string GetCommonPhaseName(string alias)
         {
-            var str = alias.ToUpper();
-            switch (str)
+            switch (alias.ToUpper())
             {
                 case "SOL":
                 case "GRAPHITE":
@@ -512,7 +511,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
         /// The phase suffix is removed so the key matches the bare formula used when densities were
         /// cached.
         /// </summary>
-        private void CompoundDataChanged(IElement arg1, string property)
+        private void CompoundDataChanged(IElement sender, string property)
         {
             if (property == "Phase")
             {
@@ -747,9 +746,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
                 return false;
             }
 
-            var id = formula;
-
-            id = CommonUtil.RemoveContentInBrakes(id, '<'); //полностью убираем фазу - необходимо для периодической таблицы
+            var id = CommonUtil.RemoveContentInBrakes(formula, '<'); //полностью убираем фазу - необходимо для периодической таблицы
 
             var index = id.LastIndexOf("_", StringComparison.Ordinal);
             if (index > 0)
@@ -759,7 +756,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
             if (UseCompoundsDb)
                 compound.ReadDensitiesFromDb();
             else
-                compound.noReadDensityToCreated = true;
+                compound.densitiesNotRead = true;
             var result = false;
 
             // Initialize ends by setting Id to the full ChemicalContent (see DerivedInitialize),

@@ -1307,7 +1307,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
                 // Sorting by key puts the report in a stable order no matter which lookups failed
                 // first.
                 _notFoundIsotopes.Sort();
-                var unusuals = new StringBuilder();
+                var missingNames = new StringBuilder();
                 foreach (var key in _notFoundIsotopes) {
                     ChId chId;
                     int a, level;
@@ -1317,14 +1317,14 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
                     var s = GetStandardString(chId, a, level);
                     // Each name is followed by ", ". For two isotopes the builder holds "name1,
                     // name2, " at this point.
-                    unusuals.AppendFormat("{0}, ", s);
+                    missingNames.AppendFormat("{0}, ", s);
                 }
                 // Drops the trailing ", " left by the last iteration: "name1, name2, " becomes
                 // "name1, name2". This is only safe because the list has at least one entry here.
-                unusuals.Length = unusuals.Length - 2;
+                missingNames.Length = missingNames.Length - 2;
                 // The message text reads "isotopes missing from the library (N): list" and goes to
                 // the ATOLib log domain at Error level.
-                LogManager.Log(NLog.LogLevel.Error, string.Format("отсутствующие в библиотеке изотопы ({0}): {1}", _notFoundIsotopes.Count, unusuals), LogDomain.ATOLib);
+                LogManager.Log(NLog.LogLevel.Error, string.Format("отсутствующие в библиотеке изотопы ({0}): {1}", _notFoundIsotopes.Count, missingNames), LogDomain.ATOLib);
             }
         }
 
@@ -1457,7 +1457,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
         #region Новая библиотека Decay2.dll
 
         // библиотека с функциями
-        private static readonly IntPtr MyDll = IntPtr.Zero;
+        private static readonly IntPtr Decay2Handle = IntPtr.Zero;
         /// <summary>
         /// Makes CheckDecay2Dll log the missing-library error only once per process. It starts
         /// true, is set to false after the first log, and is never set back.
@@ -1476,12 +1476,12 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
             // PathManager works out where the library sits, starting from the folder of this
             // assembly rather than the process working directory.
             var dllPath = PathManager.GetDecay2Path(path);
-            // The library is loaded only if the file exists. Otherwise MyDll stays IntPtr.Zero,
+            // The library is loaded only if the file exists. Otherwise Decay2Handle stays IntPtr.Zero,
             // and every Decay2 method returns its default after CheckDecay2Dll logs once.
             if (File.Exists(dllPath)) {
                 // Readonly static fields may be assigned in the static constructor. After this
                 // point the handle never changes for the life of the process.
-                MyDll = DllHelper.LoadWin32Library(dllPath);
+                Decay2Handle = DllHelper.LoadWin32Library(dllPath);
             }
         }
 
@@ -1502,7 +1502,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
             // well, or the lookup fails.
             var d =
                 DllHelper.GetDllMethod(
-                    MyDll, IntPtr.Size == 4 ? "_decayNumber@0" : "decayNumber",
+                    Decay2Handle, IntPtr.Size == 4 ? "_decayNumber@0" : "decayNumber",
                     typeof(Decay2GetTotalIsotopeCountDelegate))
                     as Decay2GetTotalIsotopeCountDelegate;
             // An export that was not found yields null after the "as" cast; 0 is returned in that
@@ -1510,8 +1510,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
             if (d == null) {
                 return 0;
             }
-            var value = d();
-            return value;
+            return d();
         }
         /// <summary>
         ///  получить порядковый номер изотопа (по Z,A и metastate)
@@ -1525,7 +1524,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
             // 32-bit.
             var d =
                 DllHelper.GetDllMethod(
-                    MyDll, IntPtr.Size == 4 ? "_decayIndex@12" : "decayIndex",
+                    Decay2Handle, IntPtr.Size == 4 ? "_decayIndex@12" : "decayIndex",
                     typeof(Decay2GetIsotopeIndexDelegate))
                     as Decay2GetIsotopeIndexDelegate;
             if (d == null) {
@@ -1533,8 +1532,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
             }
             // z, a and level go to the native routine unchanged and in this order; this method
             // does no range checking.
-            var value = d(z, a, level);
-            return value;
+            return d(z, a, level);
         }
 
         /// <summary>
@@ -1552,7 +1550,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
             // Two Int32 arguments make 8 bytes, hence "_decayData@8" on 32-bit.
             var d =
                 DllHelper.GetDllMethod(
-                        MyDll, IntPtr.Size == 4 ? "_decayData@8" : "decayData",
+                        Decay2Handle, IntPtr.Size == 4 ? "_decayData@8" : "decayData",
                         typeof(Decay2GetIsotopeDataDelegate))
                     as Decay2GetIsotopeDataDelegate;
 
@@ -1574,7 +1572,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
             // Two pointers at 4 bytes each on 32-bit make 8 bytes, hence "_decayCount@8".
             var d =
                 DllHelper.GetDllMethod(
-                        MyDll,
+                        Decay2Handle,
                         IntPtr.Size == 4 ? "_decayCount@8" : "decayCount",
                         typeof(Decay2GetIsotopeCountDelegate)) as Decay2GetIsotopeCountDelegate;
             // The pointers go to the native routine as they are. The caller owns that memory, must
@@ -1598,7 +1596,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
             // Two Int32 arguments make 8 bytes, hence "_decayIsotope@8" on 32-bit.
             var d =
                 DllHelper.GetDllMethod(
-                        MyDll,
+                        Decay2Handle,
                         IntPtr.Size == 4 ? "_decayIsotope@8" : "decayIsotope",
                         typeof(Decay2GetIsotopeDecayDataDelegate)) as
                 Decay2GetIsotopeDecayDataDelegate;
@@ -1606,8 +1604,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
             if (d == null) {
                 return 0;
             }
-            var value = d(index, tip);
-            return value;
+            return d(index, tip);
         }
 
         /// <summary>
@@ -1617,11 +1614,11 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
         public static Boolean CheckDecay2Dll() {
             // IntPtr.Zero means the file was absent or loading returned no handle. The handle is
             // never retried after type initialization.
-            if (MyDll == IntPtr.Zero) {
+            if (Decay2Handle == IntPtr.Zero) {
                 // Only the first failed check logs. Later calls return false quietly, so a missing
                 // library gives one log line per process rather than one per call.
                 if (_allowDllNotLoadError) {
-                    LogManager.Log(NLog.LogLevel.Error, string.Format("библиотека \"Decay2.dll\" не была загружена"), LogDomain.Core);
+                    LogManager.Log(NLog.LogLevel.Error, "библиотека \"Decay2.dll\" не была загружена", LogDomain.Core);
                     // The message says that "Decay2.dll" was not loaded; it goes to the Core
                     // domain at Error level. Clearing the flag right after logging keeps every
                     // later call silent.

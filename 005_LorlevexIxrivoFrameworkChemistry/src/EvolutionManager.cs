@@ -47,14 +47,14 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
 			// statistic or in the average time.
 			if (MathHelper.AEquals(years, 0, 0))
 			{
-				LogManager.Log(LogLevel.Warn, string.Format("передано время эволюции == 0"), LogDomain.Chemistry);
+				LogManager.Log(LogLevel.Warn, "передано время эволюции == 0", LogDomain.Chemistry);
 				return component;
 			}
 			var startingDate = DateTime.Now;
 			_totalCallCount++;
 
 			IComponent result;
-			bool contains = false;
+			bool cacheResult = false;
 			// The cache is keyed by exact double equality of years, so 1.0 and 0.9999999 are
 			// different entries; component keys use its own Equals and GetHashCode.
 			if (_evolveMap.ContainsKey(component) && _evolveMap[component].ContainsKey(years))
@@ -122,7 +122,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
 				// call and the cache holds just the slow ones.
 				if (calctime.TotalMilliseconds > 50)
 				{
-					contains = true;
+					cacheResult = true;
 					LogManager.Log(LogLevel.Debug, string.Format("{0}[{1}] {2} -> {3} мсек",
 						component.Id, component.IsotopeCount, str, calctm
 					), LogDomain.Framework);
@@ -130,7 +130,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
 				}
 			}
 
-			if (contains)
+			if (cacheResult)
 			{
 				if (!_evolveMap.ContainsKey(component))
 				{
@@ -243,12 +243,12 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
 				foreach (var decay in decayMap)
 				{
 					var elmnt1 = new Ch(decay.Key.ChId);
-					if (((Component)initialComposition).Contains(elmnt1.ChId))
+					if (initialComposition.Contains(elmnt1.ChId))
 					{
 						initialComposition[elmnt1.ChId, decay.Key.A, decay.Key.Level] = decay.Value;
 						// An element that already exists gets this isotope's mass added to its
 						// share, so the element share becomes the sum of its isotopes.
-						initialComposition.SetPart(elmnt1.ChId, ((Component)initialComposition).GetPart(elmnt1.ChId) + decay.Value);
+						initialComposition.SetPart(elmnt1.ChId, initialComposition.GetPart(elmnt1.ChId) + decay.Value);
 					}
 					else
 					{
@@ -262,7 +262,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
 				foreach (var decay1 in decayMap)
 				{
 					var elmntId = decay1.Key.ChId;
-					initialComposition.SetConcentration(elmntId, decay1.Key.A, decay1.Key.Level, decay1.Value / ((Component)initialComposition).GetPart(elmntId));
+					initialComposition.SetConcentration(elmntId, decay1.Key.A, decay1.Key.Level, decay1.Value / initialComposition.GetPart(elmntId));
 				}
 
 				return initialComposition;
@@ -370,22 +370,21 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
 			{
 				Nucleus nucleus = isotopicBit;
 				double mass = ((IGetIsotopicComposition)component).GetPart(isotopicBit);
-				int neuCount = nucleus.A - nucleus.NeutronCount;
-				int index = DecayIsotopeHelper.Decay2GetIsotopeIndex(neuCount, nucleus.A, nucleus.Level);
+				int z = nucleus.A - nucleus.NeutronCount;
+				int index = DecayIsotopeHelper.Decay2GetIsotopeIndex(z, nucleus.A, nucleus.Level);
 				// Masses become amounts by dividing by atomic mass; isotopes with no positive mass
 				// get zero.
 				isotopes[index] = nucleus.AeMass > 0 ? (mass * totalMass) / nucleus.AeMass : 0;
 			}
 			// перерасчет массы до AE по массовому числу - AE/A 
 
-			var dTime = seconds;
 			unsafe
 			{
-				fixed (double* odd = isotopes)
+				fixed (double* amounts = isotopes)
 				{
 					// The helper updates the array in place, so the buffer must stay pinned for
 					// the call.
-					DecayIsotopeHelper.Decay2GetIsotopeCount(odd, &dTime);
+					DecayIsotopeHelper.Decay2GetIsotopeCount(amounts, &seconds);
 				}
 			}
 
@@ -399,9 +398,9 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
 				int chid = DecayIsotopeHelper.Decay2GetIsotopeDecayData(i, 0);
 				int A = DecayIsotopeHelper.Decay2GetIsotopeDecayData(i, 1);
 				int level = DecayIsotopeHelper.Decay2GetIsotopeDecayData(i, 2);
-				var iso = new Ch(chid);
+				var ch = new Ch(chid);
 
-				var nuclid = Iso.Get(iso.ChId, A, level);
+				var nuclid = Iso.Get(ch.ChId, A, level);
 				// Converts amounts back to mass, inverting the division above.
 				isoData *= nuclid.AeMass / totalMass; //восстановим массу согласно начальной
 				isoMass.Add(nuclid, isoData);

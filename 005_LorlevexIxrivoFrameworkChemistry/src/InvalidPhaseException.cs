@@ -31,7 +31,7 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
 		{
 			get
 			{
-				var message = string.Format("для продукта {0} типа {1} зафиксирована " +
+				return string.Format("для продукта {0} типа {1} зафиксирована " +
 					"попытка установить фазовое состояние {2} не соответствующее фазовому состоянию {3} дисперсной среды {4}",
 					RealProductId,
 					ProductType.Id,
@@ -39,7 +39,6 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
 					ProductType.Phase == null ? "NULL" : ProductType.Phase.Id,
 					ProductType.DisperseSystemType.ToStr(true)
 					);
-				return message;
 			}
 		}
 	}

@@ -51,14 +51,14 @@ namespace Lorlevex.Ixrivo.Framework.Chemistry
 			// Instance has to be created after the phase fields; reflection reads them, and a null
 			// value would be skipped silently.
 			Instance = new Phases();
-			Type prt = typeof(Phases);
+			Type type = typeof(Phases);
 
-            MemberInfo[] members = prt.FindMembers(MemberTypes.Field, BindingFlags.Static
+            MemberInfo[] members = type.FindMembers(MemberTypes.Field, BindingFlags.Static
 				| BindingFlags.Public, null, null);
             
-            foreach (var t in members)
+            foreach (var member in members)
             {
-				FieldInfo fi = prt.GetField(t.Name);
+				FieldInfo fi = type.GetField(member.Name);
 				// The Instance field itself is not a Phase, so the cast yields null and it is
 				// skipped.
 				var value = fi.GetValue(null) as Phase;
