@@ -114,13 +114,12 @@ namespace Lorlevex.TeDy.Database
 		{
 			// The caller's array is stored as is, so changing it later changes this entry's key.
 			// Result keeps its default until the caller assigns it.
-			var res = new CacheObj<TResult>
+			return new CacheObj<TResult>
 			{
 				Formula = chemFormula,
 				PhaseName = phaseName,
 				LiterarySources = sources
 			};
-			return res;
 		}
 	}
 }

@@ -21,7 +21,7 @@ namespace Lorlevex.TeDy.Database
         /// </summary>
         internal ThermoPropertyEntities ThermoEntities;
 
-        private Cache<bool> _containtCache;
+        private Cache<bool> _containsThermDataCache;
         private Cache<List<ThermData>> _getThermDataCache;
         private Cache<List<Substances>> _getSubstancesCache;
         private bool _allowCache;
@@ -112,9 +112,9 @@ namespace Lorlevex.TeDy.Database
         private void InitCache()
         {
             // The three caches are always created together, so checking one is enough.
-            if (_containtCache == null)
+            if (_containsThermDataCache == null)
             {
-                _containtCache = new Cache<bool>();
+                _containsThermDataCache = new Cache<bool>();
                 _getThermDataCache = new Cache<List<ThermData>>();
                 _getSubstancesCache = new Cache<List<Substances>>();
             }
@@ -127,7 +127,7 @@ namespace Lorlevex.TeDy.Database
         public void ClearCache(bool gcCollect = false)
         {
             // Кэши создаются только при первом включении кэширования
-            _containtCache?.Clear();
+            _containsThermDataCache?.Clear();
             _getThermDataCache?.Clear();
             _getSubstancesCache?.Clear();
             // A forced collection frees the dropped cached lists right away rather than at the
@@ -153,10 +153,10 @@ namespace Lorlevex.TeDy.Database
         /// <exception cref="System.Exception">Возникает, когда подключение к базе данных не инициализировано</exception>
         public IEnumerable<string> GetFormulas(bool addPhase = true, string format = "{0} ({1})", Predicate<Substances> predicate = null)
         {
-            // ThrowNotInitilizedException always throws, so the method never continues without a
+            // ThrowNotInitializedException always throws, so the method never continues without a
             // connection.
             if (!IsInitialized)
-                ThrowNotInitilizedException();
+                ThrowNotInitializedException();
             // The format is checked only when phase names are added; without them it is never
             // used.
             if (addPhase && String.IsNullOrEmpty(format))
@@ -217,7 +217,7 @@ namespace Lorlevex.TeDy.Database
         public IEnumerable<Substances> GetSubstances(Predicate<Substances> predicate, params LiterarySource[] sources)
         {
             if (!IsInitialized)
-                ThrowNotInitilizedException();
+                ThrowNotInitializedException();
             List<Substances> list = new List<Substances>();
             if (sources == null)
             {
@@ -269,7 +269,7 @@ namespace Lorlevex.TeDy.Database
         public IEnumerable<T> GetSubstancesAndApplyFunc<T>(string formula, IEnumerable<LiterarySource> sources, Func<Substances, LiterarySource, T> func, string phaseName = null)
         {
             if (!IsInitialized)
-                ThrowNotInitilizedException();
+                ThrowNotInitializedException();
             List<T> retVal = new List<T>();
             var substances = SubstancesSource.Where(s => s.Formula == formula);
             // ToDictionary throws ArgumentNullException when sources is null and ArgumentException
@@ -311,7 +311,7 @@ namespace Lorlevex.TeDy.Database
         public bool ContainsThermData(string formula, string phaseName = null, params LiterarySource[] literarySources)
         {
             if (!IsInitialized)
-                ThrowNotInitilizedException();
+                ThrowNotInitializedException();
             if (String.IsNullOrEmpty(formula))
                 throw new ArgumentNullException("formula");
 
@@ -320,12 +320,12 @@ namespace Lorlevex.TeDy.Database
             CacheObj<bool> thisCache = null;
             if (AllowCache)
             {
-                CacheObj<bool> res = _containtCache.Find(formula, phaseName, literarySources);
+                CacheObj<bool> res = _containsThermDataCache.Find(formula, phaseName, literarySources);
                 if (res != null)
                     return res.Result;
                 // The entry is created before the query runs. Each return path below sets its
                 // Result when caching is on, so a later Find returns the computed value.
-                thisCache = _containtCache.CreateNewItem(formula, phaseName, literarySources);
+                thisCache = _containsThermDataCache.CreateNewItem(formula, phaseName, literarySources);
             }
 
             // ToList runs the filter once, so Any and the loops below do not enumerate the whole
@@ -454,7 +454,7 @@ namespace Lorlevex.TeDy.Database
         public IEnumerable<T> GetSubstancesAndApplyFunc<T>(IEnumerable<Ch> containsChs, IEnumerable<LiterarySource> sources, Func<Substances, LiterarySource, T> func, out ErrorCollector errorCollector, bool useOnlyCurrentChs = false)
         {
             if (!IsInitialized)
-                ThrowNotInitilizedException();
+                ThrowNotInitializedException();
             List<T> retVal = new List<T>();
             errorCollector = new ErrorCollector();
             var processedSubstanceIds = new List<int>(); //уже обработанные/просмотренные вещества
@@ -550,7 +550,7 @@ namespace Lorlevex.TeDy.Database
         public List<Substances> GetSubstances(string chemFormula, string phaseName, LiterarySource[] sources)
         {
             if (!IsInitialized)
-                ThrowNotInitilizedException();
+                ThrowNotInitializedException();
 
             CacheObj<List<Substances>> thisCache = null;
             if (AllowCache)
@@ -600,7 +600,7 @@ namespace Lorlevex.TeDy.Database
         public IEnumerable<Substances> GetSubstances(IEnumerable<string> containsChIds, params LiterarySource[] sources)
         {
             if (!IsInitialized)
-                ThrowNotInitilizedException();
+                ThrowNotInitializedException();
 
             List<Substances> result = new List<Substances>();
             var processedSubstanceIds = new List<int>(); //уже обработанные/просмотренные вещества
@@ -645,7 +645,7 @@ namespace Lorlevex.TeDy.Database
         public IEnumerable<Substances> GetSubstances(IEnumerable<Ch> containsChs, params LiterarySource[] sources)
         {
             if (!IsInitialized)
-                ThrowNotInitilizedException();
+                ThrowNotInitializedException();
             return GetSubstances(Util.GetChIds(containsChs),sources);
         }
 
@@ -660,7 +660,7 @@ namespace Lorlevex.TeDy.Database
         public IEnumerable<ThermData> GetThermData(IEnumerable<Ch> containsChs, params LiterarySource[] sources)
         {
             if (!IsInitialized)
-                ThrowNotInitilizedException();
+                ThrowNotInitializedException();
             return GetThermData(containsChs, null, sources);
         }
 
@@ -675,7 +675,7 @@ namespace Lorlevex.TeDy.Database
         public IEnumerable<ThermData> GetThermData(IEnumerable<Ch> containsChs, Predicate<ThermData> predicate = null, params LiterarySource[] sources)
         {
             if (!IsInitialized)
-                ThrowNotInitilizedException();
+                ThrowNotInitializedException();
 
             List<ThermData> retVal = new List<ThermData>();
 
@@ -700,14 +700,14 @@ namespace Lorlevex.TeDy.Database
             else
             {
                 IEnumerable<int> sourceIds = sources.Select(ls => ls.Id);
-                // DD is lazy: each inner Where runs only when its sequence is added to retVal
+                // thermDataBySubstance is lazy: each inner Where runs only when its sequence is added to retVal
                 // below.
-                var DD = containsSubstances.Select(s =>
+                var thermDataBySubstance = containsSubstances.Select(s =>
                                     s.ThermData.Where(td =>
                                             sourceIds.Contains(td.SourceId)
                                         ));
-                foreach (var ddd in DD)
-                    retVal.AddRange(predicate == null ? ddd : ddd.Where(td => predicate.Invoke(td)));
+                foreach (var substanceThermData in thermDataBySubstance)
+                    retVal.AddRange(predicate == null ? substanceThermData : substanceThermData.Where(td => predicate.Invoke(td)));
             }
             listOfFormulas.Clear();
             return retVal;
@@ -723,7 +723,7 @@ namespace Lorlevex.TeDy.Database
         public IEnumerable<ThermData> GetThermData(Predicate<Substances> substancePredicate, Predicate<ThermData> predicate = null, params LiterarySource[] sources)
         {
             if (!IsInitialized)
-                ThrowNotInitilizedException();
+                ThrowNotInitializedException();
             List<ThermData> thermDataList = new List<ThermData>();
             if (sources == null)
             {
@@ -735,12 +735,12 @@ namespace Lorlevex.TeDy.Database
                 IEnumerable<int> sourceIds = sources.Select(ls => ls.Id);
                 // The substance predicate and the source filter both run in memory over all
                 // substances.
-                var DD = SubstancesSource.Where(s => substancePredicate.Invoke(s)).Select(s =>
+                var thermDataBySubstance = SubstancesSource.Where(s => substancePredicate.Invoke(s)).Select(s =>
                                     s.ThermData.Where(td =>
                                             sourceIds.Contains(td.SourceId)
                                         ));
-                foreach (var ddd in DD)
-                    thermDataList.AddRange(predicate == null ? ddd : ddd.Where(td => predicate.Invoke(td)));
+                foreach (var substanceThermData in thermDataBySubstance)
+                    thermDataList.AddRange(predicate == null ? substanceThermData : substanceThermData.Where(td => predicate.Invoke(td)));
             }
             return thermDataList;
         }
@@ -755,7 +755,7 @@ namespace Lorlevex.TeDy.Database
         public IEnumerable<ThermData> GetThermData(Compound compound, Predicate<ThermData> predicate = null, params LiterarySource[] sources)
         {
             if (!IsInitialized)
-                ThrowNotInitilizedException();
+                ThrowNotInitializedException();
             // The phase Id, or Phase.UndefinedShortId when the compound has no phase, is passed as
             // the phaseName argument and compared with PhaseName as text.
             return GetThermData(compound.ChemicalContent, compound.Phase == null ? Phase.UndefinedShortId : compound.Phase.Id, predicate, sources);
@@ -764,7 +764,7 @@ namespace Lorlevex.TeDy.Database
         public List<ThermData> GetThermData(string chemFormula, string phaseName, Predicate<ThermData> predicate = null, params LiterarySource[] sources)
         {
             if (!IsInitialized)
-                ThrowNotInitilizedException();
+                ThrowNotInitializedException();
 
             CacheObj<List<ThermData>> thisCache = null;
             // The predicate is not part of the cache key of formula, phase and sources. A call
@@ -815,7 +815,7 @@ namespace Lorlevex.TeDy.Database
         public bool ExistDataContainsChId(string chId)
         {
             if (!IsInitialized)
-                ThrowNotInitilizedException();
+                ThrowNotInitializedException();
             // This is a substring test on the formula text, not a parsed element check.
             return SubstancesSource.Any(s => s.Formula.Contains(chId));
         }
@@ -836,7 +836,7 @@ namespace Lorlevex.TeDy.Database
             UnitsObj.MergeOption = ThermDataObj.MergeOption = SubstancesObj.MergeOption = SubstPhaseR0Obj.MergeOption = SourceInformObj.MergeOption = RefersObj.MergeOption = PolinomHcObj.MergeOption = PhaseStateObj.MergeOption = mo;
         }
 
-        private static void ThrowNotInitilizedException()
+        private static void ThrowNotInitializedException()
         {
             // A plain Exception with a resource message is thrown.
             throw new Exception(Resources.DMManagerNotInit);
