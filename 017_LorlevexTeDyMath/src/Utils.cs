@@ -134,9 +134,9 @@ namespace Lorlevex.TeDy.Math
         /// точки пересечения nReactions граней, проходящие проверку <paramref name="feasibility"/> (= 0).
         /// Перебор прекращается, когда найдено nReactions + 1 вершин.
         /// </summary>
-        /// <param name="nAtoms">Число веществ (строк vi)</param>
+        /// <param name="nSubstances">Число веществ (строк vi)</param>
         /// <param name="nReactions">Число реакций (столбцов vi)</param>
-        public static double[][] FindVertices(int nAtoms, int nReactions, double[] n0, double[,] vi, Simplex53.NFunction feasibility)
+        public static double[][] FindVertices(int nSubstances, int nReactions, double[] n0, double[,] vi, Simplex53.NFunction feasibility)
         {
             var vertices = new List<double[]>();
             double scale = n0.Select(System.Math.Abs).DefaultIfEmpty(0).Max() + 1;
@@ -155,7 +155,7 @@ namespace Lorlevex.TeDy.Math
                 if (Gauss(a, b, ref e) && feasibility(e) <= 1e-9 * scale
                     && !vertices.Any(v => v.Select((d, i) => System.Math.Abs(d - e[i])).Max() <= 1e-9 * scale))
                     vertices.Add(e);
-                if (!NextCombination(idx, nAtoms)) break;
+                if (!NextCombination(idx, nSubstances)) break;
             }
             return vertices.ToArray();
         }
