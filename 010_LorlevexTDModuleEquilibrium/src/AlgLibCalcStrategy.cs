@@ -11,12 +11,11 @@ namespace Lorlevex.TDModule.Equilibrium
         public static ICollection<OutputParameters> OptimAlgLibFunction(EquilibriumSubTaskData subTaskData, double pAtm, double[] matrixSvobod, CalcMethodOptions calcOptions)
         {
             // The cast throws InvalidCastException if any other options type is passed.
-            AlgLibOptim cft = new AlgLibOptim(subTaskData, (AlgLibCalcOptions)calcOptions);
+            AlgLibOptim optimizer = new AlgLibOptim(subTaskData, (AlgLibCalcOptions)calcOptions);
             // Init must come before Process, since Process reads the pressure and the
             // free-component vector set here.
-            cft.Init(pAtm, matrixSvobod);
-            ICollection<OutputParameters> results = cft.Process();
-            return results;
+            optimizer.Init(pAtm, matrixSvobod);
+            return optimizer.Process();
         }
     }
 }

@@ -43,7 +43,7 @@ namespace Lorlevex.TDModule.Equilibrium
         /// <summary>
         /// Давление
         /// </summary>
-        private double P1;
+        private double _pressure;
         /// <summary>
         /// Матрица свободных компонентов [B]
         /// </summary>
@@ -170,14 +170,14 @@ namespace Lorlevex.TDModule.Equilibrium
         /// <summary>
         /// Инициалиция данных
         /// </summary>
-        /// <param name="pi">Давление</param>
+        /// <param name="pressure">Давление</param>
         /// <param name="matrixSvobod">Матрица свободных компонентов</param>
-        public void Init(double pi, double[] matrixSvobod)
+        public void Init(double pressure, double[] matrixSvobod)
         {
             // MatrixSvobod is static, so instances running at the same time share one
             // free-component vector and the last Init wins.
             MatrixSvobod = matrixSvobod;
-            P1 = pi;
+            _pressure = pressure;
         }
 
         public CalcMethodOptions GetOptions()
@@ -214,13 +214,13 @@ namespace Lorlevex.TDModule.Equilibrium
         /// Copies the Gibbs energies for one temperature column, so the in-place scaling in
         /// Process(t, enGibbs) leaves Gi untouched.
         /// </summary>
-        public OutputParameters Process(int pNumber)
+        public OutputParameters Process(int temperatureIndex)
         {
-            double t = _temperatures[pNumber];
+            double t = _temperatures[temperatureIndex];
             double[] res = new double[nCols];
             for (int i = 0; i < nCols; i++)
             {
-                res[i] = Gi[i, pNumber];
+                res[i] = Gi[i, temperatureIndex];
             }
             return Process(t, res);
         }
@@ -249,15 +249,15 @@ namespace Lorlevex.TDModule.Equilibrium
 
             // Вычисление функции Гиббса
 
-            double[] gi = g.Select((value, i) => _phases[i] == 0 ? g[i] * P1 : g[i]).ToArray();
+            double[] gi = g.Select((value, i) => _phases[i] == 0 ? g[i] * _pressure : g[i]).ToArray();
             
             // Pressure enters the objective only through gi, where gas-phase (id 0) coefficients
-            // are multiplied by P1.
-            ndimensional_func sdf = (double[] e1, ref double sumGibbs, object o) => 
+            // are multiplied by _pressure.
+            ndimensional_func gibbsObjective = (double[] e1, ref double sumGibbs, object o) => 
                 sumGibbs = GFunction(_x0, v, e1, _phases, gi, enGibbs, t);
 
             // Опитимизация с помощью метода наискорейшего спуска
-            alglib.minbleicoptimize(state, sdf, null, null);
+            alglib.minbleicoptimize(state, gibbsObjective, null, null);
             // The optimum x replaces the starting array with ALGLIB's result.
             minbleicresults(state, out x, out rep1);
             // Пропорция
@@ -270,7 +270,7 @@ namespace Lorlevex.TDModule.Equilibrium
                 EnergGibbs = gibbsEnergy,
                 EnergGibbsSpec = gibbsEnergy/no.Sum(),
                 Temperature = t,
-                Pressure = P1,
+                Pressure = _pressure,
                 IterCount = rep1.outeriterationscount+rep1.inneriterationscount
             };
 
@@ -346,7 +346,7 @@ namespace Lorlevex.TDModule.Equilibrium
             {
                 // Zero-quantity terms are dropped because n·ln n tends to 0; Abs keeps the log
                 // defined when the optimizer briefly gives a negative quantity.
-                res += ni[i] != 0 ? (Go[i] + 8.314 * T * Math.Log(Math.Abs(nxipsi[i]))) * ni[i] : 0;
+                res += ni[i] != 0 ? (Go[i] + EqUtils.Rgas * T * Math.Log(Math.Abs(nxipsi[i]))) * ni[i] : 0;
             }
 
             return res;

@@ -336,10 +336,10 @@ namespace Lorlevex.TDModule.Equilibrium
                         }
                         break;
                     case "CoefsActivity":
-                        double cd;
-                        if (double.TryParse(attribute.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out cd))
+                        double coefsActivity;
+                        if (double.TryParse(attribute.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out coefsActivity))
                         {
-                            CoefsActivity = cd;
+                            CoefsActivity = coefsActivity;
                         }
                         break;
                     case "PhaseGroup":

@@ -23,19 +23,19 @@ namespace Lorlevex.TDModule.Equilibrium
 		{
 			var noInitial = InitialComposition1(S, E);
 
-			int quantityElements = vi.GetLength(1);
+			int reactionCount = vi.GetLength(1);
 			int quantityAtoms = S.GetLength(1);
 
 			// The objective and the feasibility measure both take reaction coordinates and rebuild
 			// amounts from the same starting composition noInitial.
 			Simplex53.NFunction tFun = (e => GFunction(noInitial, vi, e, ph, gi, Go, T));
 			Simplex53.NFunction globalCritera = (ni => Deviation(noInitial, vi, ni));
-			var vertices = Utils.FindVertices(quantityAtoms, quantityElements, noInitial, vi, globalCritera);
+			var vertices = Utils.FindVertices(quantityAtoms, reactionCount, noInitial, vi, globalCritera);
 			// The starting point is taken from the vertices found for the feasible region, so the
 			// optimizer begins near the lowest-energy vertex.
 			var estimate = InitialEstimate(vertices, tFun);
 
-			var s53 = new Simplex53(tFun, globalCritera, quantityElements, estimate, calcOptions);
+			var s53 = new Simplex53(tFun, globalCritera, reactionCount, estimate, calcOptions);
 			var settings = s53.GetOptions();
 			settings.LogFun = logFun;
 			s53.SetOptions(settings);
@@ -44,8 +44,7 @@ namespace Lorlevex.TDModule.Equilibrium
 			eMin = s53.Optimize(out sumG);
 			iterCount = s53.GetIter();
 
-			var result = Coord2Composition(noInitial, vi, eMin);
-			return result;
+			return Coord2Composition(noInitial, vi, eMin);
 		}
 
 		/// <summary>
@@ -130,10 +129,9 @@ namespace Lorlevex.TDModule.Equilibrium
 					bool[] Q = z.Select((d, i) => d <= 0 && P[i]).ToArray();
 					// Step fraction for each free non-positive entry; the smallest keeps every
 					// variable non-negative.
-					var idx = z.Select((d, i) => 1 / (1 - d / x[i]))
+					double alpha = z.Select((d, i) => 1 / (1 - d / x[i]))
 						.Where((d, i) => Q[i])
 						.Min();
-					double alpha = idx;
 					x = x.Select((d, i) => d + alpha * (z[i] - d)).ToArray();
 
 					// Free variables that fell below tolerance go back to the zero set, and P is
@@ -248,7 +246,7 @@ namespace Lorlevex.TDModule.Equilibrium
 
 		#region GFunctions
 
-		private const double Rgas = 8.314;
+		internal const double Rgas = 8.314;
 
 		/// <summary>
 		/// Total Gibbs energy: each amount times Go plus R·T·ln of its mole fraction within its

@@ -74,11 +74,11 @@ namespace Lorlevex.TDModule.Equilibrium
 	            xElement.Add(new XElement("ElementalCompositions", ElementalCompositions.Select(c => new XElement("Composition",
 	                c.Select(v => v.ToString(CultureInfo.InvariantCulture)).GetSequence(";")))));
 
-            var element1 = CalcMethodOptions.SerializeToXml(options, fileInfo);
+            var optionsElement = CalcMethodOptions.SerializeToXml(options, fileInfo);
             // Renamed so SetDataByXml finds it by this element name whatever the options type
             // writes.
-            element1.Name = "CalcMethodOptions";
-            xElement.Add(element1);
+            optionsElement.Name = "CalcMethodOptions";
+            xElement.Add(optionsElement);
 
 
             return xElement;
@@ -124,7 +124,7 @@ namespace Lorlevex.TDModule.Equilibrium
 						ElementalCompositions = el.Elements("Composition").Select(c => EqUtils.ParseToSequence(c.Value, ";"
 							, str => double.Parse(str, CultureInfo.InvariantCulture)).ToArray()).ToList();
 						break;
-					#region MyRegion
+					#region CalcMethodOptions
 					case "CalcMethodOptions":
                         CalcMethodOptions calcMethodOptions = null;
                         // Failure to build the options aborts loading; a null result keeps the

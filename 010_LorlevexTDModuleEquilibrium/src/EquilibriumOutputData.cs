@@ -129,7 +129,7 @@ namespace Lorlevex.TDModule.Equilibrium
 			double outSumGSpec = 0;
 			double outPressure= 0;
 
-			List<string> output_resultQ = new List<string>();
+			List<string> substanceNames = new List<string>();
 			List<double> output_resultQs = new List<double>();
 
 			string name = xElement.Name.ToString();
@@ -178,7 +178,7 @@ namespace Lorlevex.TDModule.Equilibrium
 								string[] substances = attribute.Value.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 								foreach (string substance in substances)
 								{
-									output_resultQ.Add(substance);
+									substanceNames.Add(substance);
 								}
 								break;
 							case "Amount":
@@ -206,9 +206,9 @@ namespace Lorlevex.TDModule.Equilibrium
 
 			// Pairs names and amounts by position; fewer amounts than names throws an out-of-range
 			// error, and a repeated name throws on Add.
-			for (int i = 0; i < output_resultQ.Count; i++)
+			for (int i = 0; i < substanceNames.Count; i++)
 			{
-				QuantitiesMap.Add(output_resultQ[i], output_resultQs[i]);
+				QuantitiesMap.Add(substanceNames[i], output_resultQs[i]);
 			}
 
 			return true;

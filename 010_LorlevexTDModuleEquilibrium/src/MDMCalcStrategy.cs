@@ -87,10 +87,9 @@ namespace Lorlevex.TDModule.Equilibrium
                 // Расчет симплекс методом
                 double funcResult;
                 double[] qi;
-                double[] se = matrixSvobod;
                 double temperature = temperatures[i];
                 // With any options type other than Simplex53CalcOptions, the as-cast passes null.
-                var composition = EqUtils.Elements2Composition(matrixS, se, matrixV, phasesInt, gi, enGibbs, temperature, out funcResult, out qi, out iterCount,
+                var composition = EqUtils.Elements2Composition(matrixS, matrixSvobod, matrixV, phasesInt, gi, enGibbs, temperature, out funcResult, out qi, out iterCount,
                     str => LogManager.Log(LogLevel.Debug, str), $"T={temperatures[i]} K ", calcOptions as Simplex53CalcOptions);
 
                 funcResult = funcResult/1000;

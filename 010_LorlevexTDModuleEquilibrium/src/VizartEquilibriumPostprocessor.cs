@@ -61,7 +61,7 @@ namespace Lorlevex.TDModule.Equilibrium
            if (!(outputData is EquilibriumOutputData equilibriumOutputData)) return false;
            foreach (var item in equilibriumOutputData)
            {
-               PDictionary<int, double> pres = new PDictionary<int, double>("ReactKoefs");
+               PDictionary<int, double> reactionConversions = new PDictionary<int, double>("ReactKoefs");
 
                foreach (var sub in _keySubstance)
                {
@@ -74,16 +74,16 @@ namespace Lorlevex.TDModule.Equilibrium
                    // Values just above 1 from rounding, e.g. 1.00003, are snapped to exactly 1;
                    // larger excess is kept.
                    if (koef > 1 && koef - 1 < 0.0001) koef = 1;
-                   pres.Add(sub.Key, koef);
+                   reactionConversions.Add(sub.Key, koef);
                }
 
-               PScalar<string> psScalarEn = new PScalar<string>("ExitCode") { Value = item.ExitCode};
+               PScalar<string> exitCodeParameter = new PScalar<string>("ExitCode") { Value = item.ExitCode};
                PScalar<int> psScalarIterCount = new PScalar<int>("IterCount") { Value = item.IterCount };
 
                // Each result adds three parameters, so outputs for several results come out as
                // repeating triples in result order.
-               OutputParameters.Add(pres);
-               OutputParameters.Add(psScalarEn);
+               OutputParameters.Add(reactionConversions);
+               OutputParameters.Add(exitCodeParameter);
                OutputParameters.Add(psScalarIterCount);
            }
            return true;

@@ -32,7 +32,7 @@ namespace Lorlevex.TDModule.Equilibrium
 
         protected override bool DerivedProcess(ITDOutputData outputData)
         {
-            EquilibriumOutputData eqOutputData = (EquilibriumOutputData)(outputData as EquilibriumOutputData);
+            EquilibriumOutputData eqOutputData = outputData as EquilibriumOutputData;
             // Output of another type, or an empty result, publishes nothing and reports failure.
             if (eqOutputData == null || eqOutputData.Count == 0)
                 return false;
@@ -80,7 +80,7 @@ namespace Lorlevex.TDModule.Equilibrium
             if (eqOutputData.Count == 1)
             {
                 group.Add(pDict);
-                OutputParameters.Add((IEnumerable<Parameter>)group, null);
+                OutputParameters.Add(group, null);
             }
             else
             {

@@ -44,7 +44,7 @@ namespace Lorlevex.TDModule.Equilibrium
 
 			var temp = parameters.FirstOrDefault(m => m.Id.Equals("Temperature")) as PScalar<double>;
 			if (temp!=null)
-			    _temperature = (double)temp;
+			    _temperature = temp;
 			else
 				return false;
 
@@ -191,12 +191,11 @@ namespace Lorlevex.TDModule.Equilibrium
 				// QuantityMax for each compound.
 				eCompsLin = Utils.Linspace(compounds.Select(c => c.QuantityMin).ToArray(), compounds.Select(c => c.QuantityMax).ToArray(), nPoints);
 			}
-			List<double[]> eComps = eCompsLin;
 			double[,] matrixS = EqUtils.MatrixS(compounds);
 			List<double[]> eElementaryCompositions = new List<double[]>(nPoints);
 			for (int i = 0; i < nPoints; i++)
 			{
-				eElementaryCompositions.Add(Utils.MatrixMultiplication(matrixS, eComps[i]));
+				eElementaryCompositions.Add(Utils.MatrixMultiplication(matrixS, eCompsLin[i]));
 			}
 			return eElementaryCompositions;
 		}

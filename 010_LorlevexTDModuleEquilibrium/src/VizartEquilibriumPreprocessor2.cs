@@ -423,7 +423,7 @@ namespace Lorlevex.TDModule.Equilibrium
         /// <returns></returns>
         private static List<double[]> ElementalCompositions(List<CompoundEx> compounds, int nPoints)
         {
-            // For one point, Linspace is skipped and the single row is the minimum amounts; smain
+            // For one point, Linspace is skipped and the single row is the minimum amounts; elementalCompositions
             // then holds S multiplied by that vector.
             List<double[]> elemSource = nPoints <= 1 ? new List<double[]>() : Utils.Linspace(
                                             compounds.Select(c => c.QuantityMin).ToArray(),
@@ -436,11 +436,11 @@ namespace Lorlevex.TDModule.Equilibrium
                     .ToArray());
             }
             var s = EqUtils.MatrixS(compounds);
-            var smain = new List<double[]>(nPoints);
+            var elementalCompositions = new List<double[]>(nPoints);
             for (int i = 0; i < nPoints; i++)
-                smain.Add(Utils.MatrixMultiplication(s, elemSource[i]));
+                elementalCompositions.Add(Utils.MatrixMultiplication(s, elemSource[i]));
 
-            return smain;
+            return elementalCompositions;
         }
 
         private List<RecommendedPhase> FindMatchInDb(Compound compound, double temperature, LiterarySource litSource, bool extrapolationAllowed = false,
@@ -451,12 +451,12 @@ namespace Lorlevex.TDModule.Equilibrium
             // only when the substances are fetched.
             if (!DataManager.Instance.ContainsThermData(compound.ChemicalContent, null, new[] { litSource }))
                 return result;
-            var samForm = DataManager.Instance.GetSubstances(compound.ChemicalContent, phase, new[] { litSource});
+            var substances = DataManager.Instance.GetSubstances(compound.ChemicalContent, phase, new[] { litSource});
 
-            if (!samForm.Any())
+            if (!substances.Any())
                 return result;
 
-            foreach (var substance in samForm)
+            foreach (var substance in substances)
             {
                 var thermDataForms = substance.ThermData
                     .GroupBy(td => td.PhaseState.PhaseName)

@@ -47,18 +47,18 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
 
             var resMap = new OutputParameters[cntPoint];
 
-            var bData = new List<int>();
+            var excludedCompounds = new List<int>();
 
             // A compound is excluded if it has a nonzero coefficient for any element whose amount
-            // is zero or negative. bData keeps each excluded compound index once.
+            // is zero or negative. excludedCompounds keeps each excluded compound index once.
             for (int i = 0; i < E.Length; i++)
             {
                 if (E[i] <= 0)
                 {
                     for (int j = 0; j < subTaskData.Count; j++)
                     {
-                        if ((matrixS[i, j] != 0) && (!bData.Contains(j)))
-                            bData.Add(j);
+                        if ((matrixS[i, j] != 0) && (!excludedCompounds.Contains(j)))
+                            excludedCompounds.Add(j);
                     }
                 }
             }
@@ -70,24 +70,24 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
             double[] ENZ;
             double[] giNZ;
             double[,] viNZ;
-            if (bData.Any())
+            if (excludedCompounds.Any())
             {
                 // Rows keep only elements with E > 0 and columns keep only the remaining
                 // compounds. A supplied MatrixV keeps its rows of the remaining compounds;
                 // otherwise the reaction matrix is rebuilt from this reduced S.
-                matrixSNZ = new double[E.Length - E.Where(e => e <= 0).Count(), subTaskData.Count - bData.Count];
-                nameCompNZ = new string[subTaskData.Count - bData.Count];
-                phasesIntNZ = new int[subTaskData.Count - bData.Count];
+                matrixSNZ = new double[E.Length - E.Where(e => e <= 0).Count(), subTaskData.Count - excludedCompounds.Count];
+                nameCompNZ = new string[subTaskData.Count - excludedCompounds.Count];
+                phasesIntNZ = new int[subTaskData.Count - excludedCompounds.Count];
                 gibbsNZ = new Dictionary<int, List<double>>();
                 ENZ = E.Where(e => e > 0).ToArray();
-                giNZ = new double[subTaskData.Count - bData.Count];
-                viNZ = new double[subTaskData.Count - bData.Count, matrixV.GetLength(1)];
+                giNZ = new double[subTaskData.Count - excludedCompounds.Count];
+                viNZ = new double[subTaskData.Count - excludedCompounds.Count, matrixV.GetLength(1)];
                 // k counts the compounds skipped so far, so i - k is the compound's column in the
                 // reduced arrays.
                 int k = 0;
                 for (int i = 0; i < subTaskData.Count; i++)
                 {
-                    if (bData.Contains(i))
+                    if (excludedCompounds.Contains(i))
                     {
                         k++;
                         continue;
@@ -170,23 +170,23 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
             int iter;
             var op = calcOptions as LogCoordCalcOptions;
             int cntIter = 0;
-            string cntrol = "ok";
-            PointData IData = new PointData() { vi = vi, no = EqUtils.InitialComposition1(matrixS, E), gi = gi, Go = G, ph = phasesInt, T = t };
+            string exitCode = "ok";
+            PointData pointData = new PointData() { vi = vi, no = EqUtils.InitialComposition1(matrixS, E), gi = gi, Go = G, ph = phasesInt, T = t };
 
 
             // While m is all false, compositions are no + vi·x with x as plain reaction
             // coordinates. mbuf keeps that all-false mask for the later conversions.
-            var m = new bool[IData.no.Length]; //на первом этапе считаем все вещества содержащимися в системе
+            var m = new bool[pointData.no.Length]; //на первом этапе считаем все вещества содержащимися в системе
 
             for (int i = 0; i < m.Length; i++)
             { m[i] = false; }
-            var mbuf = new bool[IData.no.Length];
+            var mbuf = new bool[pointData.no.Length];
             Array.Copy(m, mbuf, m.Length);
 
             // tBound returns the amount of negativity while any amount is below zero. Otherwise it
             // returns -(smallest kDistM ratio)², which rewards points far from every zero
             // boundary.
-            TargetFunction tFunction = x0 => tBound(x0, m, IData); // строим первое приближение
+            TargetFunction tFunction = x0 => tBound(x0, m, pointData); // строим первое приближение
             int n = vi.GetLength(1);
             double[] z = new double[n];
             for (int i = 0; i < n; i++) z[i] = 0.0d;
@@ -213,7 +213,7 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
             // reached.
             if (x >= 0)
             {
-                cntrol = "could not find initial approximation";
+                exitCode = "could not find initial approximation";
             }
             else
             {
@@ -221,15 +221,15 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
                 calcOptions0.MaxIter -= iter;
                 cntIter += iter;
 
-                tFunction = x0 => GFunction(Coord2Composition(IData.no, IData.vi, x0), IData);
+                tFunction = x0 => GFunction(Coord2Composition(pointData.no, pointData.vi, x0), pointData);
                 // The simplex stops and returns false as soon as a trial point yields a negative
                 // amount. nnx is then the last inside point followed by the offending point.
-                TestFunction testFunction = x0 => Deviation(x0, m, IData) == 0;
+                TestFunction testFunction = x0 => Deviation(x0, m, pointData) == 0;
                 calcOptions0.ey = op.Eyf;
                 var r = Simplex804(tFunction, testFunction, calcOptions0, out nnx, out x, out iter);
                 if (r)
                 {
-                    cntrol = "ok on zero stage";
+                    exitCode = "ok on zero stage";
                 }
                 else
                 {
@@ -241,16 +241,16 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
                     {
                         // Steps from the last inside point toward the offending one by half the
                         // distance to the nearest zero boundary.
-                        var nn1 = new double[IData.no.Length];
+                        var nn1 = new double[pointData.no.Length];
                         double[] nn0;
-                        Coord2CompositionE(nnx[0], m, IData, out nn0);
-                        Coord2CompositionE(nnx[1], m, IData, out nn1);
+                        Coord2CompositionE(nnx[0], m, pointData, out nn0);
+                        Coord2CompositionE(nnx[1], m, pointData, out nn1);
                         double[] delta = nn1.Select((x0, i) => x0 - nn0[i]).ToArray();
-                        var k = kDist(nn0, delta, mbuf, IData).Min()/2;
-                        if (double.IsInfinity(k)) { cntrol = "k = inf"; break; }
+                        var k = kDist(nn0, delta, mbuf, pointData).Min()/2;
+                        if (double.IsInfinity(k)) { exitCode = "k = inf"; break; }
                         double[] nn2 = nn0.Select((x0, i) => x0 + k * delta[i]).ToArray();
                         double[] ny2;
-                        double[] nx2 = Coord2CompositionE(nn2, mbuf, IData, out ny2);
+                        double[] nx2 = Coord2CompositionE(nn2, mbuf, pointData, out ny2);
                         bool negativeComposition = false;
                         // Each halving of k counts against the shared iteration budget. The loop
                         // gives up once the budget runs out or k falls below double.Epsilon.
@@ -258,12 +258,12 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
                         {
                             k /= 2;
                             nn2 = nn0.Select((x0, i) => x0 + k * delta[i]).ToArray();
-                            nx2 = Coord2CompositionE(nn2, mbuf, IData, out ny2);
+                            nx2 = Coord2CompositionE(nn2, mbuf, pointData, out ny2);
                             cntIter++;
                             calcOptions0.MaxIter--;
                             if ((calcOptions0.MaxIter < 0) || (k < double.Epsilon))
                             {
-                                cntrol = "negative composition";
+                                exitCode = "negative composition";
                                 negativeComposition = true;
                                 break;
                             }
@@ -274,43 +274,43 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
                         // The compounds chosen here become the basis. The search then works on the
                         // logs of their amounts, so those amounts can approach zero without
                         // becoming negative.
-                        var d2 = SelFaces(kDistM(nn2, IData.vi, mbuf, IData), IData);
+                        var d2 = SelFaces(kDistM(nn2, pointData.vi, mbuf, pointData), pointData);
 
                         for (int i = 0; i < m.Length; i++)
                         { m[i] = d2.Contains(i); }
 
-                        var dm1 = SelectColumns(IData.vi, m);
+                        var dm1 = SelectColumns(pointData.vi, m);
                         var im = Lorlevex.Ixrivo.Framework.Mathematics.Matrix.Matrix.inverseA(dm1);
-                        IData.vinv = new double[dm1.GetLength(0), dm1.GetLength(1)];
+                        pointData.vinv = new double[dm1.GetLength(0), dm1.GetLength(1)];
                         for (int i = 0; i < im.GetLength(0); i++)
                         {
                             for (int j = 0; j < im.GetLength(1); j++)
                             {
-                                IData.vinv[i, j] = (double)im.GetValue(i, j);
+                                pointData.vinv[i, j] = (double)im.GetValue(i, j);
                             }
                         }
                         // Solves for the reaction coordinates that zero every basis amount. The
                         // composition at that point becomes the new reference no, and
                         // Coord2CompositionE then maps log amounts through vinv relative to it.
-                        var b = SelectColumns(IData.no, m).Select(no => -no).ToArray();
+                        var b = SelectColumns(pointData.no, m).Select(no => -no).ToArray();
 
                         if (!Utils.Gauss(dm1, b, ref gaussSolution))
                         {
-                            cntrol = ("system inconsistent");
+                            exitCode = ("system inconsistent");
                             break;
                         }
 
-                        IData.no = Coord2CompositionE(gaussSolution, mbuf, IData, out ny2);
+                        pointData.no = Coord2CompositionE(gaussSolution, mbuf, pointData, out ny2);
                         // A zero basis amount would give log = -infinity, so it is replaced by
                         // -30, which is about 9.4e-14.
                         calcOptions0.x0 = SelectColumns(nx2, m).Select(x0 => Math.Log(x0)).Select(x0 => double.IsNegativeInfinity(x0) ? -30 : x0).ToArray();
 
                         // A non-empty return is a failure status. On success, calcOptions0.t
                         // receives the simplex edge length.
-                        var stepResult = InitialStep(calcOptions0, m, IData, out iter, out calcOptions0.t);
+                        var stepResult = InitialStep(calcOptions0, m, pointData, out iter, out calcOptions0.t);
                         if (stepResult.Length > 0)
                         {
-                            cntrol = stepResult;
+                            exitCode = stepResult;
                             break;
                         }
 
@@ -320,8 +320,8 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
                         // The penalty exp(x² - 1600) is negligible until |x| nears 40. For
                         // example, it is 1 at x = 40 and e^81 at x = 41, which keeps the log
                         // coordinates bounded.
-                        tFunction = x0 => { double[] y; return GFunction(Coord2CompositionE(x0, m, IData, out y), IData) + x0.Sum(xx => Math.Exp(xx * xx - 1600)); };
-                        testFunction = x0 => Deviation(x0, m, IData) == 0;
+                        tFunction = x0 => { double[] y; return GFunction(Coord2CompositionE(x0, m, pointData, out y), pointData) + x0.Sum(xx => Math.Exp(xx * xx - 1600)); };
+                        testFunction = x0 => Deviation(x0, m, pointData) == 0;
 
                         r = Simplex804(tFunction, testFunction, calcOptions0, out nnx, out x, out iter);
                         calcOptions0.MaxIter -= iter;
@@ -330,7 +330,7 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
                 }
             }
             double[] coordinates;
-            var xtx = Coord2CompositionE(nnx[0], m, IData, out coordinates);
+            var xtx = Coord2CompositionE(nnx[0], m, pointData, out coordinates);
             var result = new OutputParameters()
             {
                 EnergGibbs = x / 1000,
@@ -339,7 +339,7 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
                 Temperature = t,
                 CoordinatesReact = coordinates.ToList(),
                 IterCount = cntIter,
-                ExitCode = cntrol
+                ExitCode = exitCode
             };
             // Filled with the amounts of the compounds actually solved. OptimLogCoord adds the
             // excluded ones afterwards.
@@ -363,7 +363,7 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
         /// amounts are then set directly to exp(x) so the round trip through the matrix does not
         /// perturb them.
         /// </summary>
-        private static double[] Coord2CompositionE(double[] x, bool[] m, PointData IData, out double[] e)
+        private static double[] Coord2CompositionE(double[] x, bool[] m, PointData pointData, out double[] e)
         {
             if (m.Any(mi => mi))
             {
@@ -373,19 +373,19 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
                 {
                     if (m[i])
                     {
-                         temp[k] = Math.Exp(x[k]) - IData.no[i]; 
+                         temp[k] = Math.Exp(x[k]) - pointData.no[i]; 
                         k++;
                     }
 
 
                 }
-                e = Utils.MatrixMultiplication(IData.vinv, temp);
+                e = Utils.MatrixMultiplication(pointData.vinv, temp);
             }
             else
             {
                 e = x;
             }
-            double[] result = Coord2Composition(IData.no, IData.vi, e);
+            double[] result = Coord2Composition(pointData.no, pointData.vi, e);
               if (m.Any(mi => mi))
             {
                 var k = 0;
@@ -463,12 +463,11 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
         /// Returns the sum of the magnitudes of the negative amounts, so 0 means every amount is
         /// non-negative.
         /// </summary>
-        private static double Deviation(double[] x, bool[] m, PointData IData)
+        private static double Deviation(double[] x, bool[] m, PointData pointData)
         {
             double[] t;
         
-            double s = -Coord2CompositionE(x, m, IData, out t).Where(n => n < 0).Sum();
-            return s;
+            return -Coord2CompositionE(x, m, pointData, out t).Where(n => n < 0).Sum();
         }
 
         private static double Deviation(double[] ni)
@@ -480,25 +479,24 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
         /// Gives, for each compound, the multiple of the step ev at which its amount reaches zero.
         /// Negative or NaN results become +infinity, so Min() picks the nearest reachable boundary.
         /// </summary>
-        private static double[] kDist(double[] e0, double[] ev, bool[] m, PointData IData)
+        private static double[] kDist(double[] e0, double[] ev, bool[] m, PointData pointData)
         {
             double[] temp;
-            var ni0 = Coord2CompositionE(e0, m, IData, out temp);
-            var n = new double[IData.vi.GetLength(0)];
+            var ni0 = Coord2CompositionE(e0, m, pointData, out temp);
+            var n = new double[pointData.vi.GetLength(0)];
 
 
-            for (int i = 0; i < IData.vi.GetLength(0); i++)
+            for (int i = 0; i < pointData.vi.GetLength(0); i++)
             {
                 n[i] = 0;
-                for (int j = 0; j < IData.vi.GetLength(1); j++)
+                for (int j = 0; j < pointData.vi.GetLength(1); j++)
                 {
-                    n[i] += ev[j] * IData.vi[i, j];
+                    n[i] += ev[j] * pointData.vi[i, j];
                 }
             }
 
-            var k= ni0.Select((x, i) => (-x / n[i])).
+            return ni0.Select((x, i) => (-x / n[i])).
                 Select(x=> (x < 0 || double.IsNaN(x) ? double.PositiveInfinity : x)).ToArray();
-            return k;
 
         }
 
@@ -506,32 +504,31 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
         /// With ev = vi, this is each amount divided by the squared norm of that compound's row in
         /// vi. Smaller values mark compounds closer to their zero face.
         /// </summary>
-        private static double[] kDistM(double[] e0, double[,] ev, bool[] m, PointData IData)
+        private static double[] kDistM(double[] e0, double[,] ev, bool[] m, PointData pointData)
         {
             double[] temp;
-            var ni0 = Coord2CompositionE(e0, m, IData, out temp);
-            var n = new double[IData.vi.GetLength(0)];
+            var ni0 = Coord2CompositionE(e0, m, pointData, out temp);
+            var n = new double[pointData.vi.GetLength(0)];
 
 
-            for (int i = 0; i < IData.vi.GetLength(0); i++)
+            for (int i = 0; i < pointData.vi.GetLength(0); i++)
             {
                 n[i] = 0;
                 for (int j = 0; j < ev.GetLength(1); j++)
                 {
-                    n[i] += ev[i, j] * IData.vi[i, j];
+                    n[i] += ev[i, j] * pointData.vi[i, j];
                 }
             }
 
-            var k = ni0.Select((x, i) => (x / n[i])).
+            return ni0.Select((x, i) => (x / n[i])).
                 Select(x => (x < 0 || double.IsNaN(x) ? double.PositiveInfinity : x)).ToArray();
-            return k;
         }
 
-        private static double tBound(double[] x0, bool[] m, PointData IData)
+        private static double tBound(double[] x0, bool[] m, PointData pointData)
         {
-            var u = Deviation(x0, m, IData);
+            var u = Deviation(x0, m, pointData);
             if (u > 0) return u;
-            var u1 = kDistM(x0, IData.vi, m, IData).Min();
+            var u1 = kDistM(x0, pointData.vi, m, pointData).Min();
             return -u1 * u1;
         }
 
@@ -540,37 +537,37 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
         /// rows of vi are linearly independent, moving dependent rows to the end. The first
         /// column-count indices of the reordered list are returned.
         /// </summary>
-        private static List<int> SelFaces(double[] k, PointData IData)
+        private static List<int> SelFaces(double[] k, PointData pointData)
         {
-            var nott = new List<KeyValuePair<int, double>>();
+            var indexedDistances = new List<KeyValuePair<int, double>>();
 
             for (int i = 0; i < k.Length; i++)
             {
-                nott.Add(new KeyValuePair<int, double>(i, k[i]));
+                indexedDistances.Add(new KeyValuePair<int, double>(i, k[i]));
             }
 
             // The comparison uses signs rather than a cast difference. Two infinities compare as
             // equal because their difference is NaN.
-            nott.Sort((p1, p2) => (p1.Value - p2.Value) > 0 ? 1 : ((p1.Value - p2.Value) < 0 ? -1 : 0));
+            indexedDistances.Sort((p1, p2) => (p1.Value - p2.Value) > 0 ? 1 : ((p1.Value - p2.Value) < 0 ? -1 : 0));
 
-            var t = nott.Select(kvp => kvp.Key).ToList();
+            var t = indexedDistances.Select(kvp => kvp.Key).ToList();
 
             var A = new List<double[]>();
 
-            for (var i = 0; i < IData.vi.GetLength(0); i++)
+            for (var i = 0; i < pointData.vi.GetLength(0); i++)
             {
-                A.Add(new double[IData.vi.GetLength(1)]);
-                for (var j = 0; j < IData.vi.GetLength(1); j++)
+                A.Add(new double[pointData.vi.GetLength(1)]);
+                for (var j = 0; j < pointData.vi.GetLength(1); j++)
                 {
-                    A[i][j] = IData.vi[t[i], j];
+                    A[i][j] = pointData.vi[t[i], j];
                 }
             }
 
 
             // Pivot tolerance is machine epsilon times the number of compounds.
-            var eps2 = 2.2204460492503131E-16 * IData.vi.GetLength(0);
+            var eps2 = 2.2204460492503131E-16 * pointData.vi.GetLength(0);
 
-            for (int i = 0; i < Math.Min(IData.vi.GetLength(0), IData.vi.GetLength(1)); i++)
+            for (int i = 0; i < Math.Min(pointData.vi.GetLength(0), pointData.vi.GetLength(1)); i++)
             {
                 if (Math.Abs(A[i][i]) <= eps2)  // ставим нужную строку на место
                 {
@@ -586,12 +583,12 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
                         index = A[i].TakeWhile(d => (Math.Abs(d) <= eps2)).Count();
                         if (index >= A[i].Length)
                         {
-                            var ttt = A[i];
+                            var movedRow = A[i];
                             A.RemoveAt(i);
-                            A.Add(ttt);
-                            var uu = t[i];
+                            A.Add(movedRow);
+                            var movedIndex = t[i];
                             t.RemoveAt(i);
-                            t.Add(uu);
+                            t.Add(movedIndex);
 
                             k2--;
                         }
@@ -619,7 +616,7 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
                 }
             }
 
-            return t.Take(IData.vi.GetLength(1)).ToList();
+            return t.Take(pointData.vi.GetLength(1)).ToList();
         }
 
         /// <summary>
@@ -627,10 +624,10 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
         /// each axis) give non-negative amounts. Returns "" on success and a status string
         /// otherwise.
         /// </summary>
-        private static string InitialStep(CalcOptions op, bool[] m, PointData IData, out int iter, out double t)
+        private static string InitialStep(CalcOptions op, bool[] m, PointData pointData, out int iter, out double t)
         {
             t = 1;
-            int n = IData.vi.GetLength(1);
+            int n = pointData.vi.GetLength(1);
             var t0 = new double[n, n + 1];
 
             for (int j = 0; j < n; j++)
@@ -639,7 +636,7 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
                 t0[j, j + 1] = 1;
             }
 
-            double d = Deviation(op.x0, m, IData);
+            double d = Deviation(op.x0, m, pointData);
             iter = 1;
             if (d > 0)
                 return "x0 out of bounds";
@@ -653,7 +650,7 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
                 {
                     for (int i = 0; i < n; i++)
                         x0[i] = t0[i, j] * t + op.x0[i];
-                    d += Deviation(x0, m, IData);
+                    d += Deviation(x0, m, pointData);
 
                     if (d > 0)
                         break;
@@ -729,21 +726,21 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
         /// Total Gibbs energy Σ nᵢ(G°ᵢ + 8.314·T·ln|xᵢ·giᵢ|), where xᵢ is the mole fraction within
         /// the compound's phase. Compounds with zero amount contribute nothing.
         /// </summary>
-        private static double GFunction(double[] ni, PointData IData)
+        private static double GFunction(double[] ni, PointData pointData)
         {
-            double[] ns = new double[IData.ph.Max() + 1];
+            double[] ns = new double[pointData.ph.Max() + 1];
 
             for (int i = 0; i < ns.Length; i++)
                 ns[i] = 0;
 
             for (int i = 0; i < ni.Length; i++)
-                ns[IData.ph[i]] += ni[i];
+                ns[pointData.ph[i]] += ni[i];
 
             double d = 0;
             for (int i = 0; i < ni.Length; i++)
             {
-                var a = ni[i] / ns[IData.ph[i]] * IData.gi[i];
-                d += ni[i] != 0 ? (IData.Go[i] + 8.314 * IData.T * Math.Log(Math.Abs(a))) * ni[i] : 0;
+                var a = ni[i] / ns[pointData.ph[i]] * pointData.gi[i];
+                d += ni[i] != 0 ? (pointData.Go[i] + EqUtils.Rgas * pointData.T * Math.Log(Math.Abs(a))) * ni[i] : 0;
             }
 
             return d;
@@ -791,26 +788,26 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
                 {
                     xn[j] += x[i][j];
                 }
-                xn[j] /= (double)(op.n + 1);
+                xn[j] /= (op.n + 1);
             }
             double fxn = target(xn);
-            var ex = nf.Select((fi, i) => Math.Abs((fi - fxn) / vLength(x[i], xn))).Max();
-            var ey = x.Select(xi => vLength(xi, xn)).Max();
+            var maxValueSlope = nf.Select((fi, i) => Math.Abs((fi - fxn) / vLength(x[i], xn))).Max();
+            var maxVertexDistance = x.Select(xi => vLength(xi, xn)).Max();
             var vbuff = new List<double[]>();
 
-            double m = double.NaN,
-                m2 = double.NaN,
-                fmax = double.PositiveInfinity;
+            double fTrial = double.NaN,
+                fWorst = double.NaN,
+                fBest = double.PositiveInfinity;
             int l1 = 0, l2 = 0;
             // Stops on convergence in both values and positions, or when all values equal the
             // centroid's, or when the last trial repeats both the centroid value and the worst
             // value.
-            while ((ex > op.ey || ey > op.ex || fmax > op.fmin) && (!nf.All(fi => (fi == fxn)) && (m != fxn || fxn != m2)))
+            while ((maxValueSlope > op.ey || maxVertexDistance > op.ex || fBest > op.fmin) && (!nf.All(fi => (fi == fxn)) && (fTrial != fxn || fxn != fWorst)))
             {
-                // fmax receives the lowest vertex value and m2 the highest; l2 marks the vertex
+                // fBest receives the lowest vertex value and fWorst the highest; l2 marks the vertex
                 // being replaced.
-                fmax = MinIdx(nf, out l1);
-                m2 = MaxIdx(nf, out l2);
+                fBest = MinIdx(nf, out l1);
+                fWorst = MaxIdx(nf, out l2);
                 for (int j = 0; j < op.n; j++)
                 {
                     xn[j] = 0;
@@ -836,11 +833,11 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
                     fx.Add(xp);
                     return false;
                 }
-                m = target(xp);
+                fTrial = target(xp);
 
                 iter++;
 
-                if (m < fmax)
+                if (fTrial < fBest)
                 {
                     var we = vStretch(xn.Select((xi, i) => op.g * (xp[i] - xi)).ToArray(), t, op.ka, op.kb);
                     var xs = xn.Select((xi, i) => xi + we[i]).ToArray();
@@ -852,7 +849,7 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
                     }
                     var fxs = target(xs);
                     iter++;
-                    if (fxs < m)
+                    if (fxs < fTrial)
                     {
                         Array.Copy(xs, x[l2], op.n);
                         nf[l2] = fxs;
@@ -860,10 +857,10 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
                     else
                     {
                         Array.Copy(xp, x[l2], op.n);
-                        nf[l2] = m;
+                        nf[l2] = fTrial;
                     }
                 }
-                else if (m >= m2)
+                else if (fTrial >= fWorst)
                 {
                     var wc = vStretch(xn.Select((xi, i) => op.b * (x[l2][i] - xi)).ToArray(), t, op.ka, op.kb);
                     var xZv = xn.Select((xi, i) => xi + wc[i]).ToArray();
@@ -880,7 +877,7 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
                 else
                 {
                     Array.Copy(xp, x[l2], op.n);
-                    nf[l2] = m;
+                    nf[l2] = fTrial;
                 }
                 // Running out of iterations still returns true with the current best vertex.
                 if (iter >= op.MaxIter)
@@ -889,8 +886,8 @@ namespace Lorlevex.TDModule.Equilibrium.Source.CalcStrategy
                     fy = nf[l1];
                     return true;
                 }
-                ex = nf.Select((fi, i) => Math.Abs((fi - fxn) / vLength(x[i], xn))).Max();
-                ey = x.Select(xi => vLength(xi, xn)).Max();
+                maxValueSlope = nf.Select((fi, i) => Math.Abs((fi - fxn) / vLength(x[i], xn))).Max();
+                maxVertexDistance = x.Select(xi => vLength(xi, xn)).Max();
             }
             fx.Add(x[l1]);
             fy = nf[l1];
