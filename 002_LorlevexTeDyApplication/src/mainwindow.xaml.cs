@@ -47,7 +47,7 @@ namespace Lorlevex.TeDy.Application {
       Ixrivo.Framework.Chemistry.Compound.UseCompoundsDb = false;
       tedy.Initialize();
       var mainControl = new MainUserControl {TeDyInstance = tedy};
-      ((IxrivoUserControl)mainControl).BuildContent();
+      mainControl.BuildContent();
       Content = mainControl;
       this.Title = Properties.Resources.MaintWindowTitle;
     }

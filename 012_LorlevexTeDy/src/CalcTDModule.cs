@@ -173,8 +173,8 @@ namespace Lorlevex.TeDy
                 {
                     // The filter drops variants whose Id, ignoring case, is already in Variants,
                     // so the first folder listing an Id wins.
-                    var var = Util.SearchVariantInfos(new DirectoryInfo(projDir), vi => Variants.FirstOrDefault(vi2 => vi2.Id.ToLower() == vi.Id.ToLower()) == null);
-                    foreach (var v in var)
+                    var foundVariants = Util.SearchVariantInfos(new DirectoryInfo(projDir), vi => Variants.FirstOrDefault(vi2 => vi2.Id.ToLower() == vi.Id.ToLower()) == null);
+                    foreach (var v in foundVariants)
                     {
                         Variants.Add(v);
                     }

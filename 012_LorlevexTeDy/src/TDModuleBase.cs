@@ -239,12 +239,12 @@ namespace Lorlevex.TeDy
             {
                 return false;
             }
-            XAttribute handlerTypeXA = xElement.Attribute("ModuleId");
-            if (handlerTypeXA == null || String.IsNullOrEmpty(handlerTypeXA.Value))
+            XAttribute moduleIdAttribute = xElement.Attribute("ModuleId");
+            if (moduleIdAttribute == null || String.IsNullOrEmpty(moduleIdAttribute.Value))
             {
                 return false;
             }
-            ModuleId = handlerTypeXA.Value;
+            ModuleId = moduleIdAttribute.Value;
             
             foreach (Parameter element in XmlHelper.ExtractSequence<Parameter>(xElement, file))
             {

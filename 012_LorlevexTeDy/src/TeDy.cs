@@ -332,19 +332,19 @@ namespace Lorlevex.TeDy
 
       // A cache hit reuses the same task and processor objects from the previous call with these
       // names.
-      object[] parametrs = null;
+      object[] cachedEntry = null;
       if (allowCache)
-        parametrs = GetFromCache(moduleId, preprocessorName, postprocessorName);
+        cachedEntry = GetFromCache(moduleId, preprocessorName, postprocessorName);
 
       ITDModuleTask<ITDInputData, ITDOutputData> tdTask;
       IPreprocessor<ITDInputData> preprocessor;
       BasePostprocessor postprocessor;
 
-      if (parametrs != null)
+      if (cachedEntry != null)
       {
-        tdTask = (ITDModuleTask<ITDInputData, ITDOutputData>)parametrs[0];
-        preprocessor = (IPreprocessor<ITDInputData>)parametrs[1];
-        postprocessor = (BasePostprocessor)parametrs[2];
+        tdTask = (ITDModuleTask<ITDInputData, ITDOutputData>)cachedEntry[0];
+        preprocessor = (IPreprocessor<ITDInputData>)cachedEntry[1];
+        postprocessor = (BasePostprocessor)cachedEntry[2];
       }
       else
       {
