@@ -128,9 +128,7 @@ namespace Lorlevex.Ixrivo.Framework.Base.UI
 
             // With the default OnLoad cache the image is fully decoded when first loaded, so the
             // resource stream is not held afterwards.
-            var image = new BitmapImage(new Uri(uriStr, UriKind.Relative)) {CacheOption = cacheOption};
-
-            return image;
+            return new BitmapImage(new Uri(uriStr, UriKind.Relative)) {CacheOption = cacheOption};
         }
 
         #endregion
@@ -245,7 +243,7 @@ namespace Lorlevex.Ixrivo.Framework.Base.UI
         }
 
         /// <summary>
-        ///     Fills ItemsControl by collection of values. Use toString() or label resolver to create comoboboxitem contents.
+        ///     Fills ItemsControl by collection of values. Use toString() or label resolver to create ComboBoxItem contents.
         /// </summary>
         /// <typeparam name="T">Type of values to be loaded into ItemsControl.</typeparam>
         /// <param name="itemsControl">Target ItemsControl.</param>
@@ -427,10 +425,10 @@ namespace Lorlevex.Ixrivo.Framework.Base.UI
         #region Bitmap
 
         /// <summary>
-        ///     Converts WPF control to System.Drawin.Bitmap.
+        ///     Converts WPF control to System.Drawing.Bitmap.
         /// </summary>
         /// <param name="fe">WPF control to be converted.</param>
-        /// <returns>System.Drawin.Bitmap</returns>
+        /// <returns>System.Drawing.Bitmap</returns>
         public static Bitmap GetBitmap(this FrameworkElement fe)
         {
             // Save current canvas transform
@@ -479,11 +477,11 @@ namespace Lorlevex.Ixrivo.Framework.Base.UI
         }
 
         /// <summary>
-        ///     Converts System.Drawin.Bitmap to BitmapImage needed by WPF controls
+        ///     Converts System.Drawing.Bitmap to BitmapImage needed by WPF controls
         /// </summary>
-        /// <param name="bitmap">Incoming System.Drawin.Bitmap.</param>
+        /// <param name="bitmap">Incoming System.Drawing.Bitmap.</param>
         /// <param name="resizeFactor">Resize factor (1 is no resize).</param>
-        /// <returns>Imade for ImageSourse of WPF control.</returns>
+        /// <returns>Imade for ImageSource of WPF control.</returns>
         public static BitmapImage Bitmap2BitmapImage(this Bitmap bitmap, int resizeFactor = 1)
         {
             using (var memory = new MemoryStream())
@@ -595,7 +593,7 @@ namespace Lorlevex.Ixrivo.Framework.Base.UI
         /// <summary>
         ///     Generates grid of buttons.
         /// </summary>
-        /// <typeparam name="T">Type of elements inside IEnummerable.</typeparam>
+        /// <typeparam name="T">Type of elements inside IEnumerable.</typeparam>
         /// <param name="elements">Set of elements, that mast be visualized as buttons.</param>
         /// <param name="clickHanlder">Event handler for all buttons. Use <see cref="FrameworkElement.Tag" /> to find corresponding object from incoming elements, if needed.</param>
         /// <param name="labelProvider">Lambda method to form label for incoming element to be used as button content. If not used - toString method is used.</param>
@@ -784,9 +782,7 @@ namespace Lorlevex.Ixrivo.Framework.Base.UI
                 ReportError("Исходные данные заданы не полностью");
             }
 
-            var res = CommonUtil.TryParse(text, ref val);
-
-            return res;
+            return CommonUtil.TryParse(text, ref val);
         }
 
         /// <summary>
