@@ -72,7 +72,7 @@ namespace Lorlevex.TDModule.Database.UI
             }
         }
 
-        private DataManager instance = DataManager.Instance;
+        private DataManager _dataManager = DataManager.Instance;
         private List<Substances> _substances = new List<Substances>();
 
         /// <summary>
@@ -126,9 +126,9 @@ namespace Lorlevex.TDModule.Database.UI
             {
                 // Rows are matched by formula, and each phase and source gets its own series through
                 // subName. A formula with rows in two phases or two sources gives two curves.
-                foreach (var yi in instance.ThermDataSource.Where(o => o.Substances.Formula == item.Formula))
+                foreach (var row in _dataManager.ThermDataSource.Where(o => o.Substances.Formula == item.Formula))
                 {
-                    var subName = item.Formula + " " + yi.PhaseState.PhaseName + " " + yi.SourceInform.NameSource;
+                    var subName = item.Formula + " " + row.PhaseState.PhaseName + " " + row.SourceInform.NameSource;
                     // This starts at 0, not null. If the Y header matches no case, every point
                     // gets Y = 0. The header strings must match the list in
                     // WorkWithGraph.DerivedBuildContent exactly, including the "∆" character.
@@ -137,56 +137,56 @@ namespace Lorlevex.TDModule.Database.UI
                     {
                         case "T":
                             // T has no null state, so a T axis never drops a point.
-                            selectedValueY = (double)yi.T;
+                            selectedValueY = (double)row.T;
                             break;
                         case "Cp":
-                            selectedValueY = yi.Cp;
+                            selectedValueY = row.Cp;
                             break;
                         case "(G-H298)/T":
-                            selectedValueY = yi.GibbsEnergyFunction;
+                            selectedValueY = row.GibbsEnergyFunction;
                             break;
                         case "H":
-                            selectedValueY = yi.H;
+                            selectedValueY = row.H;
                             break;
                         case "H-H298":
-                            selectedValueY = yi.EnthalpyIncrement;
+                            selectedValueY = row.EnthalpyIncrement;
                             break;
                         case "G":
-                            selectedValueY = yi.G;
+                            selectedValueY = row.G;
                             break;
                         case "∆Hf":
-                            selectedValueY = yi.DeltaHf;
+                            selectedValueY = row.DeltaHf;
                             break;
                         case "lg(Kf)":
-                            selectedValueY = yi.logKf;
+                            selectedValueY = row.logKf;
                             break;
                     }
                     // An X header that matches no case adds no points, and the plot stays empty.
                     switch (selectedHeaderX) // какое значение по оси может быть выбрано
                     {
                         case "T":
-                            action((double)yi.T, selectedValueY, subName);
+                            action((double)row.T, selectedValueY, subName);
                             break;
                         case "Cp":
-                            action(yi.Cp, selectedValueY, subName);
+                            action(row.Cp, selectedValueY, subName);
                             break;
                         case "(G-H298)/T":
-                            action(yi.GibbsEnergyFunction, selectedValueY, subName);
+                            action(row.GibbsEnergyFunction, selectedValueY, subName);
                             break;
                         case "H":
-                            action(yi.H, selectedValueY, subName);
+                            action(row.H, selectedValueY, subName);
                             break;
                         case "H-H298":
-                            action(yi.EnthalpyIncrement, selectedValueY, subName);
+                            action(row.EnthalpyIncrement, selectedValueY, subName);
                             break;
                         case "G":
-                            action(yi.G, selectedValueY, subName);
+                            action(row.G, selectedValueY, subName);
                             break;
                         case "∆Hf":
-                            action(yi.DeltaHf, selectedValueY, subName);
+                            action(row.DeltaHf, selectedValueY, subName);
                             break;
                         case "lg(Kf)":
-                            action(yi.logKf, selectedValueY, subName);
+                            action(row.logKf, selectedValueY, subName);
                             break;
                     }
                 }

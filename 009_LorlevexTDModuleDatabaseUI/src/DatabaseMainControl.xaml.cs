@@ -82,9 +82,9 @@ namespace Lorlevex.TDModule.Database.UI
             // Order matters. BildingGraph's constructor reads dm.Children[0] as WorkWithGraph, and
             // WorkWithGraph reads Children[1] as BildingGraph. BuildContent fills the combo boxes
             // before the panel is shown.
-            var settingUp = new WorkWithGraph(this);
-            settingUp.BuildContent();
-            this.dm.Children.Add(settingUp);
+            var workWithGraph = new WorkWithGraph(this);
+            workWithGraph.BuildContent();
+            this.dm.Children.Add(workWithGraph);
 
             this.dm.Children.Add(new BildingGraph(this));
             this.dm.DockFill = true;

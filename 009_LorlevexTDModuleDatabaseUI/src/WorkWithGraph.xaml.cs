@@ -62,20 +62,20 @@ namespace Lorlevex.TDModule.Database.UI
 
             // These strings are the switch keys in BildingGraph.CreatingGraphs and must be changed
             // together with them. An unknown X gives no points, and an unknown Y gives zeros.
-            var uDictList = new List<string>();
-            uDictList.Add("T");
-            uDictList.Add("Cp");
-            uDictList.Add("(G-H298)/T");
-            uDictList.Add("H");
-            uDictList.Add("H-H298");
-            uDictList.Add("G");
-            uDictList.Add("∆Hf");
-            uDictList.Add("lg(Kf)");
+            var axisQuantities = new List<string>();
+            axisQuantities.Add("T");
+            axisQuantities.Add("Cp");
+            axisQuantities.Add("(G-H298)/T");
+            axisQuantities.Add("H");
+            axisQuantities.Add("H-H298");
+            axisQuantities.Add("G");
+            axisQuantities.Add("∆Hf");
+            axisQuantities.Add("lg(Kf)");
 
-            foreach (var enumerator in uDictList)
+            foreach (var quantity in axisQuantities)
             {
-                this.axisX.Items.Add(enumerator);
-                this.axisY.Items.Add(enumerator);
+                this.axisX.Items.Add(quantity);
+                this.axisY.Items.Add(quantity);
             }
 
             return true;
