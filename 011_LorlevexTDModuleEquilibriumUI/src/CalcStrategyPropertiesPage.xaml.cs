@@ -109,28 +109,28 @@ namespace Lorlevex.TDModule.Equilibrium.UI
 
         public override bool SetDataByXml(System.Xml.Linq.XElement xElement, FileInfo file)
         {
-            var obCalcStrategyName = xElement.Attribute(nameof(CalcStrategyName));
-            if (obCalcStrategyName == null)
+            var xStrategyName = xElement.Attribute(nameof(CalcStrategyName));
+            if (xStrategyName == null)
                 return false;
-            CalcStrategyName lName;
-            if (!Enum.TryParse(obCalcStrategyName.Value, out lName))
+            CalcStrategyName strategyName;
+            if (!Enum.TryParse(xStrategyName.Value, out strategyName))
                 return false;
             // Selecting the item raises SelectionChanged, which files the current options under
-            // the old _prevStrategy and loads options for lName.
-            CbCalcStrategyName.Select(lName);
+            // the old _prevStrategy and loads options for strategyName.
+            CbCalcStrategyName.Select(strategyName);
             // Set after Select so the next switch files the restored options under the strategy
             // read from XML.
-            _prevStrategy = lName;
+            _prevStrategy = strategyName;
 
-            var obCalcMethodOptions = xElement.Element("Properties");
+            var xProperties = xElement.Element("Properties");
             // A missing Properties element returns false, but the strategy selection above has
             // already been applied.
-            if (obCalcMethodOptions == null)
+            if (xProperties == null)
                 return false;
 
             // Saved parameters are attached to the group the viewer already holds, which is why
             // the strategy is selected before this step.
-            var calcOptions = XmlHelper.ExtractSequence<Parameter>(obCalcMethodOptions, file, "Properties").ToList();
+            var calcOptions = XmlHelper.ExtractSequence<Parameter>(xProperties, file, "Properties").ToList();
             ParameterHelper.AttachToCollection(PViewer, PViewer.Source as Group<Parameter>, calcOptions);
 
             PViewer.BuildContent();

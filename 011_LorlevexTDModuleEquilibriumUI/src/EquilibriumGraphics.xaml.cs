@@ -148,16 +148,15 @@ namespace Lorlevex.TDModule.Equilibrium.UI
         /// </summary>
         public void DataForExcel()
         {
-            var exelData = new List<DataTable>();
+            var excelTables = new List<DataTable>();
             List<string> colHeaders;
             DataTable table;
             // The exported table is rebuilt from the grid's current column headers, so it always
             // matches the layout of the last BuildTable.
-            TableOfData1(out table, out colHeaders);
-            exelData.Add(table);
+            BuildExportTable(out table, out colHeaders);
+            excelTables.Add(table);
             
-            var createXls = new CreateExles();
-            createXls.CreateXls(exelData, colHeaders);
+            new CreateExles().CreateXls(excelTables, colHeaders);
 
         }
 
@@ -166,7 +165,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
         /// </summary>
         /// <param name="table"></param>
         /// <param name="colHeaders"></param>
-        private void TableOfData1(out DataTable table, out List<string> colHeaders)
+        private void BuildExportTable(out DataTable table, out List<string> colHeaders)
         {
             // The column order is fixed by BuildTable: temperature, total energy, specific energy,
             // one column per substance in _nameComp order, then iterations and exit code.
@@ -458,10 +457,10 @@ namespace Lorlevex.TDModule.Equilibrium.UI
             // plot the substance against itself.
             if (_nameComp.Contains(AxisArguments[idx]))
             {
-                Series mas = MainFigure.Series.FirstOrDefault(s => s.Title.Equals(AxisArguments[idx]));
-                if (mas != null)
+                Series selfSeries = MainFigure.Series.FirstOrDefault(s => s.Title.Equals(AxisArguments[idx]));
+                if (selfSeries != null)
                 {
-                    mas.Visibility = Visibility.Collapsed;
+                    selfSeries.Visibility = Visibility.Collapsed;
                 }
             }
             // When both axes are substances, only the Y substance's series is kept visible, so a

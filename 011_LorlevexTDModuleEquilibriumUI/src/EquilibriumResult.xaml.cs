@@ -96,7 +96,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
         private double MinY2 = double.PositiveInfinity;
         private double MinYG;
         private double MaxYG;
-        private string substrX = "";
+        private string _xSubstanceName = "";
         private int indx;
 
         public static List<double [,]> vL;
@@ -230,7 +230,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                     // first selected in ChangeAxisX. A name missing from a solution plots as 0.
                     _funcArg = s =>
                     {
-                        var displayName = ((ComboBoxItemAdv)ChangeAxisX.SelectedItems.OfType<ComboBoxItemAdv>().FirstOrDefault()).Content as string;
+                        var displayName = ChangeAxisX.SelectedItems.OfType<ComboBoxItemAdv>().FirstOrDefault().Content as string;
                         if (s.QuantitiesMap.ContainsKey(displayName))
                             return s.QuantitiesMap[displayName];
                         else
@@ -267,27 +267,27 @@ namespace Lorlevex.TDModule.Equilibrium.UI
             var axisnames = new List<string> { _xLabel };
             axisnames.AddRange(_nameComp);
             //флаг для выбора
-            var flag = 0;
+            var index = 0;
             foreach (var celem in axisnames)
             {
-                var itema = new ComboBoxItemAdv { Content = celem };
-                itema.Selected += SelectItemAxis;
-                ChangeAxisX.Items.Add(itema);
-                var itemRed = new ComboBoxItemAdv { Content = celem };
-                itemRed.Selected += SelectItemAxis;
-                itemRed.UnSelected += SelectItemAxis;
-                ChangeAxisY.Items.Add(itemRed);
-                flag++;
+                var itemX = new ComboBoxItemAdv { Content = celem };
+                itemX.Selected += SelectItemAxis;
+                ChangeAxisX.Items.Add(itemX);
+                var itemY = new ComboBoxItemAdv { Content = celem };
+                itemY.Selected += SelectItemAxis;
+                itemY.UnSelected += SelectItemAxis;
+                ChangeAxisY.Items.Add(itemY);
+                index++;
             }
             //выделяем набор для графиков
             ChangeAxisX.SelectedItems = new ObservableCollection<ComboBoxItemAdv>(ChangeAxisX.Items.OfType<ComboBoxItemAdv>());
             ChangeAxisY.SelectedItems = new ObservableCollection<ComboBoxItemAdv>(ChangeAxisY.Items.OfType<ComboBoxItemAdv>());
-            flag = 0;
+            index = 0;
             //выключаем и включаем нужные наборы
             foreach (var itemcomx in ChangeAxisX.Items)
             {
                 var item = itemcomx as ComboBoxItemAdv;
-                if (flag != 0)
+                if (index != 0)
                 {
                     item.IsSelected = false;
                     (ChangeAxisX.SelectedItems as ObservableCollection<ComboBoxItemAdv>).Remove(item);
@@ -297,22 +297,22 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                     item.IsSelected = true;
                     ChangeAxisX.DefaultText = item.Content.ToString();
                 }
-                flag++;
+                index++;
             }
             ChangeAxisX.SelectedIndex = 0;
 
-            flag = 0;
+            index = 0;
             foreach (var itemcomy in ChangeAxisY.Items)
             {
                 var item = itemcomy as ComboBoxItemAdv;
-                if (flag == 0)
+                if (index == 0)
                 {
                     item.IsSelected = false;
                     (ChangeAxisY.SelectedItems as ObservableCollection<ComboBoxItemAdv>).Remove(item);
                 }
                 else
                     item.IsSelected = true;
-                flag++;
+                index++;
             }
 
             //значения для графиков энергии
@@ -341,8 +341,6 @@ namespace Lorlevex.TDModule.Equilibrium.UI
             SetAxisLabels();
             foreach (var solution in _solutions)
             {
-                var getRange = new Range();
-                var modeSign = getRange.RangeModeLabel;
                 series1.Points.Add(new DataPoint(_funcArg(solution), solution.EnergGibbs));
                 series2.Points.Add(new DataPoint(_funcArg(solution), solution.EnergGibbsSpec));
             }
@@ -383,8 +381,8 @@ namespace Lorlevex.TDModule.Equilibrium.UI
             if (item != null)
             {
                 var nameCombobox = ((item.Parent as ComboBoxAdv).Name);
-                var flag1 = ChangeAxisX.Items.Cast<object>().Select(itemcombobox => itemcombobox as ComboBoxItemAdv).Any(itcb => itcb.IsSelected);
-                var flag2 = ChangeAxisY.Items.Cast<object>().Select(itemcombobox => itemcombobox as ComboBoxItemAdv).Any(itcb => itcb.IsSelected);
+                var anyXSelected = ChangeAxisX.Items.Cast<object>().Select(itemcombobox => itemcombobox as ComboBoxItemAdv).Any(itcb => itcb.IsSelected);
+                var anyYSelected = ChangeAxisY.Items.Cast<object>().Select(itemcombobox => itemcombobox as ComboBoxItemAdv).Any(itcb => itcb.IsSelected);
 
                 //Дополнительная обработка названия добавляемого набора, для соответствия взятия массива из _solutions
                 if (nameCombobox == "ChangeAxisX")
@@ -394,12 +392,12 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                     // it throws if the marker is at position 0.
                     var index = item.Content.ToString().IndexOf("моль");
                     if (index != -1)
-                        substrX = item.Content.ToString().Substring(0, index - 1);
+                        _xSubstanceName = item.Content.ToString().Substring(0, index - 1);
                     else
                     {
                         index = item.Content.ToString().IndexOf(",");
                         if (index != -1)
-                            substrX = item.Content.ToString().Substring(0, index - 1);
+                            _xSubstanceName = item.Content.ToString().Substring(0, index - 1);
                     }
                     indx = ChangeAxisX.Items.IndexOf(item);
 
@@ -428,7 +426,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                 }
 
                 //если в обоиз списках есть хоть один выбранный набор
-                if (flag1 && flag2)
+                if (anyXSelected && anyYSelected)
                 {
                     // The limits restart at 0 rather than at infinities, so every axis range
                     // computed below always includes zero.
@@ -458,38 +456,38 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                         }
                     }
                     //Цикл проходит по кол-ву выбранных наборов и строит графики
-                    foreach (var dic in _dictSelect)
+                    foreach (var selected in _dictSelect)
                     {
                         // Установка параметров графика
                         var series = new LineSeries
                         {
                             StrokeThickness = 2,
                             CanTrackerInterpolatePoints = false,
-                            Title = dic.Value,
+                            Title = selected.Value,
                             MarkerSize = 3,
                             MarkerType = MarkerType.Circle,
                         };
                         //если в списке _solutions есть такое значение то строим графики зависимости от него
-                        if (dic.Key >= 1)
+                        if (selected.Key >= 1)
                         {
                             // Only solutions that contain the plotted substance are used. If
-                            // substrX is one of their keys, it supplies X; otherwise points are
-                            // added only when the argument entry (index 0) is chosen.
-                            foreach (var solution in _solutions.Where(s => s.QuantitiesMap.ContainsKey(dic.Value)).ToList())
+                            // _xSubstanceName is one of their keys, it supplies X; otherwise points
+                            // are added only when the argument entry (index 0) is chosen.
+                            foreach (var solution in _solutions.Where(s => s.QuantitiesMap.ContainsKey(selected.Value)).ToList())
                             {
-                                if (solution.QuantitiesMap.Keys.ToList().IndexOf(substrX) != -1)
+                                if (solution.QuantitiesMap.Keys.ToList().IndexOf(_xSubstanceName) != -1)
                                 {
-                                    series.Points.Add(new DataPoint(solution.QuantitiesMap[substrX], solution.QuantitiesMap[dic.Value]));
+                                    series.Points.Add(new DataPoint(solution.QuantitiesMap[_xSubstanceName], solution.QuantitiesMap[selected.Value]));
 
                                 }
                                 else if (indx == 0)
                                 {
-                                    series.Points.Add(new DataPoint(_funcArg(solution), solution.QuantitiesMap[dic.Value]));
+                                    series.Points.Add(new DataPoint(_funcArg(solution), solution.QuantitiesMap[selected.Value]));
 
                                 }
                             }
                             // The limits are updated only when points were added, which is not the
-                            // case when substrX matches nothing and indx is not 0.
+                            // case when _xSubstanceName matches nothing and indx is not 0.
                             if (series.Points.Count > 0)
                             {
                                 MaxY = Math.Max(MaxY, series.Points.Max(p => p.Y));
@@ -505,13 +503,13 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                         // Entry 0 on Y plots temperature on the right axis (Y2). If it is the only
                         // selection, its range goes into the left-axis limits instead, and the
                         // left label becomes temperature.
-                        if (dic.Key == 0)
+                        if (selected.Key == 0)
                         {
                             foreach (var solution in _solutions)
                             {
-                                if (solution.QuantitiesMap.ContainsKey(substrX))
+                                if (solution.QuantitiesMap.ContainsKey(_xSubstanceName))
                                 {
-                                    series.Points.Add(new DataPoint(solution.QuantitiesMap[substrX], solution.Temperature));
+                                    series.Points.Add(new DataPoint(solution.QuantitiesMap[_xSubstanceName], solution.Temperature));
                                 }
                                 else if (indx == 0)
                                 {
@@ -554,48 +552,48 @@ namespace Lorlevex.TDModule.Equilibrium.UI
         }
 
         //Созданеи кастомной оси, чтобы сетка была видна вне зависимости от того сколько там реально точек
-        public void UpdateAxis(PlotModel _plotModel, double miny1, double maxy1, double miny2, double maxy2, double minx1, double maxx1, string titley1, string titley2, string titlex, int flagColor)
+        public void UpdateAxis(PlotModel plotModel, double miny1, double maxy1, double miny2, double maxy2, double minx1, double maxx1, string titley1, string titley2, string titlex, int flagColor)
         {
-            double minY1 = 0, maxY1 = 0, minY2 = 0, maxY2 = 0, stepy1 = 0, stepyMinor1 = 0, stepy2 = 0, stepyMinor2 = 0, minX1 = 0, maxX1 = 0, stepx = 0, stepyMinor = 0;
+            double minY1 = 0, maxY1 = 0, minY2 = 0, maxY2 = 0, stepy1 = 0, stepyMinor1 = 0, stepy2 = 0, stepyMinor2 = 0, minX1 = 0, maxX1 = 0, stepx = 0, stepxMinor = 0;
             // An all-zero pair is taken as "no data for this axis". AxisGrid is skipped and the
             // axis keeps the 0..0 defaults, with zero steps.
             if (maxy1 != 0 || miny1 != 0)
                 AxisGrid(maxy1, miny1, out minY1, out maxY1, out stepy1, out stepyMinor1);
             if (minx1 != 0 || maxx1 != 0)
-                AxisGrid(maxx1, minx1, out minX1, out maxX1, out stepx, out stepyMinor);
+                AxisGrid(maxx1, minx1, out minX1, out maxX1, out stepx, out stepxMinor);
             if (maxy2 != 0 || miny2 != 0)
                 AxisGrid(maxy2, miny2, out minY2, out maxY2, out stepy2, out stepyMinor2);
             // All axes are rebuilt on every call, so the scale radio buttons always reflect the
             // current state. Series find their axes again through the Y1/Y2 keys.
-            _plotModel.Axes.Clear();
-            Axis axes1, axes2, axes3;
+            plotModel.Axes.Clear();
+            Axis yAxis1, yAxis2, xAxis;
             if (Y1Lin.IsChecked == true)
             {
-                axes1 = new LinearAxis { Minimum = minY1, Maximum = maxY1, Position = AxisPosition.Left };
+                yAxis1 = new LinearAxis { Minimum = minY1, Maximum = maxY1, Position = AxisPosition.Left };
             }
             else
             {
                 // The logarithmic axes get no Minimum or Maximum, so OxyPlot sizes them from the
                 // data. Values of zero or below cannot be shown on them.
-                axes1 = new LogarithmicAxis { Position = AxisPosition.Left };
+                yAxis1 = new LogarithmicAxis { Position = AxisPosition.Left };
 
             }
-            axes1.MajorGridlineStyle = LineStyle.Solid;
-            axes1.MinorGridlineStyle = LineStyle.None;
-            axes1.Title = titley1;
-            axes1.Key = Axis1Key;
-            axes1.IntervalLength = 200;
+            yAxis1.MajorGridlineStyle = LineStyle.Solid;
+            yAxis1.MinorGridlineStyle = LineStyle.None;
+            yAxis1.Title = titley1;
+            yAxis1.Key = Axis1Key;
+            yAxis1.IntervalLength = 200;
             // MajorStep and MinorStep divide the steps from AxisGrid further, so a major step of
             // 100 gives grid lines every 50 and minor ticks every 5. IntervalLength has no say
             // over the spacing once these are set.
-            axes1.MajorStep = stepy1 / 2;
-            axes1.MinorStep = stepyMinor1 / 10;
+            yAxis1.MajorStep = stepy1 / 2;
+            yAxis1.MinorStep = stepyMinor1 / 10;
             if (flagColor == 1)
             {
-                axes1.TextColor = _plotModel.DefaultColors[0];
-                axes1.TitleColor = _plotModel.DefaultColors[0];
-                axes1.TicklineColor = _plotModel.DefaultColors[0];
-                axes1.AxislineColor = _plotModel.DefaultColors[0];
+                yAxis1.TextColor = plotModel.DefaultColors[0];
+                yAxis1.TitleColor = plotModel.DefaultColors[0];
+                yAxis1.TicklineColor = plotModel.DefaultColors[0];
+                yAxis1.AxislineColor = plotModel.DefaultColors[0];
             }
             // The right-hand axis is created only when the second range is nonzero. Series with
             // YAxisKey Y2 rely on it existing whenever they carry data.
@@ -605,56 +603,56 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                 if (Y2Lin.IsChecked == true)
                 {
 
-                    axes2 = new LinearAxis { Minimum = minY2, Maximum = maxY2, Position = AxisPosition.Right };
+                    yAxis2 = new LinearAxis { Minimum = minY2, Maximum = maxY2, Position = AxisPosition.Right };
                 }
                 else
                 {
-                    axes2 = new LogarithmicAxis { Position = AxisPosition.Right };
+                    yAxis2 = new LogarithmicAxis { Position = AxisPosition.Right };
 
                 }
-                axes2.MajorGridlineStyle = LineStyle.Solid;
-                axes2.MinorGridlineStyle = LineStyle.None;
-                axes2.Title = titley2;
-                axes2.IntervalLength = 200;
-                axes2.MajorStep = stepy2 / 2;
-                axes2.MinorStep = stepyMinor2 / 10;
-                axes2.Key = Axis2Key;
+                yAxis2.MajorGridlineStyle = LineStyle.Solid;
+                yAxis2.MinorGridlineStyle = LineStyle.None;
+                yAxis2.Title = titley2;
+                yAxis2.IntervalLength = 200;
+                yAxis2.MajorStep = stepy2 / 2;
+                yAxis2.MinorStep = stepyMinor2 / 10;
+                yAxis2.Key = Axis2Key;
                 if (flagColor == 1)
                 {
-                    axes2.TextColor = _plotModel.DefaultColors[1];
-                    axes2.TitleColor = _plotModel.DefaultColors[1];
-                    axes2.TicklineColor = _plotModel.DefaultColors[1];
-                    axes2.AxislineColor = _plotModel.DefaultColors[1];
-                    axes2.AxislineThickness = 2;
+                    yAxis2.TextColor = plotModel.DefaultColors[1];
+                    yAxis2.TitleColor = plotModel.DefaultColors[1];
+                    yAxis2.TicklineColor = plotModel.DefaultColors[1];
+                    yAxis2.AxislineColor = plotModel.DefaultColors[1];
+                    yAxis2.AxislineThickness = 2;
                 }
                 else
                 {
-                    axes2.TextColor = _plotModel.DefaultColors[0];
-                    axes2.TitleColor = _plotModel.DefaultColors[0];
-                    axes2.TicklineColor = _plotModel.DefaultColors[0];
-                    axes2.AxislineColor = _plotModel.DefaultColors[0];
-                    axes2.AxislineThickness = 2;
+                    yAxis2.TextColor = plotModel.DefaultColors[0];
+                    yAxis2.TitleColor = plotModel.DefaultColors[0];
+                    yAxis2.TicklineColor = plotModel.DefaultColors[0];
+                    yAxis2.AxislineColor = plotModel.DefaultColors[0];
+                    yAxis2.AxislineThickness = 2;
                 }
-                _plotModel.Axes.Add(axes2);
+                plotModel.Axes.Add(yAxis2);
             }
             if (X1Lin.IsChecked == true)
             {
 
-                axes3 = new LinearAxis { Minimum = minX1, Maximum = maxX1, Position = AxisPosition.Bottom };
+                xAxis = new LinearAxis { Minimum = minX1, Maximum = maxX1, Position = AxisPosition.Bottom };
             }
             else
             {
-                axes3 = new LogarithmicAxis { Position = AxisPosition.Bottom };
+                xAxis = new LogarithmicAxis { Position = AxisPosition.Bottom };
 
             }
 
-            axes3.MajorGridlineStyle = LineStyle.Solid;
-            axes3.MinorGridlineStyle = LineStyle.None;
-            axes3.Title = titlex;
-            axes3.IntervalLength = 200;
-            _plotModel.Axes.Add(axes1);
-            _plotModel.Axes.Add(axes3);
-            _plotModel.InvalidatePlot(true);
+            xAxis.MajorGridlineStyle = LineStyle.Solid;
+            xAxis.MinorGridlineStyle = LineStyle.None;
+            xAxis.Title = titlex;
+            xAxis.IntervalLength = 200;
+            plotModel.Axes.Add(yAxis1);
+            plotModel.Axes.Add(xAxis);
+            plotModel.InvalidatePlot(true);
         }
 
         private void UpdateAxisClick(object sender, RoutedEventArgs e)
@@ -764,11 +762,11 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                 // only the names not already listed, so there are no duplicates.
                 _nameComp.AddRange(sol.QuantitiesMap.Keys.Where(comName => !_nameComp.Contains(comName)));
             }
-            foreach (var nn in _nameComp)
+            foreach (var name in _nameComp)
             {
                 // Each substance column binds through the QuantitiesMap indexer using the raw
                 // name. The name therefore has to be valid inside a binding path.
-                listOfResult.Columns.Add(new DataGridTextColumn { Header = string.Format("{0}, {1}", nn, Properties.Resources.TableHeaderSubstanceQuantity), Binding = new Binding(string.Format("QuantitiesMap[{0}]", nn)) { StringFormat = _valuesStringFormat } });
+                listOfResult.Columns.Add(new DataGridTextColumn { Header = string.Format("{0}, {1}", name, Properties.Resources.TableHeaderSubstanceQuantity), Binding = new Binding(string.Format("QuantitiesMap[{0}]", name)) { StringFormat = _valuesStringFormat } });
             }
             listOfResult.ItemsSource = _solutions;
         }

@@ -285,9 +285,9 @@ namespace Lorlevex.TDModule.Equilibrium.UI {
             if (_actualData.Count != 0) {
                 List<string> idSubstances = new List<string>();
                 List<string> idLits = new List<string>();
-                foreach (ObjectWithLitSource<Substances> example in _actualData) {
-                    idSubstances.Add(example.Key.SubstanceId.ToString(CultureInfo.InvariantCulture));
-                    idLits.Add(example.LiterarySource.Id.ToString(CultureInfo.InvariantCulture));
+                foreach (ObjectWithLitSource<Substances> entry in _actualData) {
+                    idSubstances.Add(entry.Key.SubstanceId.ToString(CultureInfo.InvariantCulture));
+                    idLits.Add(entry.LiterarySource.Id.ToString(CultureInfo.InvariantCulture));
                 }
 
                 // Ids are joined with ';' and the source list with ", ", which matches the
@@ -302,9 +302,9 @@ namespace Lorlevex.TDModule.Equilibrium.UI {
             if(_remData.Count != 0) {
                 List<string> idSubs = new List<string>();
                 List<string> idL = new List<string>();
-                foreach (ObjectWithLitSource<Substances> example in _remData) {
-                    idSubs.Add(example.Key.SubstanceId.ToString(CultureInfo.InvariantCulture));
-                    idL.Add(example.LiterarySource.Id.ToString(CultureInfo.InvariantCulture));
+                foreach (ObjectWithLitSource<Substances> entry in _remData) {
+                    idSubs.Add(entry.Key.SubstanceId.ToString(CultureInfo.InvariantCulture));
+                    idL.Add(entry.LiterarySource.Id.ToString(CultureInfo.InvariantCulture));
                 }
 
                 rD.Add(new XAttribute("RIdSubstance", GenericHelper.GetSequence(idSubs, ";")));
@@ -323,9 +323,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI {
 
             string tag = xElement.Name.ToString();
             if (tag == nameof(ListOfCompoundsPage)) {
-                IEnumerable<XAttribute> attributes = xElement.Attributes();
-
-                foreach (XAttribute xAttribute in attributes) {
+                foreach (XAttribute xAttribute in xElement.Attributes()) {
                     tag = xAttribute.Name.ToString();
                     if (tag == "LiterarySources") {
                         // Only the comma is a separator, so the space that serialization writes
@@ -348,13 +346,12 @@ namespace Lorlevex.TDModule.Equilibrium.UI {
                     }
                 }
 
-                IEnumerable<XElement> elements = xElement.Elements();
-                foreach (XElement xE in elements) {
+                foreach (XElement xE in xElement.Elements()) {
                     tag = xE.Name.ToString();
                     switch (tag) {
                         case "ActualData":
 
-                            var actual = new { idSubstancaes = new List<int>(), aLitSourc = new List<int>() };
+                            var actual = new { substanceIds = new List<int>(), sourceIds = new List<int>() };
 
                             foreach (XAttribute attribute in xE.Attributes()) {
                                 tag = attribute.Name.ToString();
@@ -363,7 +360,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI {
                                             var sL = attribute.Value.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                                             for (int i = 0; i < sL.Length; i++) {
                                                 if (int.TryParse(sL[i], out int id)) {
-                                                    actual.idSubstancaes.Add(id);
+                                                    actual.substanceIds.Add(id);
                                                 }
                                             }
                                         }
@@ -372,7 +369,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI {
                                             var sL = attribute.Value.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                                             for (int i = 0; i < sL.Length; i++) {
                                                 if (int.TryParse(sL[i], out int id)) {
-                                                    actual.aLitSourc.Add(id);
+                                                    actual.sourceIds.Add(id);
                                                 }
                                             }
                                         }
@@ -388,25 +385,24 @@ namespace Lorlevex.TDModule.Equilibrium.UI {
                             // i-th substance id belongs to the i-th literary source id. An id that
                             // fails to parse drops out of only one list and shifts every pair
                             // after it.
-                            for (int i = 0; i < actual.idSubstancaes.Count; i++) {
-                                int id = actual.idSubstancaes[i];
+                            for (int i = 0; i < actual.substanceIds.Count; i++) {
+                                int id = actual.substanceIds[i];
                                 // FirstOrDefault yields null when no literary source has the
                                 // stored id. That null is passed to GetSubstances and stored in
                                 // the new object as its source.
-                                LiterarySource l = LiterarySources.Instance.FirstOrDefault(li => li.Id == actual.aLitSourc[i]);
+                                LiterarySource l = LiterarySources.Instance.FirstOrDefault(li => li.Id == actual.sourceIds[i]);
 
                                 // One stored substance id can expand into several entries, one for
                                 // each Substances row the lookup returns for that id and source.
                                 foreach (Substances substances in DataManager.Instance.GetSubstances(s => s.SubstanceId == id, l)) {
-                                    var obj = new ObjectWithLitSource<Substances>(substances, l);
-                                    _actualData.Add(obj);
+                                    _actualData.Add(new ObjectWithLitSource<Substances>(substances, l));
                                 }
                             }
 
                             break;
                         case "RemData":
 
-                            var rem = new { rIdSubstancaes = new List<int>(), rLitSourc = new List<int>() };
+                            var rem = new { substanceIds = new List<int>(), sourceIds = new List<int>() };
 
                             foreach (XAttribute attribute in xE.Attributes()) {
                                 tag = attribute.Name.ToString();
@@ -415,7 +411,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI {
                                             var sL = attribute.Value.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                                             for (int i = 0; i < sL.Length; i++) {
                                                 if (int.TryParse(sL[i], out int id)) {
-                                                    rem.rIdSubstancaes.Add(id);
+                                                    rem.substanceIds.Add(id);
                                                 }
                                             }
                                         }
@@ -424,7 +420,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI {
                                             var sL = attribute.Value.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                                             for (int i = 0; i < sL.Length; i++) {
                                                 if (int.TryParse(sL[i], out int id)) {
-                                                    rem.rLitSourc.Add(id);
+                                                    rem.sourceIds.Add(id);
                                                 }
                                             }
                                         }
@@ -436,16 +432,15 @@ namespace Lorlevex.TDModule.Equilibrium.UI {
                                 }
                             }
 
-                            for (int i = 0; i < rem.rIdSubstancaes.Count; i++) {
-                                int id = rem.rIdSubstancaes[i];
+                            for (int i = 0; i < rem.substanceIds.Count; i++) {
+                                int id = rem.substanceIds[i];
                                 // The RemData lists are paired by index in the same way as
                                 // ActualData, so the same shift applies when one entry fails to
                                 // parse.
-                                LiterarySource l = LiterarySources.Instance.FirstOrDefault(li => li.Id == rem.rLitSourc[i]);
+                                LiterarySource l = LiterarySources.Instance.FirstOrDefault(li => li.Id == rem.sourceIds[i]);
 
                                 foreach (Substances substances in DataManager.Instance.GetSubstances(s => s.SubstanceId == id, l)) {
-                                    var obj = new ObjectWithLitSource<Substances>(substances, l);
-                                    _remData.Add(obj);
+                                    _remData.Add(new ObjectWithLitSource<Substances>(substances, l));
                                 }
                             }
 

@@ -168,21 +168,21 @@ namespace Lorlevex.TDModule.Equilibrium.UI
         private UIElement GetLegend()
         {
             //Прямоугольник внутри которого все легенды и кнопки будем рисовать
-            var backgroubdWhite = new Grid();
+            var legendGrid = new Grid();
 
             //Количество строчек
             for (int i = 0; i < 6; i++)
             {
-                backgroubdWhite.RowDefinitions.Add(new RowDefinition());
+                legendGrid.RowDefinitions.Add(new RowDefinition());
             }
 
             //Количество столбцов
-            backgroubdWhite.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
-            backgroubdWhite.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
-            backgroubdWhite.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
-            backgroubdWhite.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
-            backgroubdWhite.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
-            backgroubdWhite.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+            legendGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+            legendGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+            legendGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+            legendGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+            legendGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+            legendGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
 
 
             //Перечислитель всех значений перечисления
@@ -190,7 +190,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
             int i1 = 0, j1 = 0;
             int counter = 0;
             //Цикл выбирает  обрабатывают каждое значение перечислителя
-            foreach (GroupsElements enumerator in chemFamilies)
+            foreach (GroupsElements family in chemFamilies)
             {
                 var rect = new Border
                     {
@@ -198,20 +198,20 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                         BorderThickness = Th1,
                         Width = 38,
                         Height = 38,
-                        Background = MtCell.GetBrush(enumerator),
+                        Background = MtCell.GetBrush(family),
                         Margin = Th2,
-                        Tag = enumerator,
+                        Tag = family,
                     };
 
                 //Установка Grid.Row и Grid.Column для размещения контента
                 Grid.SetRow(rect, i1);
                 Grid.SetColumn(rect, j1);
 
-                backgroubdWhite.Children.Add(rect);
+                legendGrid.Children.Add(rect);
 
                 var tb = new TextBlock
                              {
-                                 Text = enumerator.ToString(),
+                                 Text = family.ToString(),
                                  MaxWidth = 220,
                                  FontSize = 16,
                                  FontStyle = FontStyles.Italic,
@@ -224,11 +224,11 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                 Grid.SetRow(tb, i1++);
                 Grid.SetColumn(tb, j1 + 1);
 
-                backgroubdWhite.Children.Add(tb);
+                legendGrid.Children.Add(tb);
 
                 // The name blocks are kept by family so they can be reached after drawing.
                 // DrawMendeleevTable clears this map on every redraw.
-                _chFamiliesNames[enumerator] = tb;
+                _chFamiliesNames[family] = tb;
 
                 //Переход к следующей паре столбцов
                 if (i1 == 4)
@@ -238,7 +238,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                     counter = 1;
                 }
             }
-            return backgroubdWhite;
+            return legendGrid;
         }
 
         private void OnPreviewMouseWheel(object sender, MouseWheelEventArgs e)
@@ -542,10 +542,10 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                             // Elements missing from the family map are shown with the s-element
                             // colour.
                             GroupsElements groupElement = GroupsElements.S_elements;
-                            foreach (var var in _elementsGroups)
+                            foreach (var pair in _elementsGroups)
                             {
-                                if (var.Key == chem)
-                                    groupElement = var.Value;
+                                if (pair.Key == chem)
+                                    groupElement = pair.Value;
                             }
 
                             tButton = new MtCell
@@ -709,7 +709,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                         }
                     }
 
-                    int firstTextBox = 0, secondTextBox = 0;
+                    int lanthanideMarkerAdded = 0, actinideMarkerAdded = 0;
                     foreach (Ch chem in Ch.All)
                     {
                         int ri = 0;
@@ -720,7 +720,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                         if (chem.ProtonCount >= 58 && chem.ProtonCount <= 71)
                         {
                             ri = 3;
-                            if (firstTextBox == 0)
+                            if (lanthanideMarkerAdded == 0)
                             {
                                 TextBox textBox = new TextBox();
                                 textBox.Text = "L";
@@ -737,13 +737,13 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                                 MtGrid.Children.Add(textBox);
                                 // The counters make each marker appear only once per redraw,
                                 // whichever element of the series comes first.
-                                firstTextBox++;
+                                lanthanideMarkerAdded++;
                             }
                         }
                         else if (chem.ProtonCount >= 90 && chem.ProtonCount <= 103)
                         {
                             ri = 3;
-                            if (secondTextBox == 0)
+                            if (actinideMarkerAdded == 0)
                             {
                                 TextBox textBox = new TextBox();
                                 textBox.Text = "A";
@@ -757,7 +757,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                                 Grid.SetColumn(textBox, chem.Categories.ChGroup[ClassificationSystemType.Long] +
                                                             chem.Categories.Offset - 1);
                                 MtGrid.Children.Add(textBox);
-                                secondTextBox++;
+                                actinideMarkerAdded++;
                             }
                         }
 
@@ -769,10 +769,10 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                         else
                         {
                             GroupsElements groupElement = GroupsElements.S_elements;
-                            foreach (var var in _elementsGroups)
+                            foreach (var pair in _elementsGroups)
                             {
-                                if (var.Key == chem)
-                                    groupElement = var.Value;
+                                if (pair.Key == chem)
+                                    groupElement = pair.Value;
                             }
 
                             tButton = new MtCell
@@ -1029,8 +1029,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                             // are looked up among the known literature sources.
                             if (int.TryParse(index, out i))
                             {
-                                LiterarySource source = LiterarySources.Instance.FirstOrDefault(li => li.Id == i);
-                                objects.Add(source);
+                                objects.Add(LiterarySources.Instance.FirstOrDefault(li => li.Id == i));
                             }
                         }
                         // The restored literature list replaces the current selection entirely,

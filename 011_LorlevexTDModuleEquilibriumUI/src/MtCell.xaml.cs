@@ -226,7 +226,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                 _textH.Text = null;
                 // Unchecking empties both the label and the shared H selection, which other cells
                 // also see.
-                CkH = (Ch)(string)null;
+                CkH = null;
             }
             
         }
@@ -242,7 +242,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
             {
                 _textD.Text = null;
                 // As for H, clearing D affects every cell through the static field.
-                CkD = (Ch)(string)null;
+                CkD = null;
             }
         }
 
@@ -257,7 +257,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
             {
                 _textT.Text = null;
                 // As for H, clearing T affects every cell through the static field.
-                CkT = (Ch)(string)null;
+                CkT = null;
             }
         }
         #endregion

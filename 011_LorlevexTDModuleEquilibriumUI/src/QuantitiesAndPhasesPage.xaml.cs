@@ -152,12 +152,12 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                 {
                     var c = rangeTableRow.Tag as ObjectWithLitSource<CompoundEx>;
                     // Rows are handled one by one, so each row opens its own modal dialog.
-                    var ec = ExtrapolateG(c);
+                    var extrapolated = ExtrapolateG(c);
                     // The row's range is taken from the new Gibbs map, so an extrapolation beyond
                     // the old limits widens Start and Finish.
-                    rangeTableRow.Start = ec.Key.TMin;
-                    rangeTableRow.Finish = ec.Key.TMax;
-                    rangeTableRow.Tag = ec;
+                    rangeTableRow.Start = extrapolated.Key.TMin;
+                    rangeTableRow.Finish = extrapolated.Key.TMax;
+                    rangeTableRow.Tag = extrapolated;
                 }
                 // Subtasks are rebuilt once, after all rows have been updated.
                 PrepareToEndWork();
@@ -267,13 +267,13 @@ namespace Lorlevex.TDModule.Equilibrium.UI
 
             // The count before the loop lets the check tell whether any duplicate was added.
             int count = errorCollector.Count;
-            foreach (RangeTableRow ows in RTable.DataSource)
+            foreach (RangeTableRow row in RTable.DataSource)
             {
                 // Duplicates are matched on full name. Each member of a duplicate group is
                 // reported, so two equal rows give two messages.
-                if (RTable.DataSource.Count(t => (t.Tag as ObjectWithLitSource<CompoundEx>)?.Key.GetFullName() == (ows.Tag as ObjectWithLitSource<CompoundEx>)?.Key.GetFullName()) > 1)
+                if (RTable.DataSource.Count(t => (t.Tag as ObjectWithLitSource<CompoundEx>)?.Key.GetFullName() == (row.Tag as ObjectWithLitSource<CompoundEx>)?.Key.GetFullName()) > 1)
                 {
-                    errorCollector.Add(string.Format(Properties.Resources.ErrorMessage11, ows.Name, ows.LitSource));
+                    errorCollector.Add(string.Format(Properties.Resources.ErrorMessage11, row.Name, row.LitSource));
                 }
             }
             if (count < errorCollector.Count)
@@ -422,14 +422,13 @@ namespace Lorlevex.TDModule.Equilibrium.UI
         {
             // Rebuilds InputData from the table's current rows. It runs after every relevant cell
             // edit, after deletion and after extrapolation.
-            var  rTableDataSource = RTable.DataSource;
             var compoundExList    = new List<CompoundEx>();
-            foreach (var dataSource in rTableDataSource)
+            foreach (var row in RTable.DataSource)
             {
-                var compoundEx = (dataSource.Tag as ObjectWithLitSource<CompoundEx>)?.Key;
+                var compoundEx = (row.Tag as ObjectWithLitSource<CompoundEx>)?.Key;
                 // Copies the user's edits from the row into the compound before the compositions
                 // and subtasks are computed.
-                ApplyChange(compoundEx, dataSource);
+                ApplyChange(compoundEx, row);
                 compoundExList.Add(compoundEx);
             }
             InputData.ElementalCompositions = compoundExList.ElementalCompositions(ParametersPanel.QuantityPoints);
@@ -479,18 +478,18 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                     }
                 }
                 // Drops the trailing "+ " left by the last term on each side.
-                var reaction1 = (reactants.Length >= 2 ? reactants.Remove(reactants.Length - 2) : reactants) + " = " + (products.Length >= 2 ? products.Remove(products.Length - 2) : products);
-                Trace.WriteLine($"\tРеакции: {reaction1} ");
+                var equation = (reactants.Length >= 2 ? reactants.Remove(reactants.Length - 2) : reactants) + " = " + (products.Length >= 2 ? products.Remove(products.Length - 2) : products);
+                Trace.WriteLine($"\tРеакции: {equation} ");
             }
         }
 
-        private void ApplyChange(CompoundEx cEx, RangeTableRow gTask)
+        private void ApplyChange(CompoundEx cEx, RangeTableRow row)
         {
-            cEx.PhaseGroup = gTask.PhaseGroup;
-            cEx.QuantityMax = gTask.QuantityMax;
-            cEx.CoefsActivity = gTask.CoefsActivity;
+            cEx.PhaseGroup = row.PhaseGroup;
+            cEx.QuantityMax = row.QuantityMax;
+            cEx.CoefsActivity = row.CoefsActivity;
             // With a single quantity point there is no range, so the minimum equals the maximum.
-            cEx.QuantityMin = ParametersPanel.QuantityPoints == 1 ? cEx.QuantityMax : gTask.QuantityMin;
+            cEx.QuantityMin = ParametersPanel.QuantityPoints == 1 ? cEx.QuantityMax : row.QuantityMin;
         }
 
         private void FillCompoundExOnClick(object sender)
@@ -499,8 +498,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
             {
                 return;
             }
-            var list = this.BuildCompoundExList(false);
-            this.BuildRangeTable(list);
+            this.BuildRangeTable(this.BuildCompoundExList(false));
         }
 
         #endregion
@@ -510,29 +508,29 @@ namespace Lorlevex.TDModule.Equilibrium.UI
         public override XElement SerializeToXml(string options = null, FileInfo fileInfo = null)
         {
             // With no substances selected, only the empty root element is written.
-            var qualifiedName = new XElement("QuantitiesAndPhasesPage");
+            var xPage = new XElement("QuantitiesAndPhasesPage");
             if (_dataSource == null)
             {
-                return qualifiedName;
+                return xPage;
             }
             var xElement  = ParametersPanel.SerializeToXml();
             var compounds = new XElement("Data");
-            var idss      = new List<string>();
-            var litss     = new List<string>();
+            var substanceIds = new List<string>();
+            var sourceIds    = new List<string>();
             foreach (ObjectWithLitSource<Substances> substance in _dataSource)
             {
                 // Ids and literature sources are written as two ";"-separated lists with matching
                 // positions. SetDataByXml pairs them back by index.
-                idss.Add(substance.Key.SubstanceId.ToString(CultureInfo.InvariantCulture));
-                litss.Add(substance.LiterarySource.Id.ToString(CultureInfo.InvariantCulture));
+                substanceIds.Add(substance.Key.SubstanceId.ToString(CultureInfo.InvariantCulture));
+                sourceIds.Add(substance.LiterarySource.Id.ToString(CultureInfo.InvariantCulture));
             }
-            compounds.Add((object) new XAttribute("AIdSubstance", GenericHelper.GetSequence(idss, ";")));
-            compounds.Add((object) new XAttribute("ALitSource", GenericHelper.GetSequence(litss, ";")));
-            qualifiedName.Add((object) xElement);
-            qualifiedName.Add((object) compounds);
+            compounds.Add(new XAttribute("AIdSubstance", GenericHelper.GetSequence(substanceIds, ";")));
+            compounds.Add(new XAttribute("ALitSource", GenericHelper.GetSequence(sourceIds, ";")));
+            xPage.Add(xElement);
+            xPage.Add(compounds);
             if (RTable.DataSource == null)
             {
-                return qualifiedName;
+                return xPage;
             }
             // Each row's compound is saved with its edited quantities, phase group, activity and
             // Gibbs map.
@@ -540,10 +538,10 @@ namespace Lorlevex.TDModule.Equilibrium.UI
             XElement content    = new XElement("CompoundExLitSource");
             foreach (ObjectWithLitSource<CompoundEx> objectWithLitSource in enumerable)
             {
-                content.Add((object) objectWithLitSource.Key.SerializeToXml());
+                content.Add(objectWithLitSource.Key.SerializeToXml());
             }
-            qualifiedName.Add((object) content);
-            return qualifiedName;
+            xPage.Add(content);
+            return xPage;
         }
 
         public override bool SetDataByXml(XElement xElement, FileInfo file)
@@ -561,10 +559,10 @@ namespace Lorlevex.TDModule.Equilibrium.UI
 
                     case "Data":
                         var source = new List<ObjectWithLitSource<Substances>>();
-                        var dic = new
+                        var ids = new
                         {
-                            aLitSourc       = new List<int>(),
-                            aIdSubstancaes    = new List<int>()
+                            sourceIds    = new List<int>(),
+                            substanceIds = new List<int>()
                         };
                         foreach (var xAttribute in element.Attributes())
                         {
@@ -577,7 +575,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                                     for (int i = 0; i < ss.Length; i++)
                                     {
                                         if (int.TryParse(ss[i], out var id))
-                                            dic.aIdSubstancaes.Add(id);
+                                            ids.substanceIds.Add(id);
                                     }
                                     break;
                                 case "ALitSource":
@@ -585,22 +583,21 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                                     for (int i = 0; i < ll.Length; i++)
                                     {
                                         if (int.TryParse(ll[i], out var num))
-                                            dic.aLitSourc.Add(num);
+                                            ids.sourceIds.Add(num);
                                     }
                                     break;
                             }
                         }
-                        for (int k = 0; k < dic.aIdSubstancaes.Count; k++)
+                        for (int k = 0; k < ids.substanceIds.Count; k++)
                         {
                             // The k-th substance id is paired with the k-th literature source id.
-                            var literarySource = LiterarySources.Instance.FirstOrDefault(li => li.Id == dic.aLitSourc[k]);
+                            var literarySource = LiterarySources.Instance.FirstOrDefault(li => li.Id == ids.sourceIds[k]);
                             // One saved id can yield several substances, and each is added with
                             // the same source.
                             foreach (var substances in DataManager.Instance.GetSubstances(
-                                s => s.SubstanceId == dic.aIdSubstancaes[k], literarySource))
+                                s => s.SubstanceId == ids.substanceIds[k], literarySource))
                             {
-                                var withLitSource = new ObjectWithLitSource<Substances>(substances, literarySource);
-                                source.Add(withLitSource);
+                                source.Add(new ObjectWithLitSource<Substances>(substances, literarySource));
                             }
                         }
                         _dataSource = source;
@@ -611,14 +608,14 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                         // Saved values then overwrite them by matching Id.
                         var compoundExSource = BuildCompoundExList(false);
                         var resultCompoundes = new ObservableCollection<ObjectWithLitSource<CompoundEx>>();
-                        var source2 = new List<CompoundEx>();
-                        foreach (XElement cEx1 in element.Elements("CompoundEx"))
+                        var savedCompounds = new List<CompoundEx>();
+                        foreach (XElement xCompound in element.Elements("CompoundEx"))
                         {
                             // One unreadable compound aborts the whole restore.
-                            var cExNum1 = CompoundEx.Parse(cEx1);
-                            if (cExNum1 != null)
+                            var savedCompound = CompoundEx.Parse(xCompound);
+                            if (savedCompound != null)
                             {
-                                source2.Add(cExNum1);
+                                savedCompounds.Add(savedCompound);
                             }
                             else
                             {
@@ -628,22 +625,22 @@ namespace Lorlevex.TDModule.Equilibrium.UI
 
                         // Both branches keep only compounds whose Id exists on both sides. The
                         // branch decides which list sets the order of the table.
-                        if (compoundExSource.Count > source2.Count)
+                        if (compoundExSource.Count > savedCompounds.Count)
                         {
                             foreach (var cExSource in compoundExSource)
                             {
                                 var original = cExSource.Key;
-                                var cNum = source2.FirstOrDefault(cEx => cEx.Id == original.Id);
-                                if (cNum != null)
+                                var saved = savedCompounds.FirstOrDefault(cEx => cEx.Id == original.Id);
+                                if (saved != null)
                                 {
-                                    Attach(original, cNum);
+                                    Attach(original, saved);
                                     resultCompoundes.Add(cExSource);
                                 }
                             }
                         }
                         else
                         {
-                            foreach (var cEx in source2)
+                            foreach (var cEx in savedCompounds)
                             {
                                 var withSource = compoundExSource.FirstOrDefault(kvp => kvp.Key.Id == cEx.Id);
                                 if (withSource != null)
@@ -677,15 +674,15 @@ namespace Lorlevex.TDModule.Equilibrium.UI
             }
         }
 
-        private void BuildRangeTable(IEnumerable<ObjectWithLitSource<CompoundEx>> iwss)
+        private void BuildRangeTable(IEnumerable<ObjectWithLitSource<CompoundEx>> compoundsWithSource)
         {
             var sourse = new ObservableCollection<RangeTableRow>();
-            foreach (ObjectWithLitSource<CompoundEx> ows in iwss)
+            foreach (ObjectWithLitSource<CompoundEx> ows in compoundsWithSource)
             {
-                var rangeTableRow1 = CreateRangeTableRow(ows);
+                var row = CreateRangeTableRow(ows);
                 // Editing any value that affects the calculation rebuilds the subtasks
                 // immediately.
-                rangeTableRow1.PropertyChanged += (sender, args) =>
+                row.PropertyChanged += (sender, args) =>
                 {
                     if (args.PropertyName == "QuantityMin" ||
                         args.PropertyName == "QuantityMax" ||
@@ -697,7 +694,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                        PrepareToEndWork();
                     }
                 };
-                sourse.Add(rangeTableRow1);
+                sourse.Add(row);
             }
             RTable.DeleteEvent += rows =>
             {
@@ -763,13 +760,13 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                     foreach (var phase in substanceWithThermData.Value.GroupBy(td => td.PhaseState.PhaseName))
                     {
                         var phaseState = phase.Key;
-                        var wc = substance.Formula + "_" + phaseState;
+                        var formulaWithPhase = substance.Formula + "_" + phaseState;
                         Lorlevex.Ixrivo.Framework.Chemistry.Compound compound;
                         try
                         {
                             // A formula plus phase that cannot be converted to a compound is
                             // skipped.
-                            compound = (Lorlevex.Ixrivo.Framework.Chemistry.Compound) wc;
+                            compound = (Lorlevex.Ixrivo.Framework.Chemistry.Compound) formulaWithPhase;
                         }
                         catch (Exception)
                         {
@@ -815,8 +812,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                     }
                     temp.Sort();
                     var gibbsEnergies = Lorlevex.TDModule.Equilibrium.UI.QuantitiesAndPhasesPage.CalculateGibbsEnergies(thermdataWithStateDic.Value, temp);
-                    var item          = new ObjectWithLitSource<CompoundEx>(new CompoundEx(index++, compound, gibbsEnergies) {PhaseGroup = compound.Phase.Label}, literarySource);
-                    result.Add(item);
+                    result.Add(new ObjectWithLitSource<CompoundEx>(new CompoundEx(index++, compound, gibbsEnergies) {PhaseGroup = compound.Phase.Label}, literarySource));
                 }
             }
             return createDataToAllSubTask ? AddDataAllSubtasks(result) : result;
