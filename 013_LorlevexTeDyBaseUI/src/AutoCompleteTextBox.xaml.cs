@@ -26,7 +26,7 @@ namespace Lorlevex.TeDy.Base.UI {
     bool _insertText;
     int _delayTime;
     int _searchStartCharCount;
-    int _index;
+    int _numericPrefixLength;
     public int SelectionStart {
       get => _textBox.SelectionStart;
       set => _textBox.SelectionStart = value;
@@ -95,7 +95,7 @@ namespace Lorlevex.TeDy.Base.UI {
 
     /// <summary>
     /// Rebuilds the text so that everything before the last '+' or '=', plus the numeric prefix
-    /// counted by NumberStr, is kept and the chosen item follows it.
+    /// counted by StripNumericPrefix, is kept and the chosen item follows it.
     /// </summary>
     void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e) {
       if (_comboBox.SelectedItem != null) {
@@ -106,17 +106,17 @@ namespace Lorlevex.TeDy.Base.UI {
           return;
         }
         _insertText = true;
-        int lastNumericCommaPos = LastIndexOfPlusOrEqual();
+        int lastSeparatorPos = LastIndexOfPlusOrEqual();
         // A space separates the item from a kept numeric prefix. For "x=2ab" and the item "abc",
         // the cut is at 1+1+1 = 3, which gives "x=2 abc".
-        string stringIndex = (_index == 0) ? string.Empty : " ";
-        string rest = _textBox.Text.Substring(lastNumericCommaPos + 1);
+        string separator = (_numericPrefixLength == 0) ? string.Empty : " ";
+        string rest = _textBox.Text.Substring(lastSeparatorPos + 1);
         int leading = rest.Length - rest.TrimStart().Length;
-        if (lastNumericCommaPos == -1) {
-          _textBox.Text = _textBox.Text.Substring(0, leading + _index) + stringIndex + item.Content;
+        if (lastSeparatorPos == -1) {
+          _textBox.Text = _textBox.Text.Substring(0, leading + _numericPrefixLength) + separator + item.Content;
         }
         else {
-          _textBox.Text = _textBox.Text.Substring(0, lastNumericCommaPos + 1 + leading + _index) + stringIndex + item.Content;
+          _textBox.Text = _textBox.Text.Substring(0, lastSeparatorPos + 1 + leading + _numericPrefixLength) + separator + item.Content;
         }
         _textBox.Focus();
         // Puts the caret at the end without a selection, so typing continues after the inserted
@@ -161,19 +161,19 @@ namespace Lorlevex.TeDy.Base.UI {
         TextChanged(this, e);
       }
       if (_insertText) { _insertText = false; return; }
-      int lastNumericCommaPos = LastIndexOfPlusOrEqual();
+      int lastSeparatorPos = LastIndexOfPlusOrEqual();
       // With a positive delay, each keystroke restarts the timer, so the search runs only after
       // typing pauses. With zero or less, the search runs at once.
       if (_delayTime > 0) {
         _keypressTimer.Interval = _delayTime;
         _keypressTimer.Start();
         // Only the text after the last '+' or '=' is searched.
-        _formula = (lastNumericCommaPos == -1) ? _textBox.Text.Trim() : _textBox.Text.Substring(lastNumericCommaPos + 1, _textBox.Text.Length - (lastNumericCommaPos + 1)).Trim();
-        NumberStr();
+        _formula = (lastSeparatorPos == -1) ? _textBox.Text.Trim() : _textBox.Text.Substring(lastSeparatorPos + 1, _textBox.Text.Length - (lastSeparatorPos + 1)).Trim();
+        StripNumericPrefix();
       }
       else {
-        _formula = (lastNumericCommaPos == -1) ? _textBox.Text.Trim() : _textBox.Text.Substring(lastNumericCommaPos + 1, _textBox.Text.Length - (lastNumericCommaPos + 1)).Trim();
-        NumberStr();
+        _formula = (lastSeparatorPos == -1) ? _textBox.Text.Trim() : _textBox.Text.Substring(lastSeparatorPos + 1, _textBox.Text.Length - (lastSeparatorPos + 1)).Trim();
+        StripNumericPrefix();
         InnerTbTextChanged();
       }
     }
@@ -194,17 +194,18 @@ namespace Lorlevex.TeDy.Base.UI {
 
     /// <summary>
     /// Removes leading digits, commas, dots and spaces from _formula and stores how many were
-    /// removed in _index. For example, "2.5ab" becomes "ab" with _index 3. When the text is only
-    /// such characters, _formula is unchanged and _index is 0.
+    /// removed in _numericPrefixLength. For example, "2.5ab" becomes "ab" with
+    /// _numericPrefixLength 3. When the text is only such characters, _formula is unchanged and
+    /// _numericPrefixLength is 0.
     /// </summary>
-    private void NumberStr() {
-      _index = 0;
+    private void StripNumericPrefix() {
+      _numericPrefixLength = 0;
       for (int i = 0; i < _formula.Length; i++) {
         if ((int.TryParse(_formula.Substring(i, 1), out _)) || (_formula.Substring(i, 1) == ",") || (_formula.Substring(i, 1) == ".") || (_formula.Substring(i, 1) == " ")) {
         }
         else {
           _formula = _formula.Substring(i, _formula.Length - i);
-          _index = i;
+          _numericPrefixLength = i;
           break;
         }
       }

@@ -50,7 +50,7 @@ namespace Lorlevex.TeDy.Base.UI
         {
           foreach (var selectedItem in _selectedItems.ToList())
           {
-            var cb = _map.FirstOrDefault(chb => chb.DataContext == selectedItem);
+            var cb = _checkBoxes.FirstOrDefault(chb => chb.DataContext == selectedItem);
             if (cb != null)
             {
               cb.Unchecked -= ItemUnchecked;
@@ -65,7 +65,7 @@ namespace Lorlevex.TeDy.Base.UI
         {
           foreach (var selectedItem in _selectedItems.ToList())
           {
-            var cb = _map.FirstOrDefault(chb => chb.DataContext == selectedItem);
+            var cb = _checkBoxes.FirstOrDefault(chb => chb.DataContext == selectedItem);
             if (cb != null)
             {
               cb.Checked -= ItemChecked;
@@ -100,12 +100,12 @@ namespace Lorlevex.TeDy.Base.UI
     public override void ResetToDefaults()
     {
       _selectionsStrings.Clear();
-      foreach (var checkBox in _map)
+      foreach (var checkBox in _checkBoxes)
       {
         checkBox.Checked -= ItemChecked;
         checkBox.Unchecked -= ItemUnchecked;
       }
-      _map.Clear();
+      _checkBoxes.Clear();
       Cb.Items.Clear();
       if (SelectedItems != null)
         SelectedItems.Clear();
@@ -137,7 +137,7 @@ namespace Lorlevex.TeDy.Base.UI
             chb.DataContext = item;
             chb.Checked += ItemChecked;
             chb.Unchecked += ItemUnchecked;
-            _map.Add(chb);
+            _checkBoxes.Add(chb);
             Cb.Items.Add(chb);
           }
         }
@@ -154,7 +154,7 @@ namespace Lorlevex.TeDy.Base.UI
           chb.DataContext = item;
           chb.Checked += ItemChecked;
           chb.Unchecked += ItemUnchecked;
-          _map.Add(chb);
+          _checkBoxes.Add(chb);
           Cb.Items.Add(chb);
         }
       }
@@ -183,7 +183,7 @@ namespace Lorlevex.TeDy.Base.UI
       UpdateCbText();
     }
 
-    private readonly List<CheckBox> _map = new List<CheckBox>();
+    private readonly List<CheckBox> _checkBoxes = new List<CheckBox>();
 
     private void UpdateCbText()
     {

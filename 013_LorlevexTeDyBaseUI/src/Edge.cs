@@ -92,20 +92,16 @@ namespace Lorlevex.TeDy.Base.UI {
       double dx = a.X - b.X;
       double dy = a.Y - b.Y;
 
-      double yy;
       // A vertical segment, or a=b, moves along X only. A horizontal segment moves along Y only.
       // These cases also avoid dividing by zero.
       if (dx == 0) {
-        yy = 0;
-        return new Point(r + b.X, yy + b.Y);
+        return new Point(r + b.X, b.Y);
       }
       else if (dy == 0) {
-        const double xx = 0;
-        yy = r;
-        return new Point(xx + b.X, yy + b.Y);
+        return new Point(b.X, r + b.Y);
       }
 
-      yy = r / System.Math.Sqrt((dy * dy) / dx / dx + 1);
+      double yy = r / System.Math.Sqrt((dy * dy) / dx / dx + 1);
       return new Point((-dy / dx) * yy + b.X, yy + b.Y);
     }
 

@@ -185,16 +185,16 @@ namespace Lorlevex.TeDy.Base.UI
                 }
             }
 
-            double c = 0;
+            double sumOfSquares = 0;
             _deviations.Clear();
             foreach (var d in _dataForTable.Where(d => d.y != null && d.y1 != null))
             {
                 // The filter above leaves neither value null, so the NaN fallback is never taken
                 // here.
-                var dif = (double) ((d.y - d.y1) ?? double.NaN);
-                _deviations.Add(new KeyValuePair<double, double>((double) (d.x ?? double.NaN), dif));
+                var dif = (d.y - d.y1) ?? double.NaN;
+                _deviations.Add(new KeyValuePair<double, double>(d.x ?? double.NaN, dif));
 
-                c += dif*dif;
+                sumOfSquares += dif*dif;
             }
 
             LS2.ItemsSource = _xyApprox;
@@ -205,14 +205,14 @@ namespace Lorlevex.TeDy.Base.UI
 
             MainFigure.InvalidatePlot();
 
-            // Standard deviation is sqrt(c / n) over the points that have both a source and a
-            // fitted value, e.g. residuals 0.1 and -0.3 give c = 0.10 and std = sqrt(0.05) ≈
-            // 2.236e-001. With no such point, n is 0 and the text shows NaN.
-            MSELabel.Text = string.Format("std = {0:e3}", System.Math.Sqrt(c/_deviations.Count));
+            // Standard deviation is sqrt(sumOfSquares / n) over the points that have both a source
+            // and a fitted value, e.g. residuals 0.1 and -0.3 give sumOfSquares = 0.10 and std =
+            // sqrt(0.05) ≈ 2.236e-001. With no such point, n is 0 and the text shows NaN.
+            MSELabel.Text = string.Format("std = {0:e3}", System.Math.Sqrt(sumOfSquares/_deviations.Count));
             // OK stays disabled until at least one fit has been computed.
             OkButton.IsEnabled = true;
 
-            return c;
+            return sumOfSquares;
         }
 
         public string ItemName { get; set; }

@@ -23,7 +23,7 @@ namespace Lorlevex.TeDy.Base.UI
         {
             // Reads the format letter at fixed position 3, which assumes Fmt starts with "{0:".
             get { return _fmt[3]; }
-            set { _fmt = makeStr(value, FmtN, Postfix); }
+            set { _fmt = MakeFormat(value, FmtN, Postfix); }
         }
 
         public int FmtN
@@ -39,7 +39,7 @@ namespace Lorlevex.TeDy.Base.UI
             }
             set
             {
-                _fmt = makeStr(FmtSpec, value, Postfix);
+                _fmt = MakeFormat(FmtSpec, value, Postfix);
             }
         }
 
@@ -48,12 +48,12 @@ namespace Lorlevex.TeDy.Base.UI
             // Everything after the six-character "{0:g3}" prefix is the postfix, e.g. "{0:f2} m"
             // gives " m".
             get { return _fmt.Length <= 6 ? "" : _fmt.Substring(6, _fmt.Length - 6); }
-            set { _fmt = makeStr(FmtSpec, FmtN, value); }
+            set { _fmt = MakeFormat(FmtSpec, FmtN, value); }
         }
 
-        private string makeStr(char C, int L, string postfix)
+        private string MakeFormat(char spec, int precision, string postfix)
         {
-            return "{0:" + C + L + "}" + postfix;
+            return "{0:" + spec + precision + "}" + postfix;
         }
 
         #region IValueConverter Members

@@ -112,10 +112,10 @@ namespace Lorlevex.TeDy.Base.UI
                     BorderBrush = Brushes.Gray,
                     BorderThickness = new Thickness(0.5)
                 };
-                string foolTipText = string.Empty;
+                string toolTipText = string.Empty;
                 if (!string.IsNullOrEmpty(p.Description))
                 {
-                    foolTipText = p.Description;
+                    toolTipText = p.Description;
                 }
                 tbElem.Margin = Th2;
                 Grid.SetRow(tbElem, row);
@@ -151,9 +151,9 @@ namespace Lorlevex.TeDy.Base.UI
                     }
                 }
 
-                if (!string.IsNullOrEmpty(foolTipText))
+                if (!string.IsNullOrEmpty(toolTipText))
                 {
-                    editor.ToolTip = tbElem.ToolTip = foolTipText;
+                    editor.ToolTip = tbElem.ToolTip = toolTipText;
                 }
                 
                 // The editor is registered after the name, so both are recolored on validation.

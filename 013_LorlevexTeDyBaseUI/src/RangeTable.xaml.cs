@@ -34,7 +34,7 @@ namespace Lorlevex.TeDy.Base.UI
       InitializeComponent();
       // This rule accepts zero and fractions; it is attached to the Quantity, Qmin and Qmax
       // columns (indexes 5 to 7).
-      var validationRuleForValuesWithoutZeroAndWithFraction = new NumberStringValidator()
+      var validationRuleForValuesWithZeroAndWithFraction = new NumberStringValidator()
       {
         FractionAcceptable = true,
         ZeroAcceptable = true,
@@ -42,17 +42,17 @@ namespace Lorlevex.TeDy.Base.UI
       };
       // This rule accepts fractions but rejects zero; it is attached only to the activity
       // coefficient column (index 8).
-      var validationRuleForValuesWithZeroAndWithFraction = new NumberStringValidator()
+      var validationRuleForValuesWithoutZeroAndWithFraction = new NumberStringValidator()
                                                              {
                                                                FractionAcceptable = true,
                                                                ZeroAcceptable = false,
                                                                ErrContent = Properties.Resources.RangeTableError
                                                              };
 
-      ((Binding)((DataGridTextColumn)Table.Columns[5]).Binding).ValidationRules.Add(validationRuleForValuesWithoutZeroAndWithFraction);
-      ((Binding)((DataGridTextColumn)Table.Columns[6]).Binding).ValidationRules.Add(validationRuleForValuesWithoutZeroAndWithFraction);
-      ((Binding)((DataGridTextColumn)Table.Columns[7]).Binding).ValidationRules.Add(validationRuleForValuesWithoutZeroAndWithFraction);
-      ((Binding)((DataGridTextColumn)Table.Columns[8]).Binding).ValidationRules.Add(validationRuleForValuesWithZeroAndWithFraction);
+      ((Binding)((DataGridTextColumn)Table.Columns[5]).Binding).ValidationRules.Add(validationRuleForValuesWithZeroAndWithFraction);
+      ((Binding)((DataGridTextColumn)Table.Columns[6]).Binding).ValidationRules.Add(validationRuleForValuesWithZeroAndWithFraction);
+      ((Binding)((DataGridTextColumn)Table.Columns[7]).Binding).ValidationRules.Add(validationRuleForValuesWithZeroAndWithFraction);
+      ((Binding)((DataGridTextColumn)Table.Columns[8]).Binding).ValidationRules.Add(validationRuleForValuesWithoutZeroAndWithFraction);
     }
 
     #endregion
@@ -220,11 +220,11 @@ namespace Lorlevex.TeDy.Base.UI
         return;
       var min = _dataSource.Min(t => t.Start);
       var max = _dataSource.Max(t => t.Finish);
-      foreach (var nConditionInfoRow in _dataSource)
+      foreach (var row in _dataSource)
       {
-        nConditionInfoRow.W1 = new GridLength(nConditionInfoRow.Start - min, GridUnitType.Star);
-        nConditionInfoRow.W2 = new GridLength(nConditionInfoRow.Finish - nConditionInfoRow.Start, GridUnitType.Star);
-        nConditionInfoRow.W3 = new GridLength(max - nConditionInfoRow.Finish, GridUnitType.Star);
+        row.W1 = new GridLength(row.Start - min, GridUnitType.Star);
+        row.W2 = new GridLength(row.Finish - row.Start, GridUnitType.Star);
+        row.W3 = new GridLength(max - row.Finish, GridUnitType.Star);
       }
     }
 
@@ -260,9 +260,9 @@ namespace Lorlevex.TeDy.Base.UI
         };
         resultDict.Add(selectedRow, newRow);
       }
-      foreach (var pair in resultDict.Values)
+      foreach (var newRow in resultDict.Values)
       {
-        _dataSource.Add(pair);
+        _dataSource.Add(newRow);
       }
       UpdateWeights();
       if (CopyToEvent != null)

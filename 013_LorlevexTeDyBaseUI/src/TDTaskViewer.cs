@@ -263,8 +263,8 @@ namespace Lorlevex.TeDy.Base.UI
                     return;
                 }
 
-                ErrorCollector msg;
-                if (GuiPreprocessor.Validate(out msg))
+                ErrorCollector errors;
+                if (GuiPreprocessor.Validate(out errors))
                 {
                     WaitWindowApi.ShowWaitWindow();
                     // An unbound preprocessor has to push its transformed input into the task
@@ -295,7 +295,7 @@ namespace Lorlevex.TeDy.Base.UI
                 }
                 else
                 {
-                    MessageBox.Show(string.Format(Properties.Resources.TaskViewer_Error3, msg), Properties.Resources.TDTFVWarningMessage3, MessageBoxButton.OK, MessageBoxImage.Error);
+                    MessageBox.Show(string.Format(Properties.Resources.TaskViewer_Error3, errors), Properties.Resources.TDTFVWarningMessage3, MessageBoxButton.OK, MessageBoxImage.Error);
                 }
             }
         }
@@ -342,32 +342,32 @@ namespace Lorlevex.TeDy.Base.UI
                 return;
             }
 
-            string ProjectsDirectory;
+            string projectsDirectory;
             // The user is asked to choose a directory only when there is more than one. First()
             // throws if the collection is empty.
             if (ProjectsDirectories.Count() > 1)
             {
-                ProjectsDirectory = ProjectsDirectories.ShowSelectDialog(Properties.Resources.TaskViewer_SavingCatalogue);
+                projectsDirectory = ProjectsDirectories.ShowSelectDialog(Properties.Resources.TaskViewer_SavingCatalogue);
             }
             else
             {
-                ProjectsDirectory = ProjectsDirectories.First();
+                projectsDirectory = ProjectsDirectories.First();
             }
 
             // Null here means the selection dialog was cancelled.
-            if(ProjectsDirectory == null)
+            if(projectsDirectory == null)
             {
                 MessageBox.Show(Properties.Resources.TaskViewer_NoChooseCatalogue, Properties.Resources.TaskViewer_Error5, MessageBoxButton.OK, MessageBoxImage.Information);
                 return;
             }
 
-            var pathSaveVariant = ProjectsDirectory + "\\" + taskName;
+            var pathSaveVariant = projectsDirectory + "\\" + taskName;
 
             // Caps the name so the saved path stays under 260 characters. The name appears twice
             // in the path, once as the folder and once as the file, which is why the remainder is
             // halved; 6 characters are kept for a "-_000.xml" style suffix. With a 99-character
             // directory, (259 - 99) / 2 - 6 = 74.
-            var maxLenght = (259 - ProjectsDirectory.Length) / 2 - 6; //(-_000.xml) = 6 символов
+            var maxLenght = (259 - projectsDirectory.Length) / 2 - 6; //(-_000.xml) = 6 символов
             if (TbVariantName.Text.Length > maxLenght)
             {
                 MessageBox.Show(Properties.Resources.TaskViewer_SavingError1 + maxLenght + Properties.Resources.TaskViewer_SavingError2,

@@ -32,7 +32,7 @@ namespace Lorlevex.TeDy.Base.UI
                                  : null;
         }
 
-        public static void SavePicture(this PlotView plModel, ref string initialDir, string fileName)
+        public static void SavePicture(this PlotView plotView, ref string initialDir, string fileName)
         {
             var saveDialog = new System.Windows.Forms.SaveFileDialog
                                  {
@@ -44,7 +44,6 @@ namespace Lorlevex.TeDy.Base.UI
                                  };
             if (saveDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                var saveFileName = saveDialog.FileName;
                 // FilterIndex is 1-based and follows the order of the Filter entries: BMP, PNG,
                 // SVG.
                 switch (saveDialog.FilterIndex)
@@ -53,9 +52,9 @@ namespace Lorlevex.TeDy.Base.UI
                         // OxyPlot has no BMP export here, so the plot is rendered to a bitmap at
                         // 96 DPI on a white background, and its pixels are copied into a GDI+
                         // bitmap of the same size and format.
-                        var bitmapSource = PngExporter.ExportToBitmap(plModel.ActualModel,
-                            (int)plModel.ActualWidth,
-                            (int)plModel.ActualHeight,
+                        var bitmapSource = PngExporter.ExportToBitmap(plotView.ActualModel,
+                            (int)plotView.ActualWidth,
+                            (int)plotView.ActualHeight,
                             OxyColors.White, 96);
 
                         var bitmap = new Bitmap(bitmapSource.PixelWidth, bitmapSource.PixelHeight, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
@@ -74,9 +73,9 @@ namespace Lorlevex.TeDy.Base.UI
                     case 2:
                         using (var s = saveDialog.OpenFile())
                         {
-                            PngExporter.Export(plModel.ActualModel, s,
-                                               (int)plModel.ActualWidth,
-                                               (int)plModel.ActualHeight, OxyColors.White, 96);
+                            PngExporter.Export(plotView.ActualModel, s,
+                                               (int)plotView.ActualWidth,
+                                               (int)plotView.ActualHeight, OxyColors.White, 96);
                         }
                         break;
                     case 3:
@@ -84,9 +83,9 @@ namespace Lorlevex.TeDy.Base.UI
                         {
                             var rc = new ShapesRenderContext(new Canvas());
 
-                            SvgExporter.Export(plModel.ActualModel, stream,
-                                               (int)plModel.ActualWidth,
-                                               (int)plModel.ActualHeight
+                            SvgExporter.Export(plotView.ActualModel, stream,
+                                               (int)plotView.ActualWidth,
+                                               (int)plotView.ActualHeight
                                 , false, rc);
                         }
                         break;
