@@ -225,9 +225,8 @@ namespace Lorlevex.TeDy.UI
             // The simple assembly name is the text before the first comma of FullName. For
             // example, "Mod, Version=…" with IconPath "img/i.png" gives
             // "/Mod;component/img/i.png".
-            string compleatName = itdModuleMetaData.SystemType.Assembly.FullName.Split(',')[0];
-            var bitmapImage = new BitmapImage(new Uri(String.Format("/{0};component/{1}", compleatName, itdModuleMetaData.IconPath), UriKind.Relative));
-            return bitmapImage;
+            string assemblyName = itdModuleMetaData.SystemType.Assembly.FullName.Split(',')[0];
+            return new BitmapImage(new Uri(String.Format("/{0};component/{1}", assemblyName, itdModuleMetaData.IconPath), UriKind.Relative));
         }
 
         private void BtConfigClick(object sender, RoutedEventArgs e)

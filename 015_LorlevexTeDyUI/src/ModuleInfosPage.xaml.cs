@@ -193,17 +193,16 @@ namespace Lorlevex.TeDy.UI
         }
 
         private static void FillListBox(ListBox listBox, 
-            IEnumerable<string> dirInfoList)
+            IEnumerable<string> dirPaths)
         {
             listBox.Items.Clear();
-            foreach (var dirPath in dirInfoList)
+            foreach (var dirPath in dirPaths)
             {
                 // The list shows paths relative to the working directory, but Tag keeps the full
                 // path, and duplicate checks and removal compare Tag.
                 var relativePath = PathHelper.GetRelativePath(dirPath,
                     Environment.CurrentDirectory);
-                var item = new ListBoxItem() { Content = relativePath, Tag = dirPath };
-                listBox.Items.Add(item);
+                listBox.Items.Add(new ListBoxItem() { Content = relativePath, Tag = dirPath });
             }
             listBox.SelectedIndex = 0;
         }
@@ -229,10 +228,10 @@ namespace Lorlevex.TeDy.UI
                     var lbItem = item as ListBoxItem;
                     if (lbItem!=null)
                     {
-                        var hasSelectPath = (string)lbItem.Tag;
+                        var itemPath = (string)lbItem.Tag;
                         // The comparison is ordinal and case-sensitive, so "C:\A" and "c:\a" count
                         // as different folders.
-                        if (hasSelectPath.Equals(dirPath))
+                        if (itemPath.Equals(dirPath))
                         {
                             isContain = true;
                             break;
@@ -249,8 +248,7 @@ namespace Lorlevex.TeDy.UI
                 }
                 else
                 {
-                    var newItem = new ListBoxItem() { Tag = dirPath, Content = dirPath };
-                    listBox.Items.Add(newItem);
+                    listBox.Items.Add(new ListBoxItem() { Tag = dirPath, Content = dirPath });
                     dirList.Add(dirPath);
                     this._moduleConfigIsChanged = true;
                 }
@@ -315,8 +313,7 @@ namespace Lorlevex.TeDy.UI
             }
             if (!string.IsNullOrEmpty(moduleInfo.ConfigPath))
             {
-                var newXml = moduleConfig.SerializeToXml();
-                newXml.Save(moduleInfo.ConfigPath);
+                moduleConfig.SerializeToXml().Save(moduleInfo.ConfigPath);
             }
             else if (moduleInfo.IsCalcModule)
             {
@@ -332,8 +329,7 @@ namespace Lorlevex.TeDy.UI
                     // The module keeps this path, so later saves write straight to it without
                     // asking again.
                     moduleInfo.ConfigPath = saveFileDialog.FileName;
-                    var newXml = moduleConfig.SerializeToXml();
-                    newXml.Save(saveFileDialog.FileName);
+                    moduleConfig.SerializeToXml().Save(saveFileDialog.FileName);
                 }
             }
             this._moduleConfigIsChanged = false;
