@@ -130,7 +130,7 @@ namespace Lorlevex.TDModule.Equilibrium
 			double outPressure= 0;
 
 			List<string> substanceNames = new List<string>();
-			List<double> output_resultQs = new List<double>();
+			List<double> substanceAmounts = new List<double>();
 
 			string name = xElement.Name.ToString();
 
@@ -190,7 +190,7 @@ namespace Lorlevex.TDModule.Equilibrium
 									// amounts against substance names.
 									if (CommonUtil.TryParse(amount, ref value))
 									{
-										output_resultQs.Add(value);
+										substanceAmounts.Add(value);
 									}
 								}
 								break;
@@ -208,7 +208,7 @@ namespace Lorlevex.TDModule.Equilibrium
 			// error, and a repeated name throws on Add.
 			for (int i = 0; i < substanceNames.Count; i++)
 			{
-				QuantitiesMap.Add(substanceNames[i], output_resultQs[i]);
+				QuantitiesMap.Add(substanceNames[i], substanceAmounts[i]);
 			}
 
 			return true;
