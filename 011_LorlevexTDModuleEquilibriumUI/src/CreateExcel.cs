@@ -9,7 +9,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
     /// <summary>
     /// Выгрузка таблиц результатов в Excel (через <see cref="ExcelFile"/>).
     /// </summary>
-    public class CreateExles
+    public class CreateExcel
     {
         /// <summary>
         /// Создаёт книгу Excel: каждая таблица - на своём листе (лист называется по имени таблицы),

@@ -156,7 +156,7 @@ namespace Lorlevex.TDModule.Equilibrium.UI
             BuildExportTable(out table, out colHeaders);
             excelTables.Add(table);
             
-            new CreateExles().CreateXls(excelTables, colHeaders);
+            new CreateExcel().CreateXls(excelTables, colHeaders);
 
         }
 
