@@ -72,6 +72,11 @@ namespace Lorlevex.TeDy.Tests
             public Node(string id = null, string label = null) : base(id, label) { }
         }
 
+        class Width : PScalar<double>
+        {
+            public Width(string id, string label = null) : base(id, label) { }
+        }
+
         [Fact]
         public void GroupsRegistriesAndComposites()
         {
@@ -160,6 +165,13 @@ namespace Lorlevex.TeDy.Tests
             Assert.True(ElementGenerator.Instance.Create(new XElement("CalcCondition", new XAttribute("Dynamic", "GetMax(A, B)")), null, out byDynamic));
             Assert.True(ElementGenerator.Instance.Create(byDynamic.SerializeToXml(), null, out reloaded));
             Assert.Equal("Dynamic:GetMax(A, B)", reloaded.ToString());
+
+            // a condition on a parameter type of another assembly is saved and reloaded
+            Condition<Node> byWidth;
+            var xWidth = new XElement("CalcCondition", new XAttribute("Parameter", "Width$$" + typeof(Width).AssemblyQualifiedName + "$$3"));
+            Assert.True(ElementGenerator.Instance.Create(xWidth, null, out byWidth));
+            Assert.True(ElementGenerator.Instance.Create(byWidth.SerializeToXml(), null, out reloaded));
+            Assert.Equal("Parameter:Width=3", reloaded.ToString());
         }
 
         [Fact]
@@ -207,10 +219,9 @@ namespace Lorlevex.TeDy.Tests
         class Shell : ManagedExternalExecutable<string, string>
         {
             public Shell() : base("sh", "shell") { }
-            public string Output;
             protected override bool GetOutputData()
             {
-                Output = File.ReadAllText(Path.Combine(WorkingDirectory, "out.txt")).Trim();
+                OutputDataItems = new[] { File.ReadAllText(Path.Combine(WorkingDirectory, "out.txt")).Trim() };
                 return base.GetOutputData();
             }
         }
@@ -229,7 +240,7 @@ namespace Lorlevex.TeDy.Tests
             shell.ProcessFinished += () => events.Add("finish");
             Assert.True(shell.PrepareInputData(null, new[] { "in" }));
             Assert.True(shell.Run());
-            Assert.Equal("42", shell.Output);
+            Assert.Equal(new[] { "42" }, shell.OutputDataItems);
             Assert.Equal(new[] { "start", "finish" }, events);
         }
 
@@ -300,6 +311,19 @@ namespace Lorlevex.TeDy.Tests
             Assert.Equal("(1;10)(2;25)(3;30)", dict.ValueString());
             Assert.True(dict.SetValue("(1;2)"));
             Assert.Equal("(1;2)", dict.ValueString());
+            var source = new PDictionary<int, double>("S");
+            source.Add(5, 50);
+            dict.DataSource = source;
+            dict.Clear();
+            Assert.Equal(0, dict.Length);
+            foreach (var cells in new[] { new[,] { { "H2O", "", "GAS" } }, new[,] { { "H2O" }, { "" }, { "GAS" } } })
+            {
+                var names = new PMatrix<string>("N");
+                names.InitializeByCopy(cells);
+                var read = new PMatrix<string>("N");
+                Assert.True(read.SetValue(names.ValueString()));
+                Assert.Equal(cells, read.ToArray());
+            }
 
             var file = TempFile("empty.xml");
             new Parameter[] { new PVector<double>("V"), new PDictionary<int, double>("D") }.ParametersCollectionToXml("Parameters").Save(file);

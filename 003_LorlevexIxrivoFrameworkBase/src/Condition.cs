@@ -284,10 +284,10 @@ namespace Lorlevex.Ixrivo.Framework.Base {
         protected override XElement DerivedSerializeToXml(XElement xRoot, string options = null, FileInfo fileInfo = null) {
             XElement xroot = base.DerivedSerializeToXml(xRoot, options, fileInfo);
             if (!string.IsNullOrEmpty(CustomFunctionId)) xroot.Add(new XAttribute("Custom", CustomFunctionId));
-            // The type is written with Type.ToString, which is the form read back by Type.GetType
-            // on load; the dynamic text is written as the "Dynamic" attribute.
+            // The type is written with its assembly-qualified name, which Type.GetType reads back
+            // on load from any assembly; the dynamic text is written as the "Dynamic" attribute.
             if (!string.IsNullOrEmpty(_dynamic)) xroot.Add(new XAttribute("Dynamic", _dynamic));
-            if (ConditionOnParameter != default(Parameter)) xroot.Add(new XAttribute("Parameter", string.Format("{0}$${1}$${2}", ConditionOnParameter.Id, ConditionOnParameter.GetType(), ConditionOnParameter.ValueString())));
+            if (ConditionOnParameter != default(Parameter)) xroot.Add(new XAttribute("Parameter", string.Format("{0}$${1}$${2}", ConditionOnParameter.Id, ConditionOnParameter.GetType().AssemblyQualifiedName, ConditionOnParameter.ValueString())));
             foreach (var pair in Simple) {
                 xroot.Add(new XAttribute(pair.Key, pair.Value));
             }

@@ -13,7 +13,7 @@ namespace Lorlevex.Ixrivo.Framework.Base
         /// <summary>
         /// Never set in this class, so it stays null unless a subclass fills it.
         /// </summary>
-        public IEnumerable<TOut> OutputDataItems { get; private set; }
+        public IEnumerable<TOut> OutputDataItems { get; protected set; }
 
         #endregion
 

@@ -195,9 +195,9 @@ namespace Lorlevex.Ixrivo.Framework.Base {
 
 		/// <summary> Очищает контейнер. </summary>
 		public void Clear() {
-			// This loops through this.ToList(), which reads the data source when one is set. Only
-			// keys present in _map are actually removed, and each removal raises its own event.
-			foreach( KeyValuePair<TKey, TValue> pair in this.ToList() ) {
+			// This loops through a snapshot of _map, not the data source, so every stored pair is
+			// removed, and each removal raises its own event.
+			foreach( KeyValuePair<TKey, TValue> pair in _map.ToList() ) {
 				Remove( pair.Key );
 			}
 		}

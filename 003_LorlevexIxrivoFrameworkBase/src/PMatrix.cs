@@ -407,7 +407,7 @@ namespace Lorlevex.Ixrivo.Framework.Base
 
             // Splitting on ")eR(" leaves "(" on the first piece and ")eR" on the last, which are
             // stripped just below.
-            string[] rows = val.Trim().Split(new[] {")eR("}, StringSplitOptions.RemoveEmptyEntries);
+            string[] rows = val.Trim().Split(new[] {")eR("}, StringSplitOptions.None);
             bool isSuccess = true;
 
             if (rows.Length > 0)
@@ -438,9 +438,8 @@ namespace Lorlevex.Ixrivo.Framework.Base
                 for (int i = 0; i < rows.Length; i++)
                 {
                     string row = rows[i];
-                    // Empty items are dropped by the split, so a row can fill fewer cells than the
-                    // width and the rest keep default values.
-                    var cols = row.Split(new[] {";eC"}, StringSplitOptions.RemoveEmptyEntries);
+                    // Empty items are kept by the split, so every item stays in its own column.
+                    var cols = row.Split(new[] {";eC"}, StringSplitOptions.None);
                     for (int j = 0; j < cols.Length; j++)
                     {
                         string elementString = cols[j];
