@@ -54,6 +54,16 @@ namespace Lorlevex.TeDy.Tests
             Assert.Equal(new double[,] { { 6 } }, M.productM(new double[,] { { 2 } }, new double[,] { { 3 } }));
             Assert.Equal(new double[] { -1, 2 }, M.backA(new double[] { 1, -2 }));
             Assert.Equal(new double[] { 1, 3 }, M.AdjunctA(new double[] { 1, 2, 3 }, 1));
+
+            // vectors, integers, narrow element types and three dimensions
+            Assert.Equal(new double[] { 6 }, M.sum(new double[] { 1, 2, 3 }));
+            Assert.Equal(new[,] { { 4, 6 } }, M.sum(new[,] { { 1, 2 }, { 3, 4 } }));
+            Assert.Equal(new[] { 6 }, M.prod(new[] { 1, 2, 3 }, 0));
+            Assert.Equal(new double[] { 1 }, M.any(new double[] { 0, 2 }));
+            Assert.Equal(new short[,] { { 1, 1 } }, M.Ones(typeof(short), 1, 2));
+            Assert.Equal(new byte[,,] { { { 0, 0 } } }, M.Zeros(typeof(byte), 1, 1, 2));
+            Assert.Equal(new double[,,] { { { 1, 2 } }, { { 1, 2 } } }, M.Repmat(new double[,,] { { { 1, 2 } } }, 2, 1));
+            Assert.Equal(-8.0, M.det(new[,] { { 0, 2, 1 }, { 1, 1, 0 }, { 2, 0, 3 } }), 9);
         }
 
         [Fact]

@@ -15,11 +15,11 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
         /// </summary>
         public static Array Repmat(Array a, params int[] pSize)                                                                // функция матошки
         {
-            bool IsChange;
+            bool IsChange = true;
 
             // Only serves to catch the error case of ConvertMass. For rank-1 input the converted
-            // column is kept as _m.
-            var _a = ConvertMass(a, 2, out IsChange);
+            // column is kept as _m; input of rank 3 or more is tiled as it is.
+            var _a = a.Rank > 2 ? a : ConvertMass(a, 2, out IsChange);
 
             if (!IsChange)
                 return new double[] { 0 };
@@ -82,7 +82,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
             List<int[]> indexes = createListIndexes(arr_res, new int[pSize.Length]);
 
             foreach (int[] ind in indexes)
-                arr_res.SetValue(1, ind);
+                arr_res.SetValue(Convert.ChangeType(1, type), ind);
 
             return arr_res;
         }
@@ -128,7 +128,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
             List<int[]> indexes = createListIndexes(arr_res, new int[pSize.Length]);
 
             foreach (int[] ind in indexes)
-                arr_res.SetValue(0, ind);
+                arr_res.SetValue(Convert.ChangeType(0, type), ind);
 
             return arr_res;
         }
@@ -1054,7 +1054,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
                 return a;
             }
 
-            int[] size = (a.Rank == dim + 1) ? new int[a.Rank - 1] : new int[a.Rank];
+            int[] size = (a.Rank == dim + 1 && a.Rank > 1) ? new int[a.Rank - 1] : new int[a.Rank];
 
             for (int i = 0; i < size.Length; i++)
                 size[i] = (i == dim) ? 1 : a.GetLength(i);
@@ -1069,7 +1069,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
                 List<int[]> tmp = indexes.Select(lI => new { lI, priz = !lI.Where((t, i) => i != dim && t != ind[i]).Any() }).Where(n => n.priz).Select(r => r.lI).ToList();
                 double prod = tmp.Aggregate(1.0, (current, lI) => current * (double)Convert.ChangeType(a.GetValue(lI), typeof(double)));
                 
-                arr_res.SetValue(prod, ind);
+                arr_res.SetValue(Convert.ChangeType(prod, getType(a)), ind);
             }
 
             return arr_res;
@@ -1475,7 +1475,8 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
         /// <summary>
         /// Sums along dimension dim. If dim is the last dimension it is dropped; otherwise its
         /// length becomes 1. Example: a 2×3 array gives a rank-1 array of length 2 for dim 1, and a
-        /// 1×3 array for dim 0. When dim is at least the rank, the input is returned unchanged.
+        /// 1×3 array for dim 0. A rank-1 array gives a one-element array. When dim is at least the
+        /// rank, the input is returned unchanged.
         /// </summary>
         public static Array sum(Array a, int dim)
         {
@@ -1489,12 +1490,12 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
                 return a;
             }
 
-            int[] size = (a.Rank == dim + 1) ? new int[a.Rank - 1] : new int[a.Rank];
+            int[] size = (a.Rank == dim + 1 && a.Rank > 1) ? new int[a.Rank - 1] : new int[a.Rank];
 
             for (int i = 0; i < size.Length; i++)
                 size[i] = (i == dim) ? 1 : a.GetLength(i);
 
-            // The result keeps the input's element type. Each double sum is stored in it through
+            // The result keeps the input's element type. Each double sum is converted to it before
             // SetValue.
             Array arr_res = Array.CreateInstance(getType(a), size);
 
@@ -1509,7 +1510,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
                 List<int[]> tmp = indexes.Select(lI => new { lI, priz = !lI.Where((t, i) => i != dim && t != ind[i]).Any() }).Where(n => n.priz).Select(r => r.lI).ToList();
                 double sum = tmp.Aggregate(0.0, (current, lI) => current + (double)Convert.ChangeType(a.GetValue(lI), typeof(double)));
 
-                arr_res.SetValue(sum, ind);
+                arr_res.SetValue(Convert.ChangeType(sum, getType(a)), ind);
             }
 
             return arr_res;
@@ -2392,7 +2393,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
                 return a;
             }
 
-            int[] size = (a.Rank == dim + 1) ? new int[a.Rank - 1] : new int[a.Rank];
+            int[] size = (a.Rank == dim + 1 && a.Rank > 1) ? new int[a.Rank - 1] : new int[a.Rank];
 
             for (int i = 0; i < size.Length; i++)
                 size[i] = (i == dim) ? 1 : a.GetLength(i);
@@ -2838,6 +2839,15 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
                 MessageBox.Show("Матрица должна быть квадратная!", "Ошибка!", MessageBoxButtons.OK,
                                 MessageBoxIcon.Hand);
                 return a;
+            }
+
+            // Input of any other element type is first copied into doubles, which the elimination
+            // works in.
+            if (!(a is double[,]))
+            {
+                double[,] d = new double[a.GetLength(0), a.GetLength(1)];
+                Array.Copy(a, d, a.Length);
+                a = d;
             }
 
             double[,] b = (double[,])a.Clone();
@@ -3325,7 +3335,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
 
             for (int i = 0; i < arr_res.GetLength(0); i++)
                 for (int j = 0; j < arr_res.GetLength(1); j++)
-                    arr_res.SetValue(1, i, j);
+                    arr_res.SetValue(Convert.ChangeType(1, type), i, j);
 
             return arr_res;
         }
@@ -3339,7 +3349,7 @@ namespace Lorlevex.Ixrivo.Framework.Mathematics.Matrix
 
             for (int i = 0; i < arr_res.GetLength(0); i++)
                 for (int j = 0; j < arr_res.GetLength(1); j++)
-                    arr_res.SetValue(0, i, j);
+                    arr_res.SetValue(Convert.ChangeType(0, type), i, j);
 
             return arr_res;
         }
