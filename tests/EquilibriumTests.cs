@@ -214,6 +214,7 @@ namespace Lorlevex.TeDy.Tests
                 Assert.True(loaded.Load(task.Variantes.Single()));
                 Assert.Equal(5e-10, ((LogCoordCalcOptions)loaded.InputData.CalcMethodOptions).Eyf.Value);
                 Assert.True(XNode.DeepEquals(task.InputData.SerializeToXml(), loaded.InputData.SerializeToXml()));
+                Assert.Equal("", new EquilibriumSubTaskData(new[] { 300.0 }).SerializeToXml().Attribute("PressureRange").Value);
                 Assert.Equal(task.InputData.ElementalCompositions, loaded.InputData.ElementalCompositions);
                 Assert.True(loaded.Calculate());
                 var variant = VariantTDTask.Read(new FileInfo(Path.Combine(dir, "v1.xml")));

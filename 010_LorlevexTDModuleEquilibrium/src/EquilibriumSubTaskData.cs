@@ -35,6 +35,7 @@ namespace Lorlevex.TDModule.Equilibrium
             {
                 throw new ArgumentException("temparetureRange.Count = 0");
             }
+            PressureRange = new List<double>();
             foreach (double t in temperatureRange)
             {
                 _temperatureRange.Add(t);
