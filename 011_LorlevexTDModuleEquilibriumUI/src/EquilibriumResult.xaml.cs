@@ -415,9 +415,12 @@ namespace Lorlevex.TDModule.Equilibrium.UI
                     else
                         if (indx >= 1)
                     {
+                        // The chosen substance is the argument; a solution without it plots as 0.
+                        _xSubstanceName = _nameComp[indx - 1];
+                        var xName = _xSubstanceName;
                         _funcArg = s =>
                         {
-                            return s.QuantitiesMap.First().Value;
+                            return s.QuantitiesMap.ContainsKey(xName) ? s.QuantitiesMap[xName] : 0.0;
                         }
                         ;
                         _xLabel = _nameComp[indx - 1] + ", моль";
